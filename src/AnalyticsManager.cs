@@ -17,7 +17,7 @@ public class AnalyticsManager : MonoBehaviour {
 	/// methods assume this has run.
 	/// </summary>
 	void Awake() {
-		if(Build.Instance.type == Build.ServiceType.STAGING)
+		if(Build.Instance.type == Build.BuildTypes.QA)
 		{
 			flurryAppId= "YOUR_FLURRY_STAGING_APP_ID";
 		}
@@ -223,9 +223,9 @@ public class AnalyticsManager : MonoBehaviour {
 	private static string getAndroidFlurryAppId() {
 		string appId;
 		if(Build.Instance.appStore == Build.AppStore.KINDLE) {
-			appId = (Build.Instance.type == Build.ServiceType.STAGING) ? "YOUR_KINDLE_FLURRY_STAGING_APP_ID" : "YOUR_KINDLE_FLURRY_APP_ID";
+			appId = (Build.Instance.type == Build.BuildTypes.QA) ? "YOUR_KINDLE_FLURRY_STAGING_APP_ID" : "YOUR_KINDLE_FLURRY_APP_ID";
 		} else {
-			appId = (Build.Instance.type == Build.ServiceType.STAGING) ? "YOUR_ANDROID_FLURRY_STAGING_APP_ID" : "YOUR_ANDROID_FLURRY_APP_ID";
+			appId = (Build.Instance.type == Build.BuildTypes.QA) ? "YOUR_ANDROID_FLURRY_STAGING_APP_ID" : "YOUR_ANDROID_FLURRY_APP_ID";
 		}
 		return appId;
 	}

@@ -5,7 +5,7 @@ public class AssertLogger : MonoBehaviour {
 
     void Start() {
         // Prod builds never register the callback, so errors are only forwarded in other builds.
-        if (Build.Instance.type != Build.BuildType.Prod) {
+        if (Build.Instance.type != Build.BuildTypes.PROD) {
             Application.RegisterLogCallback(HandleLogCallback);
         }
     }

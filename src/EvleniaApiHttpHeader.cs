@@ -34,7 +34,7 @@ public class EvleniaApiHttpHeader {
 
 				// Production builds always use the fixed host; other builds read the host from
 				// saved prefs.
-				_instance.HostName = (Build.Instance.type == BuildType.PRODUCTION) ? "www.evlenia.example" 
+				_instance.HostName = (Build.Instance.type == Build.BuildTypes.PROD) ? "www.evlenia.example" 
 					: EvleniaPrefs.instance.apiHostName; 
 
 				_instance.ProtocolScheme = "https://";

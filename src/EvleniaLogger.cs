@@ -20,7 +20,7 @@ public class EvleniaLogger
             if(_instance == null)
             {
                 _instance = new EvleniaLogger();
-                _instance.InDebugMode = ((Build.BuildType)Build.Instance.type == Build.BuildType.PROD ? false : true);
+                _instance.InDebugMode = (Build.Instance.type == Build.BuildTypes.PROD ? false : true);
             }
 
             return _instance;

@@ -27,7 +27,7 @@ public class StartupManager : MonoBehaviour {
     {
         string message = Localization.instance.Get("Rating nag dialog");
         // only for live production build
-        if (Build.Instance.type == Build.BuildTypes.LIVEPROD)
+        if (Build.Instance.type == Build.BuildTypes.PROD)
         {                           
             // Live builds wait much longer before the rating prompt than test builds.
             EtceteraBinding.askForReview( 5, 120f, "Rate Evlenia", message, "YOUR_APP_STORE_ID" );          

@@ -23,7 +23,7 @@ public class WelcomeScreenController : MonoBehaviour
 
 		// Internal builds show "v" plus the Version string. Other builds show
 		// GlobalInitalizer.About().
-		if( Build.Instance.type == Build.Type.Internal )
+		if( Build.Instance.type == Build.BuildTypes.DEV )
 		{
 			string version = GameObject.FindWithTag( "Global Scripts" ).GetComponent<Version>().version;
 			screen.versionLabel.text = "v" + version;

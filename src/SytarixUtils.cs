@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Platform utilities: on Android it calls the native utilities plugin, whose answers come back
+/// through SytarixUtilsAndroidManager; elsewhere it reads the engine's device information.
+/// </summary>
+public class SytarixUtils : SytarixUtilsAbstract
+{
+	private const string AndroidPluginClass = "com.sytarix.utils.SytarixUtilsPlugin";
+
+	/// <summary>
+	/// Asks the Android plugin to send the hardware back key to SytarixUtilsAndroidManager.
+	/// </summary>
+	public void SetOnBackPressed()
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			new AndroidJavaClass(AndroidPluginClass).CallStatic("setOnBackPressed", typeof(SytarixUtilsAndroidManager).Name);
+		}
+	}
+
+	public string getSystemInfo()
+	{
+		return SystemInfo.deviceModel + "; " + SystemInfo.operatingSystem;
+	}
+}

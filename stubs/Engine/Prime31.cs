@@ -1,0 +1,52 @@
+// Stand-in for the Prime31 plugins (P31RestKit's AbstractManager and extensions, the Etcetera
+// binding): device requests are recorded in EngineHost.deviceLog, as a device would receive them.
+using System;
+using UnityEngine;
+
+namespace Prime31
+{
+	/// <summary>Base of the objects that receive native messages by their GameObject's name.</summary>
+	public class AbstractManager : MonoBehaviour
+	{
+		/// <summary>Creates the receiving object, named after the type, kept across scenes.</summary>
+		public static void initialize(Type type)
+		{
+			if (FindObjectOfType(type) != null) return;
+			GameObject go = new GameObject(type.Name);
+			DontDestroyOnLoad(go);
+			go.AddComponent(type);
+		}
+	}
+
+	public static class ActionExtensions
+	{
+		public static void fire(this Action handler) { if (handler != null) handler(); }
+		public static void fire<T>(this Action<T> handler, T param) { if (handler != null) handler(param); }
+	}
+
+	public static class DateTimeExtensions
+	{
+		public static long toEpochTime(this DateTime self)
+		{
+			return (long)(self.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+		}
+	}
+}
+
+namespace P31RestKit
+{
+	internal static class Placeholder { }
+}
+
+public static class EtceteraBinding
+{
+	public static void askForReview(int launchesUntilPrompt, float hoursUntilFirstPrompt, string title, string message, string iTunesAppId)
+	{
+		EngineHost.deviceLog.Add(string.Format("askForReview launches={0} hours={1} title={2} message={3}", launchesUntilPrompt, hoursUntilFirstPrompt, title, message));
+	}
+
+	public static void showAlertWithTitleMessageAndButtons(string title, string message, string[] buttons)
+	{
+		EngineHost.deviceLog.Add(string.Format("alert title={0} message={1} buttons={2}", title, message, string.Join("|", buttons)));
+	}
+}

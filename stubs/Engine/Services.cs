@@ -1,0 +1,305 @@
+// Stand-in for the engine's services: Time (fixed per frame), Application, Debug, PlayerPrefs (kept
+// in a file under persistentDataPath), Screen, SystemInfo, Resources (read from the project's
+// resources folder), the camera and the GUIText/GUITexture elements, textures, and attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+	}
+
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Time
+	{
+		public static float deltaTime = 1f / 30f;
+		public static float time { get; private set; }
+		public static int frameCount { get; private set; }
+		public static float timeScale = 1f;
+		public static float realtimeSinceStartup { get { return time; } }
+		internal static void Advance() { frameCount++; time += deltaTime; }
+		internal static void Reset() { time = 0f; frameCount = 0; timeScale = 1f; }
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		internal static LogCallback logCallback;
+
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static string loadedLevelName { get; internal set; }
+		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-player");
+		/// <summary>Folder that Resources.Load reads.</summary>
+		public static string resourcesPath;
+		public static readonly List<string> openedUrls = new List<string>();
+		public static bool quitRequested;
+
+		public static void LoadLevel(string name) { EngineHost.RequestLevel(name); }
+		public static void OpenURL(string url) { openedUrls.Add(url); EngineHost.deviceLog.Add("OpenURL " + url); }
+		public static void Quit() { quitRequested = true; EngineHost.deviceLog.Add("Quit"); }
+		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
+
+		internal static void Reset()
+		{
+			loadedLevelName = null; logCallback = null; quitRequested = false; openedUrls.Clear();
+		}
+	}
+
+	public static class Debug
+	{
+		/// <summary>Where log lines go; the player points it at a file or standard error.</summary>
+		public static TextWriter output = TextWriter.Null;
+
+		static void Write(LogType type, object message, string stackTrace)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			output.WriteLine(type + ": " + text);
+			if (Application.logCallback != null) Application.logCallback(text, stackTrace ?? "", type);
+		}
+
+		public static void Log(object message) { Write(LogType.Log, message, null); }
+		public static void Log(object message, Object context) { Write(LogType.Log, message, null); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
+		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, null); }
+		public static void LogError(object message) { Write(LogType.Error, message, null); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message, null); }
+		public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace); }
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> values;
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				if (values != null) return values;
+				values = new Dictionary<string, string>();
+				if (File.Exists(FilePath))
+					foreach (string line in File.ReadAllLines(FilePath))
+					{
+						int tab = line.IndexOf('\t');
+						if (tab > 0) values[Uri.UnescapeDataString(line.Substring(0, tab))] = Uri.UnescapeDataString(line.Substring(tab + 1));
+					}
+				return values;
+			}
+		}
+
+		static void Put(string key, string value)
+		{
+			Values[key] = value;
+			Save();
+		}
+
+		public static void Save()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
+		}
+
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void SetString(string key, string value) { Put(key, value); }
+		public static void SetInt(string key, int value) { Put(key, value.ToString()); }
+		public static void SetFloat(string key, float value) { Put(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { int i; return int.TryParse(GetString(key, null), out i) ? i : defaultValue; }
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue)
+		{
+			float f;
+			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : defaultValue;
+		}
+
+		/// <summary>Forgets the cached values, so the next read loads the file under persistentDataPath.</summary>
+		internal static void Reset() { values = null; }
+	}
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+	public static class Screen
+	{
+		public static int width = 1280;
+		public static int height = 800;
+		public static float dpi = 160f;
+		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return "Stand-in device"; } }
+		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
+		public static string deviceUniqueIdentifier { get { return "stand-in-device-0001"; } }
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+		public byte[] bytes { get; internal set; }
+	}
+
+	public class AsyncOperation : YieldInstruction, IWaitable
+	{
+		public bool isDone { get { return true; } }
+	}
+
+	public static class Resources
+	{
+		/// <summary>Finds the file that starts with the path, in the resources folder.</summary>
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type type)
+		{
+			if (Application.resourcesPath == null) return null;
+			string dir = Path.Combine(Application.resourcesPath, Path.GetDirectoryName(path) ?? "");
+			if (!Directory.Exists(dir)) return null;
+			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
+			if (file == null) return null;
+			byte[] bytes = File.ReadAllBytes(file);
+			if (file.EndsWith(".png") && type != typeof(TextAsset)) return Texture2D.FromPng(bytes, Path.GetFileName(path));
+			return new TextAsset { name = Path.GetFileName(path), bytes = bytes, text = System.Text.Encoding.UTF8.GetString(bytes) };
+		}
+
+		public static void UnloadAsset(Object asset) { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+	}
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+
+	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+
+		/// <summary>A texture of the size a PNG header gives; blank textures stand in for art.</summary>
+		public static Texture2D FromPng(byte[] png, string name)
+		{
+			bool isPng = png != null && png.Length >= 24 && png[1] == 'P' && png[2] == 'N' && png[3] == 'G';
+			int w = isPng ? png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19] : 8;
+			int h = isPng ? png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23] : 8;
+			return new Texture2D(w, h) { name = name };
+		}
+
+		public bool LoadImage(byte[] data)
+		{
+			Texture2D t = FromPng(data, name);
+			width = t.width; height = t.height;
+			return true;
+		}
+
+		public void Apply() { }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+	}
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f;
+		public float farClipPlane = 1000f;
+		public bool orthographic;
+		public float orthographicSize = 1f;
+
+		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				GameObject go = GameObject.FindGameObjectsWithTag("MainCamera").FirstOrDefault(g => g.GetComponent<Camera>() != null);
+				return go == null ? null : go.GetComponent<Camera>();
+			}
+		}
+
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+	}
+
+	public class GUIElement : Behaviour
+	{
+		public Rect GetScreenRect() { return new Rect(0f, 0f, Screen.width, Screen.height); }
+	}
+
+	public enum TextAlignment { Left, Center, Right }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class GUIText : GUIElement
+	{
+		public string text = "";
+		public Color color = Color.white;
+		public int fontSize;
+		public float lineSpacing = 1f;
+		public Vector2 pixelOffset;
+		public TextAlignment alignment;
+		public TextAnchor anchor;
+	}
+
+	public class GUITexture : GUIElement
+	{
+		public Texture texture;
+		public Rect pixelInset;
+		public Color color = Color.gray;
+	}
+}
+
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public void SetColor(string propertyName, Color value) { color = value; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material();
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>A Java class of an Android plugin: the device records each static call.</summary>
+	public class AndroidJavaClass
+	{
+		readonly string className;
+		public AndroidJavaClass(string className) { this.className = className; }
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+			EngineHost.deviceLog.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")");
+		}
+	}
+}

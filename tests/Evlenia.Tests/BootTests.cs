@@ -1,0 +1,52 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Evlenia.Tests
+{
+	public class BootTests
+	{
+		[Fact]
+		public void G1_Boot()
+		{
+			Harness.Boot();
+			EngineHost.Frame();
+			Assert.Equal("Loading Login...", GameObject.Find("GUI Text").GetComponent<GUIText>().text);
+			Assert.Equal(new Rect(-400, -400, 800, 800), GameObject.Find("Splash").GetComponent<GUITexture>().pixelInset);
+
+			Harness.Until(() => Application.loadedLevelName == "Evlenia Login");
+			Assert.NotNull(GameObject.FindWithTag("Global Scripts"));
+			Assert.Null(GameObject.Find("GUI Text"));
+		}
+
+		[Theory]
+		[InlineData(Build.BuildTypes.DEV, "hours=1 ")]
+		[InlineData(Build.BuildTypes.PROD, "hours=120 ")]
+		public void G2_StartupTasks_ReviewPrompt(Build.BuildTypes type, string delay)
+		{
+			Harness.Boot(type);
+			EngineHost.Run(1f);
+			string review = Assert.Single(EngineHost.deviceLog, l => l.StartsWith("askForReview"));
+			Assert.Contains(delay, review);
+		}
+
+		[Fact]
+		public void G2_StartupTasks_MinionHost()
+		{
+			Harness.Boot(Build.BuildTypes.MINION);
+			EngineHost.Frame();
+			Assert.Equal("minion.api.example", EvleniaPrefs.instance.apiHostName);
+		}
+
+		[Fact]
+		public void G3_VersionText()
+		{
+			Harness.Boot(Build.BuildTypes.PROD);
+			Assert.Equal("Version 1.2g\nwww.evlenia.example", GlobalInitalizer.About());
+
+			Harness.Boot(Build.BuildTypes.DEV);
+			EvleniaPrefs.instance.apiHostName = "127.0.0.1:5000";
+			Assert.Equal("Version 1.2g (b57)\n127.0.0.1:5000", GlobalInitalizer.About());
+		}
+	}
+}
