@@ -17,17 +17,20 @@ namespace EvleniaPlayer
 		public static int Main(string[] args)
 		{
 			Build.BuildTypes buildType = Build.BuildTypes.DEV;
+			string api = null;
 			string data = Environment.GetEnvironmentVariable("EVLENIA_DATA")
 				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "evlenia-player");
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				if (args[i] == "--build") buildType = (Build.BuildTypes)Enum.Parse(typeof(Build.BuildTypes), args[i + 1], true);
 				else if (args[i] == "--data") data = args[i + 1];
+				else if (args[i] == "--api") api = args[i + 1];
 			}
 			Application.persistentDataPath = data;
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 			Directory.CreateDirectory(data);
 			Debug.output = new StreamWriter(Path.Combine(data, "player.log")) { AutoFlush = true };
+			EvleniaPrefs.instance.apiHostName = api ?? EvleniaServer.Backend.Start().HostAndPort;
 
 			BlockingCollection<string> commands = new BlockingCollection<string>();
 			new Thread(() =>

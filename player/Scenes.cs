@@ -33,6 +33,7 @@ namespace EvleniaPlayer
 			globalScripts.AddComponent<GlobalScriptsManager>().buildPrefab = buildPrefab;
 			globalScripts.AddComponent<Version>().version = "1.2";
 			globalScripts.AddComponent<AssertLogger>();
+			globalScripts.AddComponent<EvleniaApiErrorHandler>();
 
 			new GameObject("GUI Text").AddComponent<GUIText>();
 

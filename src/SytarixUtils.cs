@@ -19,6 +19,18 @@ public class SytarixUtils : SytarixUtilsAbstract
 		}
 	}
 
+	public void showMessage(string title, string msg)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			new AndroidJavaClass(AndroidPluginClass).CallStatic("showMessage", title, msg);
+		}
+		else
+		{
+			SytarixUtilsIos.showMessage(title, msg);
+		}
+	}
+
 	public string getSystemInfo()
 	{
 		return SystemInfo.deviceModel + "; " + SystemInfo.operatingSystem;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using EvleniaPlayer;
@@ -24,6 +25,25 @@ namespace Evlenia.Tests
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 			Scenes.Register(buildType);
 			EngineHost.LoadLevelNow(Scenes.Boot);
+		}
+
+		/// <summary>Starts the backend replacement on a free port and points the app at it.</summary>
+		public static EvleniaServer.Backend StartServer()
+		{
+			EvleniaServer.Backend backend = EvleniaServer.Backend.Start();
+			EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
+			EvleniaApiHttpHeader.instance.Reset();
+			return backend;
+		}
+
+		/// <summary>Signs in through the app's API class and keeps the token, as LoginModel does.</summary>
+		public static void SignIn(string email, string password)
+		{
+			EvleniaAuth auth = new EvleniaAuth();
+			auth.login(email, password);
+			List<string> reply = null;
+			Until(() => (reply = auth.Dequeue()) != null);
+			EvleniaPrefs.instance.userFvAuthToken = JsonFx.Json.JsonReader.Deserialize<RotorData.Login_Data>(reply[0]).data[0].authToken;
 		}
 
 		/// <summary>Runs frames until the condition holds, or fails after the given real time.</summary>

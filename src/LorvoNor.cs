@@ -1,0 +1,3 @@
+// The alert API classes import this namespace of the app; nothing in it is called.
+namespace LorvoNor {
+}
