@@ -59,12 +59,23 @@ namespace EvleniaPlayer
 				}
 				string[] words = command.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 				if (words.Length == 0) continue;
-				switch (words[0])
+				try
 				{
-					case "screen": Console.Write(ScreenDump.Print()); break;
-					case "wait": waitUntil = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); break;
-					case "quit": return 0;
-					default: Console.WriteLine("unknown command: " + command); break;
+					switch (words[0])
+					{
+						case "screen": Console.Write(ScreenDump.Print()); break;
+						case "wait": waitUntil = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture); break;
+						case "click": Drive.Click(words[1]); break;
+						case "type": Drive.Type(words[1]); break;
+						case "submit": Drive.Submit(words[1]); break;
+						case "facebook": SignInService.facebook.account = words[1] == "cancel" ? null : words[1]; break;
+						case "quit": return 0;
+						default: Console.WriteLine("unknown command: " + command); break;
+					}
+				}
+				catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
+				{
+					Console.WriteLine("error: " + e.Message);
 				}
 				Frame();
 			}

@@ -13,7 +13,8 @@ namespace EvleniaPlayer
 		public static void Register(Build.BuildTypes buildType)
 		{
 			EngineHost.RegisterScene(Boot, () => BuildBoot(buildType));
-			EngineHost.RegisterScene("Evlenia Login", () => { });
+			EngineHost.RegisterScene("Evlenia Login", BuildLogin);
+			EngineHost.RegisterScene("CylaNex", () => { });
 		}
 
 		static void BuildBoot(Build.BuildTypes buildType)
@@ -34,6 +35,12 @@ namespace EvleniaPlayer
 			globalScripts.AddComponent<Version>().version = "1.2";
 			globalScripts.AddComponent<AssertLogger>();
 			globalScripts.AddComponent<EvleniaApiErrorHandler>();
+			globalScripts.AddComponent<NetworkConnStateController>();
+			globalScripts.AddComponent<EvleniaFacebook>();
+			globalScripts.AddComponent<NetflixModel>();
+			globalScripts.AddComponent<MiddlewareStatusModel>();
+			globalScripts.AddComponent<ServiceFilterModel>();
+			globalScripts.AddComponent<ImageManager>().imageSavesPerFrame = 2;
 
 			new GameObject("GUI Text").AddComponent<GUIText>();
 
@@ -42,6 +49,150 @@ namespace EvleniaPlayer
 			splash.AddComponent<SplashScreen>();
 
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		}
+	
+
+		static void BuildLogin()
+		{
+			LoginPrefabtory prefabs;
+			GameObject sceneScripts = new GameObject("Scene Scripts") { tag = ComponentTags.SceneScripts };
+			using (EngineHost.Assets())
+			{
+				prefabs = sceneScripts.AddComponent<LoginPrefabtory>();
+				prefabs.welcomeScreen = WelcomePrefab();
+				prefabs.loginScreen = LoginPrefab();
+				prefabs.profileScreen = SignupPrefab();
+				prefabs.servicesScreen = ServicesPrefab();
+			}
+			sceneScripts.AddComponent<ModalDialogController>();
+			sceneScripts.AddComponent<ScreenNameValidatorModel>();
+			sceneScripts.AddComponent<OnBoardingModel>();
+			sceneScripts.AddComponent<LoginModel>();
+			sceneScripts.AddComponent<LoginScreenStateController>();
+			UiCamera();
+		}
+
+		/// <summary>The NGUI root with its camera, under which the screens are created.</summary>
+		static void UiCamera()
+		{
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>();
+			GameObject camera = Child(root, "Camera");
+			camera.AddComponent<Camera>().orthographic = true;
+			camera.AddComponent<UICamera>();
+		}
+
+		static GameObject WelcomePrefab()
+		{
+			GameObject go = new GameObject("Welcome Screen");
+			WelcomeScreen screen = go.AddComponent<WelcomeScreen>();
+			screen.loginButton = Button(go, "Login Button", "Log In").gameObject;
+			screen.signUpButton = Button(go, "Sign Up Button", "Sign Up").gameObject;
+			screen.versionLabel = Label(go, "Version", "");
+			return go;
+		}
+
+		static GameObject LoginPrefab()
+		{
+			GameObject go = new GameObject("Login Screen");
+			LoginScreen screen = go.AddComponent<LoginScreen>();
+			screen.emailInput = Input(go, "Email Input", "Email", "OnEmailNext", false);
+			screen.passwordInput = Input(go, "Password Input", "Password", "OnPasswordGo", true);
+			screen.signInButton = Button(go, "Sign In Button", "Sign In");
+			screen.facebookButton = Button(go, "Facebook Button", "Sign in with Facebook");
+			screen.backButton = Button(go, "Back Button", "Back");
+			screen.statusLabel = Label(go, "Status", "");
+			return go;
+		}
+
+		static GameObject SignupPrefab()
+		{
+			GameObject go = new GameObject("Signup Screen");
+			SignupScreen screen = go.AddComponent<SignupScreen>();
+			screen.signupDescription = Label(go, "Description", "Create your account");
+			screen.emailInput = StatusInput(go, "Email Input", "Email", "OnEmailNext", false);
+			screen.passwordInput = StatusInput(go, "Password Input", "Password", "OnPasswordNext", true);
+			screen.passwordConfirmInput = StatusInput(go, "Confirm Password Input", "Confirm Password", "OnPasswordConfirmNext", true);
+			screen.screenNameInput = StatusInput(go, "Screen Name Input", "Screen Name", "OnScreenNameGo", false);
+			screen.signupButton = Button(go, "Sign Up Button", "Sign Up");
+			screen.backButton = Button(go, "Back Button", "Back");
+			screen.facebookButton = Button(go, "Facebook Button", "Sign up with Facebook");
+			return go;
+		}
+
+		static GameObject ServicesPrefab()
+		{
+			GameObject go = new GameObject("Pick Services Screen");
+			PickServicesScreen screen = go.AddComponent<PickServicesScreen>();
+			Label(go, "Title", "Pick your services");
+			screen.closeButton = Button(go, "Done Button", "Done");
+			screen.list = Child(go, "Services").AddComponent<LayoutList>();
+
+			screen.sectionPrefab = new GameObject("Section");
+			Label(screen.sectionPrefab, "Name", "");
+
+			GameObject service = screen.servicePrefab = new GameObject("Service");
+			MyServicesListItem item = service.AddComponent<MyServicesListItem>();
+			item.button = service.AddComponent<EvleniaButton>();
+			item.icon = Child(service, "Icon").AddComponent<UITexture>();
+			Sprite(service, "Selected", "").gameObject.AddComponent<EvleniaButtonSprite>().stateActions = new[]
+			{
+				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Normal, spriteName = "unselected" },
+				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Pressed, spriteName = "pressed" },
+				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Active, spriteName = "selected" },
+			};
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+
+		static UILabel Label(GameObject parent, string name, string text)
+		{
+			UILabel label = Child(parent, name).AddComponent<UILabel>();
+			label.text = text;
+			return label;
+		}
+
+		static EvleniaButton Button(GameObject parent, string name, string caption)
+		{
+			GameObject go = Child(parent, name);
+			EvleniaButton button = go.AddComponent<EvleniaButton>();
+			Label(go, "Label", caption);
+			return button;
+		}
+
+		static UIInput Input(GameObject parent, string name, string placeholder, string functionName, bool password)
+		{
+			GameObject go = Child(parent, name);
+			go.AddComponent<BoxCollider>();
+			UIInput input = go.AddComponent<UIInput>();
+			input.label = Label(go, "Label", placeholder);
+			input.functionName = functionName;
+			input.isPassword = password;
+			return input;
+		}
+
+		/// <summary>An input with the approved, loading and declined marks of InputStatusIcon.</summary>
+		static UIInput StatusInput(GameObject parent, string name, string placeholder, string functionName, bool password)
+		{
+			UIInput input = Input(parent, name, placeholder, functionName, password);
+			InputStatusIcon icon = input.gameObject.AddComponent<InputStatusIcon>();
+			icon.approvedSprite = Sprite(input.gameObject, "Approved", "approved");
+			icon.loadingSprite = Sprite(input.gameObject, "Loading", "loading");
+			icon.declinedSprite = Sprite(input.gameObject, "Declined", "declined");
+			return input;
+		}
+
+		static UISprite Sprite(GameObject parent, string name, string spriteName)
+		{
+			UISprite sprite = Child(parent, name).AddComponent<UISprite>();
+			sprite.spriteName = spriteName;
+			return sprite;
 		}
 	}
 }

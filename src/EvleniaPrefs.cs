@@ -41,6 +41,7 @@ public class EvleniaPrefs {
 
 	public DateTime lastLoginTimestamp {
 		get { return new DateTime(long.Parse(GetString("lastLoginTimestamp", "0"))); }
+		set { PlayerPrefs.SetString("lastLoginTimestamp", value.Ticks.ToString()); }
 	}
 
 	private static string GetString(string key, string defaultValue = "") {

@@ -12,7 +12,8 @@ public class MiddlewareStatusModel : MonoBehaviour
 		Linked,
 		Linking,
 		Unlinked,
-		Unlinking
+		Unlinking,
+		NoConnection
 	}
 
 	public const string NETFLIX = "netflix";

@@ -52,9 +52,9 @@ public class ResizeEventHandler : MonoBehaviour, IComponentGenericizer
 
 		isDirty = false;
 
-		if (LayoutManager.Orientation == viewMode || viewMode == LayoutManager.ViewMode.Either)
+		if (LayoutManager.Orientation == viewMode || viewMode == LayoutManager.ViewMode.All)
 		{
-			if (LayoutManager.DeviceCategory == deviceCategory || deviceCategory == LayoutManager.DeviceSizeCategory.Any)
+			if (LayoutManager.DeviceCategory == deviceCategory || deviceCategory == LayoutManager.DeviceSizeCategory.All)
 			{
 				OnUpdateDraw();
 				return true;
@@ -80,9 +80,9 @@ public class ResizeEventHandler : MonoBehaviour, IComponentGenericizer
 
 		isMessy = false;
 		
-		if (LayoutManager.Orientation == viewMode || viewMode == LayoutManager.ViewMode.Either)
+		if (LayoutManager.Orientation == viewMode || viewMode == LayoutManager.ViewMode.All)
 		{
-			if (LayoutManager.DeviceCategory == deviceCategory || deviceCategory == LayoutManager.DeviceSizeCategory.Any)
+			if (LayoutManager.DeviceCategory == deviceCategory || deviceCategory == LayoutManager.DeviceSizeCategory.All)
 			{
 				var didLayout = OnUpdateLayout();
 

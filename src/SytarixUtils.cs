@@ -31,6 +31,18 @@ public class SytarixUtils : SytarixUtilsAbstract
 		}
 	}
 
+	public void showNetflixLogin(string loginUrl)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			new AndroidJavaClass(AndroidPluginClass).CallStatic("showNetflixLogin", loginUrl);
+		}
+		else
+		{
+			SytarixUtilsIos.showNetflixLogin(loginUrl);
+		}
+	}
+
 	public string getSystemInfo()
 	{
 		return SystemInfo.deviceModel + "; " + SystemInfo.operatingSystem;

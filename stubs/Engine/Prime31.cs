@@ -50,3 +50,16 @@ public static class EtceteraBinding
 		EngineHost.deviceLog.Add(string.Format("alert title={0} message={1} buttons={2}", title, message, string.Join("|", buttons)));
 	}
 }
+
+/// <summary>The Flurry analytics plugin: each call is recorded as a device request.</summary>
+public static class FlurryBinding
+{
+	public static void startSession(string apiKey) { EngineHost.deviceLog.Add("flurry startSession " + apiKey); }
+	public static void setSessionReportsOnCloseEnabled(bool enabled) { }
+	public static void setSessionReportsOnPauseEnabled(bool enabled) { }
+
+	public static void logEventWithParameters(string eventName, System.Collections.Generic.Dictionary<string, string> parameters, bool isTimed)
+	{
+		EngineHost.deviceLog.Add("flurry " + eventName + " " + string.Join(", ", System.Linq.Enumerable.Select(parameters, p => p.Key + "=" + p.Value)));
+	}
+}

@@ -303,3 +303,77 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+	}
+
+	public class CapsuleCollider : Collider { }
+
+	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+
+	/// <summary>A download: real HTTP through HttpClient, or a file:// read; polled through isDone.</summary>
+	public class WWW : IWaitable
+	{
+		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		volatile bool done;
+
+		public string url { get; private set; }
+		public byte[] bytes { get; private set; }
+		public string error { get; private set; }
+		public ThreadPriority threadPriority { get; set; }
+		public bool isDone { get { return done; } }
+		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
+		public Texture2D texture { get { return Texture2D.FromPng(bytes, url); } }
+		public Texture2D textureNonReadable { get { return texture; } }
+
+		public WWW(string url)
+		{
+			this.url = url;
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				try
+				{
+					if (url.StartsWith("file://")) bytes = File.ReadAllBytes(url.Substring("file://".Length));
+					else
+						using (System.Net.Http.HttpResponseMessage reply = client.GetAsync(url).GetAwaiter().GetResult())
+						{
+							bytes = reply.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+							if (!reply.IsSuccessStatusCode) error = (int)reply.StatusCode + " " + reply.ReasonPhrase;
+						}
+				}
+				catch (Exception e) { error = e.Message; bytes = new byte[0]; }
+				done = true;
+			});
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum KeyCode { None, B = 98, Escape = 27 }
+	public enum iPhoneGeneration { Unknown, iPhone, iPad1Gen, iPad2Gen, iPad3Gen }
+
+	public static class iPhone
+	{
+		public static iPhoneGeneration generation { get { return iPhoneGeneration.Unknown; } }
+	}
+
+	/// <summary>The touch and keys the player feeds in: one pointer, as a mouse.</summary>
+	public static class Input
+	{
+		internal static bool button, down, up;
+		internal static KeyCode keyDown;
+		public static Vector3 mousePosition { get; internal set; }
+		public static DeviceOrientation deviceOrientation = DeviceOrientation.LandscapeLeft;
+		public static bool GetMouseButton(int b) { return b == 0 && button; }
+		public static bool GetMouseButtonDown(int b) { return b == 0 && down; }
+		public static bool GetMouseButtonUp(int b) { return b == 0 && up; }
+		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == keyDown; }
+	}
+}

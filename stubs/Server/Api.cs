@@ -112,7 +112,7 @@ namespace EvleniaServer
 			return new
 			{
 				users_uri = u.uri, screen_name = u.screen_name, about_me = u.about_me, picture = Picture(ctx, u),
-				type = "lanrenia", is_public = u.is_public, fb_id = (string)null, email = u == caller ? u.email : null,
+				type = "lanrenia", is_public = u.is_public, fb_id = u.fb_id, email = u == caller ? u.email : null,
 				similarity = caller == null || caller == u ? 0f : Similarity(caller, u)
 			};
 		}
@@ -204,6 +204,22 @@ namespace EvleniaServer
 				User u = new User { uri = store.NewId("u-"), email = email, password = password, screen_name = name };
 				u.id = 2000 + store.users.Count;
 				store.users[u.uri] = u;
+				return new { status = OK, data = new { users_id = u.id, authToken = store.NewToken(u) } };
+			}));
+			// Facebook sign-in: the device's access token "facebook:<account>" names the Facebook account;
+			// an account no user has yet becomes a new user.
+			app.MapPost("/api/authorization/facebook", Do(false, (ctx, caller) =>
+			{
+				string token = Str(Body(ctx), "access_token") ?? "";
+				if (!token.StartsWith("facebook:") || token.Length == "facebook:".Length) return Status(401, "Facebook did not accept the token");
+				string account = token.Substring("facebook:".Length);
+				User u = store.users.Values.FirstOrDefault(x => x.fb_id == account);
+				if (u == null)
+				{
+					u = new User { uri = store.NewId("u-"), fb_id = account, screen_name = account, id = 2000 + store.users.Count };
+					store.users[u.uri] = u;
+				}
+				u.facebookCode = 4;
 				return new { status = OK, data = new { users_id = u.id, authToken = store.NewToken(u) } };
 			}));
 			app.MapPost("/api/authorization/checkscreenname", Do(false, (ctx, caller) =>

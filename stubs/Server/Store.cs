@@ -22,6 +22,7 @@ namespace EvleniaServer
 		public string email { get; set; }
 		public string password { get; set; }
 		public string screen_name { get; set; }
+		public string fb_id { get; set; }
 		public string about_me { get; set; } = "";
 		public bool is_public { get; set; } = true;
 		public List<string> myservices { get; set; } = new List<string>();

@@ -13,8 +13,8 @@ namespace Evlenia.Tests
 
 		public ApiTests()
 		{
-			Harness.Boot();
-			backend = Harness.StartServer();
+			backend = EvleniaServer.Backend.Start();
+			Harness.Boot(Build.BuildTypes.DEV, backend);
 		}
 
 		public void Dispose() { backend.Stop(); }

@@ -46,6 +46,7 @@ namespace Evlenia.Tests
 
 			Harness.Boot(Build.BuildTypes.DEV);
 			EvleniaPrefs.instance.apiHostName = "127.0.0.1:5000";
+			EvleniaApiHttpHeader.instance.Reset();
 			Assert.Equal("Version 1.2g (b57)\n127.0.0.1:5000", GlobalInitalizer.About());
 		}
 	}

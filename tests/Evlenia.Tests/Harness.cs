@@ -13,7 +13,7 @@ namespace Evlenia.Tests
 	/// <summary>Resets the engine stand-in and the app's singletons, then boots the player's scenes.</summary>
 	public static class Harness
 	{
-		public static void Boot(Build.BuildTypes buildType = Build.BuildTypes.DEV)
+		public static void Boot(Build.BuildTypes buildType = Build.BuildTypes.DEV, EvleniaServer.Backend backend = null)
 		{
 			EngineHost.Reset();
 			foreach (Type t in typeof(Build).Assembly.GetTypes())
@@ -23,17 +23,9 @@ namespace Evlenia.Tests
 			}
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-tests", Guid.NewGuid().ToString("N"));
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+			if (backend != null) EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
 			Scenes.Register(buildType);
 			EngineHost.LoadLevelNow(Scenes.Boot);
-		}
-
-		/// <summary>Starts the backend replacement on a free port and points the app at it.</summary>
-		public static EvleniaServer.Backend StartServer()
-		{
-			EvleniaServer.Backend backend = EvleniaServer.Backend.Start();
-			EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
-			EvleniaApiHttpHeader.instance.Reset();
-			return backend;
 		}
 
 		/// <summary>Signs in through the app's API class and keeps the token, as LoginModel does.</summary>
@@ -44,6 +36,26 @@ namespace Evlenia.Tests
 			List<string> reply = null;
 			Until(() => (reply = auth.Dequeue()) != null);
 			EvleniaPrefs.instance.userFvAuthToken = JsonFx.Json.JsonReader.Deserialize<RotorData.Login_Data>(reply[0]).data[0].authToken;
+		}
+
+		/// <summary>Runs the boot scene into the login scene, whose models then start.</summary>
+		public static void ToLoginScene()
+		{
+			Until(() => Application.loadedLevelName == "Evlenia Login");
+			EngineHost.Frame();
+		}
+
+		/// <summary>True when an object of that name is shown.</summary>
+		public static bool Shown(string name)
+		{
+			foreach (GameObject go in EngineHost.SceneObjects()) if (go.name == name && go.activeInHierarchy) return true;
+			return false;
+		}
+
+		public static string Text(string path)
+		{
+			GameObject go = Drive.Find(path);
+			return go.GetComponent<UIInput>() != null ? go.GetComponent<UIInput>().text : go.GetComponent<UILabel>().text;
 		}
 
 		/// <summary>Runs frames until the condition holds, or fails after the given real time.</summary>

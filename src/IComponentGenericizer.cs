@@ -1,0 +1,6 @@
+/// <summary>
+/// A component that can reset itself to its generic layout.
+/// </summary>
+public interface IComponentGenericizer {
+	void Genericize();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// The first view of the login scene; WelcomeScreenController wires it.
+/// </summary>
+public class WelcomeScreen : MonoBehaviour
+{
+	public GameObject loginButton;
+	public GameObject signUpButton;
+	public UILabel versionLabel;
+}
