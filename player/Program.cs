@@ -69,6 +69,7 @@ namespace EvleniaPlayer
 						case "type": Drive.Type(words[1]); break;
 						case "submit": Drive.Submit(words[1]); break;
 						case "facebook": SignInService.facebook.account = words[1] == "cancel" ? null : words[1]; break;
+						case "netflix": SignInService.netflix.account = words[1] == "cancel" ? null : words[1]; break;
 						case "quit": return 0;
 						default: Console.WriteLine("unknown command: " + command); break;
 					}

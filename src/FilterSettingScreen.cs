@@ -29,11 +29,11 @@ public class FilterSettingScreen : MonoBehaviour {
     
     void Awake () 
     {
-        filterTypes.Add(bothButton.gameObject, (int)ServiceFilterModel.FilterType.Both);
+        filterTypes.Add(bothButton.gameObject, (int)ServiceFilterModel.VisibleMediaType.Both);
         UIEventListener.Get(bothButton.gameObject).onClick += HandleFilterTypeClick;
-        filterTypes.Add(movieButton.gameObject, (int)ServiceFilterModel.FilterType.Movies);
+        filterTypes.Add(movieButton.gameObject, (int)ServiceFilterModel.VisibleMediaType.Movies);
         UIEventListener.Get(movieButton.gameObject).onClick += HandleFilterTypeClick;
-        filterTypes.Add(tvButton.gameObject, (int)ServiceFilterModel.FilterType.TV);
+        filterTypes.Add(tvButton.gameObject, (int)ServiceFilterModel.VisibleMediaType.TV);
         UIEventListener.Get(tvButton.gameObject).onClick += HandleFilterTypeClick;
 
         filterServices.Add(showEverythingButton.gameObject, (int)ServiceFilterModel.ServiceFilter.All);

@@ -48,6 +48,7 @@ public class ServiceFilterModel : MonoBehaviour {
     public static String SERVICE_IMAGE_ONBOARDING = "onboarding";
     public static String SERVICE_IMAGE_TV_ACTION = "tv_action";
     public enum VisibleMediaType : int {Both, Movies, TV};
+    public enum ServiceFilter : int {All, MyServices};
 
     /// <summary>
     /// Setting this notifies media-type listeners; SetFilterAndServiceTypes writes the same pref

@@ -291,7 +291,10 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-	/// <summary>A Java class of an Android plugin: the device records each static call.</summary>
+	/// <summary>
+	/// A Java class of an Android plugin: the device records each static call. Its Netflix sign-in
+	/// page answers through the Netflix sign-in service, sending the OAuth result back by message.
+	/// </summary>
 	public class AndroidJavaClass
 	{
 		readonly string className;
@@ -300,6 +303,14 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args)
 		{
 			EngineHost.deviceLog.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")");
+			if (methodName != "showNetflixLogin") return;
+			SignInService.netflix.Login("oauth", (token, error) =>
+			{
+				GameObject receiver = GameObject.Find("SytarixUtilsAndroidManager");
+				if (receiver == null) return;
+				if (error == null) receiver.SendMessage("OAuthSuccess", args[0] + "?user_id=" + token.Substring("netflix:".Length));
+				else receiver.SendMessage("OAuthCancelled", error);
+			});
 		}
 	}
 }
