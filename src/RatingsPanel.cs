@@ -97,7 +97,7 @@ public class RatingsPanel : MonoBehaviour
         {
             // The index is the item's position in its enclosing LayoutList. Items are added in
             // data.raters order.
-            int indexOfGo = go.FindInParents<LayoutList>().IndexOf(go.transform);
+            int indexOfGo = NGUITools.FindInParents<LayoutList>(go).IndexOf(go.transform);
             OnRatingItemClick(go, indexOfGo);
         }
     }

@@ -19,7 +19,7 @@ public class ScaleToFitContent : ResizeEventHandler
             return false;
 
         // Method to get the distance between the render area and the background
-        Bounds boundsOfContent = objectToScale.parent.CalculateRelativeWidgetBounds(contentToFit);
+        Bounds boundsOfContent = NGUIMath.CalculateRelativeWidgetBounds(objectToScale.parent, contentToFit);
         Bounds boundsOfBackground = objectToScale.WidgetBounds();
 
         Vector3 newScale = objectToScale.transform.localScale;

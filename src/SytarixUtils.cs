@@ -43,6 +43,14 @@ public class SytarixUtils : SytarixUtilsAbstract
 		}
 	}
 
+	/// <summary>
+	/// Bytes in use on the managed heap.
+	/// </summary>
+	public long getHeapSize()
+	{
+		return System.GC.GetTotalMemory(false);
+	}
+
 	public string getSystemInfo()
 	{
 		return SystemInfo.deviceModel + "; " + SystemInfo.operatingSystem;

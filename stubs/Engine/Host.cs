@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 			allObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
-			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset();
+			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset();
 		}
 
 		/// <summary>Unloads the scene (all but the kept objects) and builds the named one.</summary>

@@ -245,6 +245,17 @@ public class UICamera : MonoBehaviour
 
 	public static GameObject hoveredObject;
 
+	/// <summary>The touch being delivered: where it is and how far it moved this frame.</summary>
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public Vector2 delta;
+		public Vector2 totalDelta;
+		public GameObject current;
+	}
+
+	public static MouseOrTouch currentTouch = new MouseOrTouch();
+
 	public static Camera mainCamera
 	{
 		get
@@ -298,7 +309,17 @@ public class UICamera : MonoBehaviour
 		go.SendMessage("OnInput", text, SendMessageOptions.DontRequireReceiver);
 	}
 
-	internal static void Reset() { cameras.Clear(); mSelected = null; hoveredObject = null; }
+	/// <summary>Presses the object, drags it by the delta in screen pixels, and releases it.</summary>
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		hoveredObject = go;
+		currentTouch = new MouseOrTouch { current = go, delta = delta, totalDelta = delta };
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+	}
+
+	internal static void Reset() { cameras.Clear(); mSelected = null; hoveredObject = null; currentTouch = new MouseOrTouch(); }
 }
 
 public static class NGUITools
@@ -330,6 +351,24 @@ public static class NGUITools
 			go.layer = parent.layer;
 		}
 		return go;
+	}
+
+	/// <summary>A box collider around the object's widgets.</summary>
+	public static BoxCollider AddWidgetCollider(GameObject go)
+	{
+		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(go.transform, go.transform);
+		box.center = b.center;
+		box.size = new Vector3(b.size.x, b.size.y, 0f);
+		return box;
+	}
+
+	/// <summary>The camera on an object of that layer; the main camera when none is.</summary>
+	public static Camera FindCameraForLayer(int layer)
+	{
+		foreach (GameObject go in EngineHost.SceneObjects())
+			if (go.layer == layer && go.activeInHierarchy && go.GetComponent<Camera>() != null) return go.GetComponent<Camera>();
+		return Camera.main;
 	}
 
 	public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
@@ -378,5 +417,290 @@ public static class NGUIMath
 			}
 		}
 		return b;
+	}
+}
+
+public class IgnoreTimeScale : MonoBehaviour { }
+
+/// <summary>A clipped area: its clip range is a centre and a size, in the panel's own space.</summary>
+public class UIPanel : MonoBehaviour
+{
+	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
+
+	public float alpha = 1f;
+	public Clipping clipping;
+	public Vector4 clipRange;
+	public Vector2 clipSoftness;
+	public Matrix4x4 worldToLocal = Matrix4x4.identity;
+}
+
+/// <summary>
+/// Scrolls its content: a move shifts the content one way and the clip range the other, so the
+/// clipped window stays where it is on screen.
+/// </summary>
+[RequireComponent(typeof(UIPanel))]
+public class UIDraggablePanel : IgnoreTimeScale
+{
+	public Vector3 scale = new Vector3(1f, 1f, 0f);
+	public Vector2 relativePositionOnReset = Vector2.zero;
+	bool mPressed;
+
+	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+	Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
+
+	public bool shouldMoveHorizontally { get { return bounds.size.x + panel.clipSoftness.x * 2f > panel.clipRange.z; } }
+	public bool shouldMoveVertically { get { return bounds.size.y + panel.clipSoftness.y * 2f > panel.clipRange.w; } }
+
+	public void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		Vector4 cr = panel.clipRange;
+		cr.x -= relative.x;
+		cr.y -= relative.y;
+		panel.clipRange = cr;
+	}
+
+	/// <summary>
+	/// Shows the content's left (0) to right (1) and top (0) to bottom (1) edge, as relativePositionOnReset asks.
+	/// </summary>
+	public void ResetPosition()
+	{
+		Bounds b = bounds;
+		Vector4 cr = panel.clipRange;
+		float hx = cr.z * 0.5f, hy = cr.w * 0.5f;
+		float x = scale.x == 0f ? cr.x : Mathf.Lerp(b.min.x + hx, b.max.x - hx, relativePositionOnReset.x);
+		float y = scale.y == 0f ? cr.y : Mathf.Lerp(b.max.y - hy, b.min.y + hy, relativePositionOnReset.y);
+		MoveRelative(new Vector3(cr.x - x, cr.y - y, 0f));
+	}
+
+	public void Press(bool pressed) { mPressed = pressed; }
+
+	/// <summary>Moves by the current touch's delta on the axes the scale allows, while pressed.</summary>
+	public void Drag()
+	{
+		if (!mPressed) return;
+		Vector2 d = UICamera.currentTouch.delta;
+		MoveRelative(new Vector3(d.x * scale.x, d.y * scale.y, 0f));
+	}
+}
+
+/// <summary>Hands its object's presses and drags on to a draggable panel.</summary>
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+
+	void OnPress(bool pressed) { if (draggablePanel != null) draggablePanel.Press(pressed); }
+	void OnDrag(Vector2 delta) { if (draggablePanel != null) draggablePanel.Drag(); }
+}
+
+/// <summary>Centres the draggable panel on the child nearest its centre.</summary>
+public class UICenterOnChild : MonoBehaviour
+{
+	public GameObject centeredObject { get; private set; }
+
+	public void Recenter()
+	{
+		UIDraggablePanel drag = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+		if (drag == null) return;
+		Vector4 cr = drag.panel.clipRange;
+		Vector3 center = drag.transform.TransformPoint(new Vector3(cr.x, cr.y, 0f));
+		float best = float.MaxValue;
+		centeredObject = null;
+		foreach (Transform child in transform)
+		{
+			if (!child.gameObject.activeInHierarchy) continue;
+			float d = (child.position - center).sqrMagnitude;
+			if (d < best) { best = d; centeredObject = child.gameObject; }
+		}
+		if (centeredObject == null) return;
+		Vector3 offset = drag.transform.InverseTransformPoint(centeredObject.transform.position) - new Vector3(cr.x, cr.y, 0f);
+		drag.MoveRelative(new Vector3(-offset.x * drag.scale.x, -offset.y * drag.scale.y, 0f));
+	}
+}
+
+/// <summary>Lays its shown children out in cells, in rows or columns.</summary>
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+
+	public void Reposition()
+	{
+		int x = 0, y = 0;
+		foreach (Transform child in transform)
+		{
+			if (!child.gameObject.activeSelf) continue;
+			child.localPosition = new Vector3(x * cellWidth, -y * cellHeight, child.localPosition.z);
+			if (arrangement == Arrangement.Horizontal) { if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; } }
+			else if (++y >= maxPerLine && maxPerLine > 0) { y = 0; ++x; }
+		}
+	}
+}
+
+public class UIButtonColor : MonoBehaviour
+{
+	public GameObject tweenTarget;
+}
+
+/// <summary>A button; disabling it disables its collider, so touches no longer reach it.</summary>
+public class UIButton : UIButtonColor
+{
+	public bool isEnabled
+	{
+		get { return collider == null || collider.enabled; }
+		set { if (collider != null) collider.enabled = value; }
+	}
+}
+
+public class UIImageButton : MonoBehaviour
+{
+	public UISprite target;
+	public string normalSprite;
+	public string pressedSprite;
+}
+
+/// <summary>A toggle: a click flips it, and its check sprite shows the state.</summary>
+public class UICheckbox : MonoBehaviour
+{
+	public UISprite checkSprite;
+	[SerializeField] bool mChecked = true;
+
+	public bool isChecked
+	{
+		get { return mChecked; }
+		set { mChecked = value; if (checkSprite != null) checkSprite.alpha = value ? 1f : 0f; }
+	}
+
+	void OnClick() { isChecked = !isChecked; }
+}
+
+// ---- the inventory example ----
+
+/// <summary>An item kind of a database: where it is worn and its level range.</summary>
+[System.Serializable]
+public class InvBaseItem
+{
+	public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket }
+
+	public int id16;
+	public string name;
+	public Slot slot;
+	public int minItemLevel = 1;
+	public int maxItemLevel = 50;
+	public GameObject attachment;
+}
+
+/// <summary>One item a player has: a kind of item at a quality and a level.</summary>
+public class InvGameItem
+{
+	public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
+
+	public int baseItemID;
+	public InvBaseItem baseItem;
+	public Quality quality = Quality.Sturdy;
+	public int itemLevel = 1;
+
+	public InvGameItem(int id, InvBaseItem bi) { baseItemID = id; baseItem = bi; }
+
+	public string name { get { return baseItem == null ? null : quality + " " + baseItem.name; } }
+}
+
+/// <summary>Item kinds by id; an item id holds its database id in its high 16 bits.</summary>
+public class InvDatabase : MonoBehaviour
+{
+	static readonly List<InvDatabase> all = new List<InvDatabase>();
+
+	public int databaseID;
+	public List<InvBaseItem> items = new List<InvBaseItem>();
+
+	public static InvDatabase[] list { get { all.RemoveAll(d => d == null); return all.ToArray(); } }
+
+	void OnEnable() { all.Add(this); }
+	void OnDisable() { all.Remove(this); }
+
+	public static InvBaseItem FindByID(int id32)
+	{
+		foreach (InvDatabase db in list)
+			if (db.databaseID == id32 >> 16)
+				return db.items.Find(i => i.id16 == (id32 & 0xFFFF));
+		return null;
+	}
+}
+
+/// <summary>What a character wears, one item a slot; a worn item's model goes on the slot's attachment point.</summary>
+public class InvEquipment : MonoBehaviour
+{
+	readonly Dictionary<InvBaseItem.Slot, InvGameItem> worn = new Dictionary<InvBaseItem.Slot, InvGameItem>();
+
+	/// <summary>Puts the item on, returning the item it replaced.</summary>
+	public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
+	{
+		if (item != null && item.baseItem != null && item.baseItem.slot != slot) return item;
+		InvGameItem old = GetItem(slot);
+		worn[slot] = item;
+		// The example's attachment points (InvAttachmentPoint, a script of the game) of that slot take the item's model.
+		foreach (MonoBehaviour point in GetComponentsInChildren<MonoBehaviour>())
+			if (point.GetType().Name == "InvAttachmentPoint" && (InvBaseItem.Slot)point.GetType().GetField("slot").GetValue(point) == slot)
+				point.GetType().GetMethod("Attach").Invoke(point, new object[] { item != null && item.baseItem != null ? item.baseItem.attachment : null });
+		return old;
+	}
+
+	public bool Equip(InvGameItem item)
+	{
+		if (item == null || item.baseItem == null || item.baseItem.slot == InvBaseItem.Slot.None) return false;
+		Replace(item.baseItem.slot, item);
+		return true;
+	}
+
+	public InvGameItem GetItem(InvBaseItem.Slot slot)
+	{
+		InvGameItem item;
+		return worn.TryGetValue(slot, out item) ? item : null;
+	}
+}
+
+/// <summary>A numbered store of items.</summary>
+public class UIItemStorage : MonoBehaviour
+{
+	public int maxItemCount = 8;
+	readonly Dictionary<int, InvGameItem> items = new Dictionary<int, InvGameItem>();
+
+	public InvGameItem GetItem(int slot)
+	{
+		InvGameItem item;
+		return items.TryGetValue(slot, out item) ? item : null;
+	}
+
+	public InvGameItem Replace(int slot, InvGameItem item)
+	{
+		if (slot < 0 || slot >= maxItemCount) return item;
+		InvGameItem old = GetItem(slot);
+		items[slot] = item;
+		return old;
+	}
+}
+
+/// <summary>
+/// A slot on screen: its label names the item in it; a click picks that item up, or puts down the
+/// item held, swapping it with the slot's.
+/// </summary>
+public abstract class UIItemSlot : MonoBehaviour
+{
+	public static InvGameItem heldItem;
+	public UILabel label;
+
+	protected abstract InvGameItem observedItem { get; }
+	protected abstract InvGameItem Replace(InvGameItem item);
+
+	void OnClick() { heldItem = Replace(heldItem); }
+
+	void Update()
+	{
+		if (label != null) label.text = observedItem == null ? "" : observedItem.name;
 	}
 }

@@ -45,6 +45,11 @@ public static class EtceteraBinding
 		EngineHost.deviceLog.Add(string.Format("askForReview launches={0} hours={1} title={2} message={3}", launchesUntilPrompt, hoursUntilFirstPrompt, title, message));
 	}
 
+	public static void showMailComposer(string toAddress, string subject, string body, bool isHTML)
+	{
+		EngineHost.deviceLog.Add(string.Format("mail to={0} subject={1}", toAddress, subject));
+	}
+
 	public static void showAlertWithTitleMessageAndButtons(string title, string message, string[] buttons)
 	{
 		EngineHost.deviceLog.Add(string.Format("alert title={0} message={1} buttons={2}", title, message, string.Join("|", buttons)));

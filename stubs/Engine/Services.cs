@@ -237,7 +237,47 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		public RenderTexture targetTexture;
+
+		public float aspect { get { return targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height; } }
+
+		/// <summary>Half the view's height and width at the given distance in front of the camera.</summary>
+		Vector2 HalfSize(float z)
+		{
+			float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
+			return new Vector2(h * aspect, h);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 c = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			Vector2 half = HalfSize(c.z);
+			return new Vector3(c.x / half.x * 0.5f + 0.5f, c.y / half.y * 0.5f + 0.5f, c.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Vector2 half = HalfSize(position.z);
+			Vector3 c = new Vector3((position.x - 0.5f) * 2f * half.x, (position.y - 0.5f) * 2f * half.y, position.z);
+			return transform.position + transform.rotation * c;
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			float x = position.x / Screen.width, y = position.y / Screen.height;
+			Vector3 near = ViewportToWorldPoint(new Vector3(x, y, nearClipPlane));
+			Vector3 far = ViewportToWorldPoint(new Vector3(x, y, farClipPlane));
+			return new Ray(near, far - near);
+		}
+
+		/// <summary>Nothing is drawn; a target texture keeps its size.</summary>
+		public void Render() { }
 	}
 
 	public class GUIElement : Behaviour
@@ -286,6 +326,18 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
+
+		/// <summary>The nearest point where the ray enters the collider, within the distance.</summary>
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			float t;
+			if (!Intersect(ray, out t) || t > distance) return false;
+			hitInfo = new RaycastHit(this, ray.GetPoint(t), t);
+			return true;
+		}
+
+		internal virtual bool Intersect(Ray ray, out float t) { t = 0f; return false; }
 	}
 }
 
@@ -317,13 +369,6 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-	public class BoxCollider : Collider
-	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-	}
-
-	public class CapsuleCollider : Collider { }
 
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
