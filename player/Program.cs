@@ -31,6 +31,7 @@ namespace EvleniaPlayer
 			Directory.CreateDirectory(data);
 			Debug.output = new StreamWriter(Path.Combine(data, "player.log")) { AutoFlush = true };
 			EvleniaPrefs.instance.apiHostName = api ?? EvleniaServer.Backend.Start().HostAndPort;
+			OAuthNetflixConsumer.apiBaseUrl = "http://" + EvleniaPrefs.instance.apiHostName + "/netflix";
 
 			BlockingCollection<string> commands = new BlockingCollection<string>();
 			new Thread(() =>

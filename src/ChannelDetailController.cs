@@ -449,7 +449,7 @@ public class ChannelDetailController : AbstractDetailsScreenController {
   void HandleChannelFollowersClick(GameObject listItem, int channelListingIndex) {
     HardCodedEvleniaData.DetailsScreenType detailsScreenType =
       channelFollowersData[channelListingIndex].users_uri == myProfileModel.AboutLanreniaData.users_uri ?
-        HardCodedEvleniaData.DetailsScreenType.SelfProfile : HardCodedEvleniaData.DetailsScreenType.Profile;
+        HardCodedEvleniaData.DetailsScreenType.Me : HardCodedEvleniaData.DetailsScreenType.Lanrenia;
     ScreenController.ScreenSetupData screenData = new ScreenController.ScreenSetupData();
     screenData.detailsScreenType = detailsScreenType;
     screenData.detailControllerData = channelFollowersData[channelListingIndex].users_uri;
@@ -483,7 +483,7 @@ public class ChannelDetailController : AbstractDetailsScreenController {
   void HandlePivotAuthorClick(GameObject go) {
     HardCodedEvleniaData.DetailsScreenType detailsScreenType =
       IsUserOwnedChannel() ?
-        HardCodedEvleniaData.DetailsScreenType.SelfProfile : HardCodedEvleniaData.DetailsScreenType.Profile;
+        HardCodedEvleniaData.DetailsScreenType.Me : HardCodedEvleniaData.DetailsScreenType.Lanrenia;
     ScreenController.ScreenSetupData screenData = new ScreenController.ScreenSetupData();
     screenData.detailsScreenType = detailsScreenType;
     screenData.detailControllerData = userId;

@@ -3,6 +3,20 @@ using System;
 
 public class SettingsSectionsModel : MonoBehaviour 
 {
+	/// <summary>
+	/// The sections in the order of the sections screen's buttons and of sections.
+	/// </summary>
+	public enum SettingsSectionIndex
+	{
+		GENERAL,
+		DEBUG,
+		PROFILE,
+		MY_SERVICES,
+		LINK_SERVICES,
+		SHARING,
+		ABOUT
+	}
+
 	[System.Serializable]
 	public class SettingsSection
 	{

@@ -51,6 +51,46 @@ public class SytarixUtils : SytarixUtilsAbstract
 		return System.GC.GetTotalMemory(false);
 	}
 
+	public void showToast(string msg)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			new AndroidJavaClass(AndroidPluginClass).CallStatic("showToast", msg);
+		}
+		else
+		{
+			SytarixUtilsIos.showMessage(string.Empty, msg);
+		}
+	}
+
+	/// <summary>
+	/// Opens the platform's share sheet for the url, with the name, image and a prefix such as
+	/// "channel ".
+	/// </summary>
+	public void Share(string url, string name, string imageUrl, string prefix)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			new AndroidJavaClass(AndroidPluginClass).CallStatic("share", url, name, imageUrl, prefix);
+		}
+		else
+		{
+			SytarixUtilsIos.Share(url, name, imageUrl, prefix);
+		}
+	}
+
+	/// <summary>
+	/// Whether an app that handles the scheme is installed.
+	/// </summary>
+	public bool isPkgInstalled(string scheme)
+	{
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			return new AndroidJavaClass(AndroidPluginClass).CallStatic<bool>("isPkgInstalled", scheme);
+		}
+		return EtceteraBinding.applicationCanOpenUrl(scheme + "://");
+	}
+
 	public string getSystemInfo()
 	{
 		return SystemInfo.deviceModel + "; " + SystemInfo.operatingSystem;

@@ -99,9 +99,9 @@ namespace AssemblyCSharp
             switch((AlertListScreen.AlertType) int.Parse(alertData[0]))
             {
                 case AlertListScreen.AlertType.WishlistAvailable:
-                    // Category 1 opens a Fayv details screen; any other category opens a bulletin
-                    // post.
-                    Data.detailsScreenType = (int.Parse(alertData[2]) == 1) ? HardCodedEvleniaData.DetailsScreenType.Fayv : HardCodedEvleniaData.DetailsScreenType.BulletinPost;
+                    // Category 1 opens a movie details screen; any other category opens a TV details
+                    // screen.
+                    Data.detailsScreenType = (int.Parse(alertData[2]) == 1) ? HardCodedEvleniaData.DetailsScreenType.Movie : HardCodedEvleniaData.DetailsScreenType.TV;
                     Data.detailControllerData = alertData[1];
                     break;
                 case AlertListScreen.AlertType.FollowedYou:

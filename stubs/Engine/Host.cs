@@ -28,6 +28,9 @@ namespace UnityEngine
 		/// <summary>Each native alert, prompt, share or other device request, in order.</summary>
 		public static readonly List<string> deviceLog = new List<string>();
 
+		/// <summary>URL schemes of the apps installed on the device.</summary>
+		public static readonly List<string> installedApps = new List<string>();
+
 		/// <summary>Called after each scene load, with the scene's name.</summary>
 		public static event Action<string> LevelLoaded;
 
@@ -42,7 +45,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			allObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear();
+			allObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
 			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset();
 		}

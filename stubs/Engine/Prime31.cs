@@ -45,6 +45,13 @@ public static class EtceteraBinding
 		EngineHost.deviceLog.Add(string.Format("askForReview launches={0} hours={1} title={2} message={3}", launchesUntilPrompt, hoursUntilFirstPrompt, title, message));
 	}
 
+	/// <summary>Whether an installed app handles the url's scheme.</summary>
+	public static bool applicationCanOpenUrl(string url)
+	{
+		int colon = url.IndexOf(':');
+		return colon > 0 && EngineHost.installedApps.Contains(url.Substring(0, colon));
+	}
+
 	public static void showMailComposer(string toAddress, string subject, string body, bool isHTML)
 	{
 		EngineHost.deviceLog.Add(string.Format("mail to={0} subject={1}", toAddress, subject));

@@ -356,6 +356,19 @@ namespace UnityEngine
 		{
 			EngineHost.deviceLog.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")");
 			if (methodName != "showNetflixLogin") return;
+			ShowNetflixLogin(args);
+		}
+
+		/// <summary>The device answers: isPkgInstalled tells whether an app for the scheme is installed.</summary>
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			EngineHost.deviceLog.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")");
+			object answer = methodName == "isPkgInstalled" ? (object)EngineHost.installedApps.Contains((string)args[0]) : default(T);
+			return (T)answer;
+		}
+
+		static void ShowNetflixLogin(object[] args)
+		{
 			SignInService.netflix.Login("oauth", (token, error) =>
 			{
 				GameObject receiver = GameObject.Find("SytarixUtilsAndroidManager");

@@ -533,6 +533,23 @@ namespace EvleniaServer
 				return new { status = OK };
 			}));
 			app.MapGet("/img/{**path}", () => Results.Bytes(BlankPng, "image/png"));
+
+			// Netflix's queue API, which the app calls signed with OAuth: a title goes into the user's queue once.
+			app.MapPost("/netflix/users/{user}/queues/{queue}", (HttpContext ctx) =>
+			{
+				if (!ctx.Request.Headers.Authorization.ToString().StartsWith("OAuth ")) return Results.StatusCode(401);
+				string title = ctx.Request.Form["title_ref"];
+				if (string.IsNullOrEmpty(title)) return Results.StatusCode(400);
+				lock (store.sync)
+				{
+					string key = ctx.Request.RouteValues["user"] + "/" + ctx.Request.RouteValues["queue"];
+					List<string> queue;
+					if (!store.netflixQueues.TryGetValue(key, out queue)) store.netflixQueues[key] = queue = new List<string>();
+					if (queue.Contains(title)) return Results.StatusCode(412);
+					queue.Add(title);
+				}
+				return Results.Text("{\"status\": {\"status_code\": 201, \"message\": \"success\"}}", "application/json", null, 201);
+			});
 		}
 
 		bool ScreenNameTaken(string name, User caller)

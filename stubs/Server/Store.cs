@@ -109,6 +109,8 @@ namespace EvleniaServer
 		/// <summary>Entity lists of the groups handed out, by group id.</summary>
 		public readonly Dictionary<string, List<string>> groups = new Dictionary<string, List<string>>();
 		public readonly List<string> beacons = new List<string>();
+		/// <summary>Netflix's queues: "user/queue" → title refs, in order.</summary>
+		public readonly Dictionary<string, List<string>> netflixQueues = new Dictionary<string, List<string>>();
 		int nextId = 1;
 
 		public static readonly string[] RatingIds = { "not_rated", "worstever", "blech", "meh", "evlenia", "alltimefayve" };
