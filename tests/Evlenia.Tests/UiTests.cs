@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+namespace Evlenia.Tests
+{
+	/// <summary>Components that other code and the scenes attach.</summary>
+	public class UiTests
+	{
+		[Fact]
+		public void U4_InventoryExample()
+		{
+			EngineHost.Reset();
+			InvDatabase database = new GameObject("Database").AddComponent<InvDatabase>();
+			database.databaseID = 1;
+			GameObject swordModel;
+			using (EngineHost.Assets()) swordModel = new GameObject("Sword Model");
+			database.items.Add(new InvBaseItem { id16 = 3, name = "Sword", slot = InvBaseItem.Slot.Weapon, minItemLevel = 2, maxItemLevel = 5, attachment = swordModel });
+
+			GameObject hero = new GameObject("Hero");
+			GameObject hand = new GameObject("Hand");
+			hand.transform.parent = hero.transform;
+			hand.AddComponent<InvAttachmentPoint>().slot = InvBaseItem.Slot.Weapon;
+			hero.AddComponent<EquipItems>().itemIDs = new[] { 1 << 16 | 3, 999 };
+			EngineHost.Frame();
+
+			InvEquipment equipment = hero.GetComponent<InvEquipment>();
+			InvGameItem sword = equipment.GetItem(InvBaseItem.Slot.Weapon);
+			Assert.Equal("Sword", sword.baseItem.name);
+			Assert.InRange(sword.itemLevel, 2, 5);
+			Assert.Equal("Sword Model(Clone)", hand.transform.GetChild(0).name);
+			Assert.Null(hero.GetComponent<EquipItems>());
+
+			GameObject weaponSlot = new GameObject("Weapon Slot");
+			UIEquipmentSlot equipmentSlot = weaponSlot.AddComponent<UIEquipmentSlot>();
+			equipmentSlot.equipment = equipment;
+			equipmentSlot.slot = InvBaseItem.Slot.Weapon;
+			GameObject bagSlot = new GameObject("Bag Slot");
+			bagSlot.AddComponent<UIStorageSlot>().storage = new GameObject("Bag").AddComponent<UIItemStorage>();
+
+			UICamera.Click(weaponSlot);
+			UICamera.Click(bagSlot);
+			EngineHost.Frame();
+			Assert.Null(equipment.GetItem(InvBaseItem.Slot.Weapon));
+			Assert.Equal(0, hand.transform.childCount);
+			Assert.Same(sword, bagSlot.GetComponent<UIStorageSlot>().storage.GetItem(0));
+
+			GameObject equipButton = new GameObject("Equip Random");
+			equipButton.AddComponent<EquipRandomItem>().equipment = equipment;
+			UICamera.Click(equipButton);
+			Assert.Equal("Sword", equipment.GetItem(InvBaseItem.Slot.Weapon).baseItem.name);
+		}
+	}
+}
