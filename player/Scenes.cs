@@ -41,6 +41,8 @@ namespace EvleniaPlayer
 			globalScripts.AddComponent<MiddlewareStatusModel>();
 			globalScripts.AddComponent<ServiceFilterModel>();
 			globalScripts.AddComponent<ImageManager>().imageSavesPerFrame = 2;
+			globalScripts.AddComponent<AnalyticsManager>();
+			globalScripts.AddComponent<PushNotificationManager>();
 
 			new GameObject("GUI Text").AddComponent<GUIText>();
 

@@ -49,5 +49,29 @@ namespace Evlenia.Tests
 			EvleniaApiHttpHeader.instance.Reset();
 			Assert.Equal("Version 1.2g (b57)\n127.0.0.1:5000", GlobalInitalizer.About());
 		}
+	
+		[Fact]
+		public void G10_Analytics()
+		{
+			Harness.Boot();
+			EngineHost.Frame();
+			Assert.Contains("flurry startSession YOUR_FLURRY_APP_ID", EngineHost.deviceLog);
+			AnalyticsManager.trackShareEvent("movie", "m-0001");
+			Assert.Contains("flurry Share service-type=movie, entity-uri=m-0001", EngineHost.deviceLog);
+		}
+
+		[Fact]
+		public void G11_PushRegistration()
+		{
+			Harness.Boot();
+			EngineHost.Run(0.2f);
+			Assert.Single(EngineHost.deviceLog, l => l.StartsWith("register for notifications"));
+			Assert.Equal(System.BitConverter.ToString(NotificationServices.deviceToken), EvleniaPrefs.instance.notificationDeviceId);
+
+			Harness.Boot();
+			EvleniaPrefs.instance.userFvAuthToken = "signed-in";
+			EngineHost.Run(0.2f);
+			Assert.DoesNotContain(EngineHost.deviceLog, l => l.StartsWith("register for notifications"));
+		}
 	}
 }
