@@ -28,8 +28,8 @@ namespace EvleniaPlayer
 			}
 			Application.persistentDataPath = data;
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-			Directory.CreateDirectory(data);
-			Debug.output = new StreamWriter(Path.Combine(data, "player.log")) { AutoFlush = true };
+			Directory.CreateDirectory(Path.Combine(data, "logs"));
+			Debug.output = new StreamWriter(Path.Combine(data, "logs", "player.log")) { AutoFlush = true };
 			EvleniaPrefs.instance.apiHostName = api ?? EvleniaServer.Backend.Start().HostAndPort;
 			OAuthNetflixConsumer.apiBaseUrl = "http://" + EvleniaPrefs.instance.apiHostName + "/netflix";
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's services: Time (fixed per frame), Application, Debug, PlayerPrefs (kept
-// in a file under persistentDataPath), Screen, SystemInfo, Resources (read from the project's
+// in a file under persistentDataPath/prefs), Screen, SystemInfo, Resources (read from the project's
 // resources folder), the camera and the GUIText/GUITexture elements, textures, and attributes.
 using System;
 using System.Collections.Generic;
@@ -86,7 +86,8 @@ namespace UnityEngine
 	{
 		static Dictionary<string, string> values;
 
-		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+		/// <summary>In a folder of its own, which the app's cache sweeps (top-level files only) leave alone.</summary>
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "prefs", "PlayerPrefs.txt"); } }
 
 		static Dictionary<string, string> Values
 		{
@@ -112,7 +113,7 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
 			File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
 		}
 

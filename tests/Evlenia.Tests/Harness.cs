@@ -22,6 +22,7 @@ namespace Evlenia.Tests
 				if (f != null && !t.ContainsGenericParameters) f.SetValue(null, null);
 			}
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Application.persistentDataPath);
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 			if (backend != null) EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
 			Scenes.Register(buildType);

@@ -181,6 +181,29 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
+		public void G12_Images()
+		{
+			Harness.ToLoginScene();
+			ImageManager images = Global<ImageManager>();
+			string url = "http://" + backend.HostAndPort + "/img/m-0001/medium.png";
+			Texture2D fromWeb = null, fromDisk = null;
+			images.RequestImage(images, url, texture => fromWeb = texture);
+			Harness.Until(() => fromWeb != null && System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, images.CalculateMD5Hash(url))));
+			Assert.Equal(new[] { 16, 24 }, new[] { fromWeb.width, fromWeb.height });
+
+			backend.Stop();
+			images.RequestImage(images, url, texture => fromDisk = texture);
+			Harness.Until(() => fromDisk != null);
+
+			bool failed = false;
+			images.RequestImage(images, "http://" + backend.HostAndPort + "/img/other.png", texture => failed = texture == null);
+			Harness.Until(() => failed);
+
+			images.ClearImageCache();
+			Assert.Empty(System.IO.Directory.GetFiles(Application.persistentDataPath));
+		}
+
+		[Fact]
 		public void G6_ServiceCatalogueAndMyServices()
 		{
 			Harness.ToLoginScene();
