@@ -10,6 +10,14 @@ namespace EvleniaPlayer
 		/// <summary>The first shown object with the name; "a/b/c" asks for b and a among its parents.</summary>
 		public static GameObject Find(string path)
 		{
+			GameObject go = Lookup(path);
+			if (go == null) throw new ArgumentException("nothing named \"" + path + "\" is shown");
+			return go;
+		}
+
+		/// <summary>As Find, or null when nothing of that name is shown.</summary>
+		public static GameObject Lookup(string path)
+		{
 			string[] parts = path.Split('/');
 			foreach (GameObject go in EngineHost.SceneObjects())
 			{
@@ -19,7 +27,7 @@ namespace EvleniaPlayer
 				for (; i >= 0 && t != null; t = t.parent) if (t.name == parts[i]) i--;
 				if (i < 0) return go;
 			}
-			throw new ArgumentException("nothing named \"" + path + "\" is shown");
+			return null;
 		}
 
 		public static void Click(string path)
@@ -43,7 +51,7 @@ namespace EvleniaPlayer
 			for (int n = words.Length - 1; n > 0; n--)
 			{
 				string name = string.Join(" ", words.Take(n));
-				if (EngineHost.SceneObjects().Any(go => go.name == name.Split('/').Last() && go.activeInHierarchy))
+				if (Lookup(name) != null)
 				{
 					Type(name, string.Join(" ", words.Skip(n)));
 					return;

@@ -114,12 +114,6 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Frame();
 		}
 
-		/// <summary>Sends the application focus or pause message to every running script.</summary>
-		public static void Broadcast(string message, bool value)
-		{
-			foreach (MonoBehaviour mb in Running()) Call(mb, message, value, false);
-		}
-
 		static List<MonoBehaviour> Running()
 		{
 			return SceneObjects().Where(go => go.activeInHierarchy)

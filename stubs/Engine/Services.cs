@@ -47,17 +47,16 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-player");
 		/// <summary>Folder that Resources.Load reads.</summary>
 		public static string resourcesPath;
-		public static readonly List<string> openedUrls = new List<string>();
 		public static bool quitRequested;
 
 		public static void LoadLevel(string name) { EngineHost.RequestLevel(name); }
-		public static void OpenURL(string url) { openedUrls.Add(url); EngineHost.deviceLog.Add("OpenURL " + url); }
+		public static void OpenURL(string url) { EngineHost.deviceLog.Add("OpenURL " + url); }
 		public static void Quit() { quitRequested = true; EngineHost.deviceLog.Add("Quit"); }
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
 
 		internal static void Reset()
 		{
-			loadedLevelName = null; logCallback = null; quitRequested = false; openedUrls.Clear();
+			loadedLevelName = null; logCallback = null; quitRequested = false;
 		}
 	}
 
@@ -207,13 +206,6 @@ namespace UnityEngine
 			int w = isPng ? png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19] : 8;
 			int h = isPng ? png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23] : 8;
 			return new Texture2D(w, h) { name = name };
-		}
-
-		public bool LoadImage(byte[] data)
-		{
-			Texture2D t = FromPng(data, name);
-			width = t.width; height = t.height;
-			return true;
 		}
 
 		public void Apply() { }

@@ -75,7 +75,7 @@ public class iTween : MonoBehaviour
 		float t = time <= 0f ? 1f : Mathf.Clamp01((elapsed - delay) / time);
 		float e = Ease(args.ContainsKey("easetype") ? args["easetype"].ToString() : "easeOutExpo", t);
 		object value;
-		if (from is Vector3) { value = Vector3.Lerp((Vector3)from, (Vector3)to, 1f) * e + (Vector3)from * (1f - e); if (type != "valueto") Apply((Vector3)value); }
+		if (from is Vector3) { value = (Vector3)from + ((Vector3)to - (Vector3)from) * e; if (type != "valueto") Apply((Vector3)value); }
 		else value = System.Convert.ToSingle(from) + (System.Convert.ToSingle(to) - System.Convert.ToSingle(from)) * e;
 		Call("onupdate", value);
 		if (t < 1f) return;

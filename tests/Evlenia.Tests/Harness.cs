@@ -49,8 +49,7 @@ namespace Evlenia.Tests
 		/// <summary>True when an object of that name is shown.</summary>
 		public static bool Shown(string name)
 		{
-			foreach (GameObject go in EngineHost.SceneObjects()) if (go.name == name && go.activeInHierarchy) return true;
-			return false;
+			return Drive.Lookup(name) != null;
 		}
 
 		public static string Text(string path)
