@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -30,11 +31,69 @@ namespace EvleniaPlayer
 			return null;
 		}
 
+		/// <summary>Touches the named button or input, or else the shown slide with that title.</summary>
 		public static void Click(string path)
 		{
-			GameObject go = Find(path);
+			GameObject go = Lookup(path);
+			if (go == null) { Touch(Slide(path), Vector2.zero); return; }
 			if (!UICamera.IsTouchable(go)) throw new ArgumentException("\"" + path + "\" can't be touched");
 			UICamera.Click(go);
+		}
+
+		/// <summary>"NAME DX DY": drags the named widget, or the shown slide with that title, by DX, DY pixels.</summary>
+		public static void Drag(string nameAndDelta)
+		{
+			string[] words = nameAndDelta.Split(' ');
+			if (words.Length < 3) throw new ArgumentException("drag NAME DX DY");
+			Vector2 delta = new Vector2(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
+			string name = string.Join(" ", words.Take(words.Length - 2));
+			GameObject go = Lookup(name);
+			if (go != null) UICamera.Drag(go, delta);
+			else Touch(Slide(name), delta);
+		}
+
+		/// <summary>The Android back button, as the device sends it.</summary>
+		public static void Back()
+		{
+			GameObject manager = GameObject.Find("SytarixUtilsAndroidManager");
+			if (manager != null) manager.SendMessage("BackButtonPressed", "back");
+		}
+
+		/// <summary>The app goes to the background and comes back.</summary>
+		public static void Focus()
+		{
+			EngineHost.Focus(false);
+			EngineHost.Frame();
+			EngineHost.Focus(true);
+		}
+
+		/// <summary>The shown slide nearest the front with that title (see ScreenDump.SlideTitle).</summary>
+		public static RotarySlide Slide(string title)
+		{
+			RotarySlide slide = ScreenDump.ShownRotors().SelectMany(ScreenDump.FacingSlides)
+				.Where(s => ScreenDump.SlideTitle(s) == title).OrderBy(s => s.transform.position.z).FirstOrDefault();
+			if (slide == null) throw new ArgumentException("nothing named \"" + title + "\" is shown");
+			return slide;
+		}
+
+		/// <summary>
+		/// A finger on the screen where the slide is: pressed for a frame, moved by the delta over
+		/// six frames, held still for a frame and lifted.
+		/// </summary>
+		public static void Touch(RotarySlide slide, Vector2 delta)
+		{
+			const int moves = 6;
+			Vector3 start = Camera.main.WorldToScreenPoint(slide.transform.position);
+			start.z = 0f;
+			UICamera.hoveredObject = null;
+			for (int i = 0; i <= moves + 1; i++)
+			{
+				Input.Feed(true, start + (Vector3)(delta * Mathf.Min(i, moves) / moves));
+				EngineHost.Frame();
+			}
+			Input.Feed(false, start + (Vector3)delta);
+			EngineHost.Frame();
+			Input.Feed(false, start + (Vector3)delta);
 		}
 
 		public static void Type(string path, string text)

@@ -69,6 +69,9 @@ namespace EvleniaPlayer
 						case "click": Drive.Click(words[1]); break;
 						case "type": Drive.Type(words[1]); break;
 						case "submit": Drive.Submit(words[1]); break;
+						case "drag": Drive.Drag(words[1]); break;
+						case "back": Drive.Back(); break;
+						case "focus": Drive.Focus(); break;
 						case "facebook": SignInService.facebook.account = words[1] == "cancel" ? null : words[1]; break;
 						case "netflix": SignInService.netflix.account = words[1] == "cancel" ? null : words[1]; break;
 						case "quit": return 0;

@@ -6,15 +6,16 @@ namespace EvleniaPlayer
 	/// Builds the scenes and prefabs in code, with the objects, components and wiring that the
 	/// scripts look up, named as they look them up. Missing art is a blank texture.
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public const string Boot = "Boot";
+		public const string DeepLinkFolder = "/data/data/com.vellero.evlenia/shared_prefs/";
 
 		public static void Register(Build.BuildTypes buildType)
 		{
 			EngineHost.RegisterScene(Boot, () => BuildBoot(buildType));
 			EngineHost.RegisterScene("Evlenia Login", BuildLogin);
-			EngineHost.RegisterScene("CylaNex", () => { });
+			EngineHost.RegisterScene("CylaNex", BuildCylaNex);
 		}
 
 		static void BuildBoot(Build.BuildTypes buildType)
@@ -43,6 +44,9 @@ namespace EvleniaPlayer
 			globalScripts.AddComponent<ImageManager>().imageSavesPerFrame = 2;
 			globalScripts.AddComponent<AnalyticsManager>();
 			globalScripts.AddComponent<PushNotificationManager>();
+			globalScripts.AddComponent<NativeRequestManager>();
+			// The device's folder of the app's shared preferences, where deep links arrive on Android.
+			System.IO.Directory.CreateDirectory(DeepLinkFolder);
 
 			new GameObject("GUI Text").AddComponent<GUIText>();
 
@@ -137,13 +141,26 @@ namespace EvleniaPlayer
 			MyServicesListItem item = service.AddComponent<MyServicesListItem>();
 			item.button = service.AddComponent<EvleniaButton>();
 			item.icon = Child(service, "Icon").AddComponent<UITexture>();
-			Sprite(service, "Selected", "").gameObject.AddComponent<EvleniaButtonSprite>().stateActions = new[]
+			SelectedMark(service);
+			return go;
+		}
+
+		/// <summary>The "Selected" sprite that shows an EvleniaButton's state.</summary>
+		static void SelectedMark(GameObject button)
+		{
+			Sprite(button, "Selected", "").gameObject.AddComponent<EvleniaButtonSprite>().stateActions = new[]
 			{
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Normal, spriteName = "unselected" },
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Pressed, spriteName = "pressed" },
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Active, spriteName = "selected" },
 			};
-			return go;
+		}
+
+		static EvleniaButton ToggleButton(GameObject parent, string name, string caption)
+		{
+			EvleniaButton button = Button(parent, name, caption);
+			SelectedMark(button.gameObject);
+			return button;
 		}
 
 		static GameObject Child(GameObject parent, string name)

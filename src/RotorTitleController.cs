@@ -18,6 +18,7 @@ public class RotorTitleController : MonoBehaviour
     void Awake()
     {
         browseModel.OnGroupRequestComplete += HandleGroupRequestComplete;
+        browseModel.OnSearchRequestComplete += () => HandleGroupRequestComplete(browseModel.searchPresetIndex, -1);
     }
 
     /// <summary>

@@ -48,6 +48,7 @@ namespace UnityEngine
 			allObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
 			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset();
+			Input.button = Input.down = Input.up = false;
 		}
 
 		/// <summary>Unloads the scene (all but the kept objects) and builds the named one.</summary>
@@ -105,6 +106,12 @@ namespace UnityEngine
 				pendingLevel = null;
 				LoadLevelNow(level);
 			}
+		}
+
+		/// <summary>The app losing (false) or regaining (true) the focus: OnApplicationFocus on every running script.</summary>
+		public static void Focus(bool focus)
+		{
+			foreach (MonoBehaviour mb in Running()) Call(mb, "OnApplicationFocus", focus, false);
 		}
 
 		/// <summary>Runs frames for the given span of game time.</summary>

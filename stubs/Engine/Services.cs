@@ -104,9 +104,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A null value is kept as the empty string.</summary>
 		static void Put(string key, string value)
 		{
-			Values[key] = value;
+			Values[key] = value ?? "";
 			Save();
 		}
 
@@ -309,10 +310,12 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color value) { color = value; }
 	}
 
+	/// <summary>Each renderer, a prefab's copy too, has a material of its own, as the engine's material property gives.</summary>
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material();
+		Material mMaterial;
+		public Material material { get { return mMaterial ?? (mMaterial = new Material()); } set { mMaterial = value; } }
 	}
 
 	public class Collider : Component
@@ -437,5 +440,14 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return b == 0 && down; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && up; }
 		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == keyDown; }
+
+		/// <summary>The finger for the next frame: down and up hold for the frame the state changes in.</summary>
+		public static void Feed(bool pressed, Vector3 position)
+		{
+			down = pressed && !button;
+			up = !pressed && button;
+			button = pressed;
+			mousePosition = position;
+		}
 	}
 }

@@ -41,14 +41,14 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>The nearest enabled collider of a shown object that the ray enters.</summary>
+		/// <summary>The nearest enabled collider of a shown object that the ray enters, but on the Ignore Raycast layer.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
 			bool any = false;
-			foreach (GameObject go in EngineHost.SceneObjects().Where(g => g.activeInHierarchy))
+			foreach (GameObject go in EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.layer != 2))
 				foreach (Collider c in go.GetComponents<Collider>())
 				{
 					RaycastHit hit;
