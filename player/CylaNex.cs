@@ -162,7 +162,7 @@ namespace EvleniaPlayer
 			rotor.rotaryInradius = RotorRadius;
 			rotor.slideHeightAspectRatioLandscape = rotor.slideHeightAspectRatioPortrait = aspect;
 			rotor.slideGameObjectPrefab = slidePrefab;
-			rotor.throwFriction = 0.95f;
+			rotor.throwFriction = 0.85f;
 			rotor.throwVelocityMultiplier = 1f;
 			rotor.amountToZoom = 1.1f;
 			rotor.inputEnabled = true;
@@ -212,8 +212,8 @@ namespace EvleniaPlayer
 			rotor.createSlidesInCoroutine = true;
 			rotor.slidesToCreatePerFrame = 2;
 			rotor.autospinDelay = 3f;
-			rotor.minAutospinSpeed = 5f;
-			rotor.maxAutospinSpeed = 10f;
+			rotor.minAutospinSpeed = 10f;
+			rotor.maxAutospinSpeed = 20f;
 			rotor.autospinSpeed = 4f;
 			rotor.proximityToCameraForTextureLoading = 0.5f;
 			return rotor;

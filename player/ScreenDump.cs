@@ -83,7 +83,10 @@ namespace EvleniaPlayer
 				.OrderBy(s => s.transform.position.x);
 		}
 
-		/// <summary>What a slide shows: its title, name or text; a genre its picture; "-" when empty.</summary>
+		/// <summary>The genre a slide's picture shows (the stand-in pictures are blank).</summary>
+		static readonly System.Reflection.FieldInfo GenreData = typeof(GenreRotarySlide).GetField("slideData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+		/// <summary>What a slide shows: its title, name or text; "-" when empty.</summary>
 		public static string SlideTitle(RotarySlide slide)
 		{
 			SimpleEntitySlide entity = slide as SimpleEntitySlide;
@@ -96,7 +99,7 @@ namespace EvleniaPlayer
 			else if (marquee != null) title = marquee.HasData() ? marquee.label.text : null;
 			else if (friend != null) title = friend.nameLabel.text;
 			else if (ticket != null) title = ticket.textGameObject.GetComponent<TextMesh>().text.Replace('\n', ' ');
-			else if (genre != null && slide.HasData()) title = System.IO.Path.GetFileNameWithoutExtension(genre.graphicGameObject.renderer.material.mainTexture.name);
+			else if (genre != null && slide.HasData()) title = ((GenreSlideData)GenreData.GetValue(genre)).name;
 			return string.IsNullOrEmpty(title) ? "-" : title;
 		}
 

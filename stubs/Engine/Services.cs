@@ -68,7 +68,7 @@ namespace UnityEngine
 		static void Write(LogType type, object message, string stackTrace)
 		{
 			string text = message == null ? "Null" : message.ToString();
-			output.WriteLine(type + ": " + text);
+			lock (output) output.WriteLine(type + ": " + text);
 			if (Application.logCallback != null) Application.logCallback(text, stackTrace ?? "", type);
 		}
 
@@ -399,15 +399,15 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			System.Threading.Tasks.Task.Run(() =>
+			System.Threading.Tasks.Task.Run(async () =>
 			{
 				try
 				{
-					if (url.StartsWith("file://")) bytes = File.ReadAllBytes(url.Substring("file://".Length));
+					if (url.StartsWith("file://")) bytes = await File.ReadAllBytesAsync(url.Substring("file://".Length));
 					else
-						using (System.Net.Http.HttpResponseMessage reply = client.GetAsync(url).GetAwaiter().GetResult())
+						using (System.Net.Http.HttpResponseMessage reply = await client.GetAsync(url))
 						{
-							bytes = reply.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+							bytes = await reply.Content.ReadAsByteArrayAsync();
 							if (!reply.IsSuccessStatusCode) error = (int)reply.StatusCode + " " + reply.ReasonPhrase;
 						}
 				}

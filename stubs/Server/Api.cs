@@ -32,6 +32,9 @@ namespace EvleniaServer
 		/// <summary>Starts on 127.0.0.1 at the port (0: a free one), seeded from the data file.</summary>
 		public static Backend Start(int port = 0, string seedPath = null)
 		{
+			// The handlers read request bodies synchronously and the app's requests wait on worker
+			// threads: enough pool threads keep a reply from waiting on the pool's slow growth.
+			System.Threading.ThreadPool.SetMinThreads(64, 64);
 			Backend b = new Backend(port, seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
 			b.app.StartAsync().GetAwaiter().GetResult();
 			string address = b.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
@@ -723,8 +726,10 @@ namespace EvleniaServer
 					result.Add(("People", "Evlenia members", people.Select(u => u.uri).ToList(), null));
 					break;
 				case "search":
+					// Only the groups with matches: no match at all is no groups.
 					result.Add(("Titles", "Titles matching \"" + ticket + "\"", titles(store.Titles.Where(t => Matches(t.name, ticket))), null));
 					result.Add(("People", "People matching \"" + ticket + "\"", store.seed.people.Where(p => Matches(p.name, ticket)).Select(p => p.uri).ToList(), null));
+					result.RemoveAll(g => g.uris.Count == 0);
 					break;
 				default:
 					return Status(404, "No such preset");

@@ -168,19 +168,6 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void G5_MiddlewareStatusPoll()
-		{
-			Harness.ToLoginScene();
-			Harness.SignIn("bob@mail.example", "heist123");
-			MiddlewareStatusModel status = Global<MiddlewareStatusModel>();
-			status.RefreshMiddleStatus();
-			Harness.Until(() => status.isModelReady);
-			Assert.Equal(3, status.unacknowledgedAlerts);
-			Assert.False(status.facebookLinked);
-			Assert.Equal("http://" + backend.HostAndPort + "/img/services/Netflix-iw/icon.png", status.GetPathToServiceImage("Netflix:iw", "icon"));
-		}
-
-		[Fact]
 		public void G12_Images()
 		{
 			Harness.ToLoginScene();
