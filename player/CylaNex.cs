@@ -212,8 +212,8 @@ namespace EvleniaPlayer
 			rotor.createSlidesInCoroutine = true;
 			rotor.slidesToCreatePerFrame = 2;
 			rotor.autospinDelay = 3f;
-			rotor.minAutospinSpeed = 10f;
-			rotor.maxAutospinSpeed = 20f;
+			rotor.minAutospinSpeed = 5f;
+			rotor.maxAutospinSpeed = 10f;
 			rotor.autospinSpeed = 4f;
 			rotor.proximityToCameraForTextureLoading = 0.5f;
 			return rotor;

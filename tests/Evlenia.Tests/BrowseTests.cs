@@ -198,7 +198,7 @@ namespace Evlenia.Tests
 			Assert.Contains(EngineHost.SceneObjects(), go => go.name == "Title" && go.activeInHierarchy && go.GetComponent<UILabel>().text == "Ember Falls");
 
 			sceneScripts.BroadcastMessage("IntentEnableCarouselRotation", true);
-			EngineHost.Run(5f);
+			EngineHost.Run(10f);
 			Assert.DoesNotContain("[Ember Falls]", Row("Film Rotor 0"));
 
 			int before = loads;
