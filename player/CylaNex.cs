@@ -138,7 +138,13 @@ namespace EvleniaPlayer
 				};
 				prefabtory.cylaNex = new Prefabtory.CylaNex { filterSettingScreen = FilterSettingPrefab() };
 			}
-			foreach (GameObject prefab in new[] { labelController.rotorLabelPrefab.gameObject, titleController.rotorTitlePrefab.gameObject, hudController.prefabs.rotorHudPrefab.gameObject,
+			BuildDetails(sceneScripts, screens, prefabtory);
+			foreach (GameObject prefab in new[] { prefabtory.entityDetail.detailsScreenTablet, prefabtory.sidebarElements.addToWishlistButton, prefabtory.sidebarElements.addToChannelButton,
+				prefabtory.detailsHeaderElements.headerShareButton, prefabtory.contentPanels.availabilityPanel, prefabtory.contentPanels.aboutPanel,
+				prefabtory.contentPanels.scrollingListPanel, prefabtory.contentPanels.scrollingListPanelWithButton, prefabtory.contentPanels.scrollingListPanelItem1,
+				prefabtory.contentPanels.scrollingListPanelTrailerItem, prefabtory.contentPanels.popularityPanel, prefabtory.contentPanels.ratingsPanel,
+				prefabtory.contentPanels.castPanel, ((MovieDetailController)screens.entityTypeDetailsControllerMap[1]).movieDetailsScreenStuff.ratingSliderPrefab.gameObject,
+				labelController.rotorLabelPrefab.gameObject, titleController.rotorTitlePrefab.gameObject, hudController.prefabs.rotorHudPrefab.gameObject,
 				hudController.prefabs.noContentGenericTextPrefab.gameObject, hudController.prefabs.noContentLinkFacebookPrefab.gameObject,
 				hudController.prefabs.noContentChannelsMarqueePrefab.gameObject, prefabtory.cylaNex.filterSettingScreen })
 				SetLayer(prefab, NguiLayer);

@@ -31,10 +31,10 @@ namespace EvleniaPlayer
 			return null;
 		}
 
-		/// <summary>Touches the named button or input, or else the shown slide with that title.</summary>
+		/// <summary>Touches the named button or input, or else the shown button with that text, or else the shown slide with that title.</summary>
 		public static void Click(string path)
 		{
-			GameObject go = Lookup(path);
+			GameObject go = Lookup(path) ?? EngineHost.SceneObjects().FirstOrDefault(b => UICamera.IsTouchable(b) && b.GetComponent<RotarySlide>() == null && ScreenDump.ButtonText(b) == path);
 			if (go == null) { Touch(Slide(path), Vector2.zero); return; }
 			if (!UICamera.IsTouchable(go)) throw new ArgumentException("\"" + path + "\" can't be touched");
 			UICamera.Click(go);

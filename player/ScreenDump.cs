@@ -43,9 +43,9 @@ namespace EvleniaPlayer
 			if (input != null)
 				lines.Add("input   " + go.name + ": " + (input.text != "" ? (input.isPassword ? new string('*', input.text.Length) : input.text) : "[" + input.defaultText + "]"));
 			else if (touchable)
-				lines.Add("button  " + go.name + ": " + string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text).Where(t => t != "")));
+				lines.Add("button  " + go.name + ": " + ButtonText(go));
 			else if (label != null && label.enabled && label.text != "" && !InButton(go))
-				lines.Add("label   " + go.name + ": " + label.text);
+				lines.Add("label   " + go.name + ": " + label.text.Replace('\n', ' '));
 			UISprite sprite = go.GetComponent<UISprite>();
 			if (sprite != null && sprite.enabled) lines.Add("sprite  " + go.name + ": " + sprite.spriteName);
 			UITexture texture = go.GetComponent<UITexture>();
@@ -56,6 +56,12 @@ namespace EvleniaPlayer
 			if (guiTexture != null && guiTexture.enabled && guiTexture.texture != null) lines.Add("image   " + go.name + ": " + guiTexture.texture.name);
 			foreach (Transform child in go.transform)
 				if (input == null || child.gameObject != input.label.gameObject) Walk(child.gameObject, lines);
+		}
+
+		/// <summary>What a button shows: the text of its labels.</summary>
+		public static string ButtonText(GameObject go)
+		{
+			return string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text.Replace('\n', ' ')).Where(t => t != ""));
 		}
 
 		static bool InButton(GameObject go)

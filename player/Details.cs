@@ -1,0 +1,279 @@
+using UnityEngine;
+
+namespace EvleniaPlayer
+{
+	/// <summary>
+	/// The details screen of "CylaNex" (the tablet layout, as the player's screen is a tablet's), its
+	/// content panels, sidebar and header elements, and the detail controllers on the scene scripts.
+	/// </summary>
+	public static partial class Scenes
+	{
+		static void BuildDetails(GameObject sceneScripts, ScreenController screens, Prefabtory prefabtory)
+		{
+			sceneScripts.AddComponent<NotificationProcessor>();
+			sceneScripts.AddComponent<ServiceActionStateController>();
+			EntityDetailModel details = sceneScripts.AddComponent<EntityDetailModel>();
+			ChannelModel channels = sceneScripts.AddComponent<ChannelModel>();
+			EntityActionModel actions = sceneScripts.AddComponent<EntityActionModel>();
+
+			MovieDetailController movie = sceneScripts.AddComponent<MovieDetailController>();
+			movie.screenController = screens;
+			movie.entityDetailModel = details;
+			movie.breadcrumbModel = screens.breadcrumbModel;
+			movie.channelModel = channels;
+			movie.entityActionModel = actions;
+			ParticipantDetailController participant = sceneScripts.AddComponent<ParticipantDetailController>();
+			participant.screenController = screens;
+			participant.entityDetailModel = details;
+			participant.breadcrumbModel = screens.breadcrumbModel;
+			participant.channelModel = channels;
+			screens.entityTypeDetailsControllerMap = new AbstractDetailsScreenController[7];
+			screens.entityTypeDetailsControllerMap[(int)HardCodedEvleniaData.EntityType.Movie] = movie;
+			screens.entityTypeDetailsControllerMap[(int)HardCodedEvleniaData.EntityType.TV] = movie;
+			screens.entityTypeDetailsControllerMap[(int)HardCodedEvleniaData.EntityType.Participant] = participant;
+
+			using (EngineHost.Assets())
+			{
+				SlideToRateElement slider = RatingSliderPrefab();
+				movie.movieDetailsScreenStuff = new MovieDetailController.MovieDetailsScreenStuff { ratingSliderPrefab = slider };
+				participant.participantDetailsScreenStuff = new ParticipantDetailController.ParticipantDetailsScreenStuff { slideToRatePrefab = slider };
+				prefabtory.entityDetail = new Prefabtory.EntityDetail { detailsScreenTablet = DetailsScreenPrefab() };
+				prefabtory.sidebarElements = new Prefabtory.SidebarElements
+				{
+					addToWishlistButton = ToggleButton(new GameObject("Sidebar"), "Wishlist Button", "Wishlist").gameObject,
+					addToChannelButton = Button(new GameObject("Sidebar"), "Add To Channel Button", "Add To Channel").gameObject,
+				};
+				prefabtory.detailsHeaderElements = new Prefabtory.DetailsHeaderElements { headerShareButton = Button(new GameObject("Header"), "Share Button", "Share").gameObject };
+				prefabtory.contentPanels = new Prefabtory.ContentPanels
+				{
+					availabilityPanel = AvailabilityPanelPrefab(),
+					aboutPanel = AboutPanelPrefab(),
+					scrollingListPanel = ListPanel<ScrollingListPanel>("List Panel"),
+					scrollingListPanelWithButton = ListPanel<ScrollingListPanelWithButton>("List Panel With Button"),
+					scrollingListPanelItem1 = ListItem<ScrollingListPanelItem1>(),
+					scrollingListPanelTrailerItem = ListItem<ScrollingListPanelTrailerItem>(),
+					popularityPanel = PopularityPanelPrefab(),
+					ratingsPanel = RatingsPanelPrefab(),
+					castPanel = CastPanelPrefab(),
+				};
+			}
+		}
+
+		/// <summary>A content panel: its title, and a root every panel's widgets hang from.</summary>
+		static T Panel<T>(string name, out GameObject go) where T : Component
+		{
+			go = new GameObject(name);
+			T panel = go.AddComponent<T>();
+			typeof(T).GetField("titleLabel").SetValue(panel, Label(go, "Title", ""));
+			return panel;
+		}
+
+		static LayoutList List(GameObject parent, string name)
+		{
+			return Child(parent, name).AddComponent<LayoutList>();
+		}
+
+		/// <summary>A scrolled area: NGUI's panel with its clip range and a draggable panel over it.</summary>
+		static UIDraggablePanel Scrolled(GameObject go)
+		{
+			UIDraggablePanel drag = go.AddComponent<UIDraggablePanel>();
+			drag.panel.clipRange = new Vector4(0f, 0f, 2000f, 2000f);
+			return drag;
+		}
+
+		static GameObject DetailsScreenPrefab()
+		{
+			GameObject go = new GameObject("Details Screen");
+			DetailsScreenTablet screen = go.AddComponent<DetailsScreenTablet>();
+			screen.headerContainer = Child(go, "Header").transform;
+			screen.headerLabel = Label(screen.headerContainer.gameObject, "Header Title", "");
+			screen.leftHeaderElementContainer = Child(go, "Left Header").transform;
+			screen.rightHeaderElementContainer = Child(go, "Right Header").transform;
+			screen.backButton = Button(go, "Back Button", "Back");
+			screen.closeButton = Button(go, "Close Button", "Close");
+
+			screen.sidebarElementContainer = List(go, "Sidebar");
+			Scrolled(screen.sidebarElementContainer.gameObject);
+			screen.posterElement = Child(screen.sidebarElementContainer.gameObject, "Poster").AddComponent<PosterElement>();
+			screen.posterElement.posterTexture = Child(screen.posterElement.gameObject, "Poster Image").AddComponent<UITexture>();
+			screen.posterElement.posterTexture.gameObject.AddComponent<BoxCollider>();
+			screen.sidebarBottomPadding = Child(screen.sidebarElementContainer.gameObject, "Sidebar Padding").transform;
+
+			screen.contentPanelContainer = List(go, "Content");
+			screen.doubleScroll = go.AddComponent<DoubleScroll>();
+			screen.doubleScroll.primaryDragPanel = Scrolled(screen.contentPanelContainer.gameObject);
+			screen.doubleScroll.background = Child(go, "Background");
+
+			GameObject crumbs = Child(go, "Breadcrumbs");
+			screen.breadcrumbList = crumbs.AddComponent<BreadcrumbList>();
+			screen.breadcrumbList.breadcrumbList = List(crumbs, "Crumbs");
+			screen.breadcrumbList.breadcrumbPanel = Scrolled(screen.breadcrumbList.breadcrumbList.gameObject);
+			screen.breadcrumbList.breadcrumbPrefab = new GameObject("Breadcrumb");
+			screen.breadcrumbList.breadcrumbPrefab.AddComponent<BoxCollider>();
+			screen.breadcrumbList.breadcrumbPrefab.AddComponent<BreadcrumbListItem>().image = screen.breadcrumbList.breadcrumbPrefab.AddComponent<UITexture>();
+
+			GameObject spinner = Child(go, "Details Spinner");
+			screen.loadingSpinner = spinner.AddComponent<LoadingSpinner>();
+			screen.loadingSpinner.loadingReel = Sprite(spinner, "Reel", "spinner").transform;
+			spinner.SetActive(false);
+			return go;
+		}
+
+		static SlideToRateElement RatingSliderPrefab()
+		{
+			GameObject go = new GameObject("Rating Slider");
+			go.AddComponent<BoxCollider>();
+			SlideToRateElement slider = go.AddComponent<SlideToRateElement>();
+			slider.thumb = Sprite(go, "Thumb", "thumb").transform;
+			slider.ratingLabel = Label(go, "Rating", "");
+			return slider;
+		}
+
+		static GameObject AvailabilityPanelPrefab()
+		{
+			GameObject go;
+			AvailabilityPanel panel = Panel<AvailabilityPanel>("Availability Panel", out go);
+			panel.contentPanelBackground = Sprite(go, "Panel Background", "panel");
+			panel.contentsTransform = Child(go, "Services").transform;
+			panel.serviceSectionPrefab = new GameObject("Service Section");
+			Label(panel.serviceSectionPrefab, "Service Section Label", "");
+			Child(panel.serviceSectionPrefab, "Service List").AddComponent<UIGrid>();
+			panel.serviceListItemPrefab = new GameObject("Service");
+			panel.serviceListItemPrefab.AddComponent<BoxCollider>();
+			Sprite(panel.serviceListItemPrefab, "Play Button", "play");
+			Child(panel.serviceListItemPrefab, "Service Icon").AddComponent<UITexture>();
+			panel.serviceSectionDividerPrefab = new GameObject("Divider");
+			return go;
+		}
+
+		static GameObject AboutPanelPrefab()
+		{
+			GameObject go;
+			AboutPanel panel = Panel<AboutPanel>("About Panel", out go);
+			panel.layoutList = go.AddComponent<LayoutList>();
+			panel.metadataLabel = Label(go, "Metadata", "");
+			panel.mpaaRatingSprite = Sprite(go, "MPAA Rating", "");
+			panel.descriptionLabel = Label(go, "Description", "");
+			panel.expandCollapseButton = Button(go, "Read More Button", "");
+			panel.expandCollapseLabel = panel.expandCollapseButton.GetComponentInChildren<UILabel>();
+			panel.collapseMaxWordCount = 8;
+			panel.nrSprite = "nr"; panel.gSprite = "g"; panel.gpSprite = "gp"; panel.pgSprite = "pg";
+			panel.pg13Sprite = "pg-13"; panel.rSprite = "r"; panel.nc17Sprite = "nc-17";
+			return go;
+		}
+
+		static GameObject ListPanel<T>(string name) where T : ScrollingListPanel
+		{
+			GameObject go;
+			T panel = Panel<T>(name, out go);
+			panel.list = List(go, "Items");
+			panel.list.axis = LayoutList.Axis.Horizontal;
+			ScrollingListPanelWithButton withButton = panel as ScrollingListPanelWithButton;
+			if (withButton != null) withButton.button = Button(go, "List Button", "");
+			return go;
+		}
+
+		/// <summary>A list entry: a picture and, for titles and people, the name under it.</summary>
+		static GameObject ListItem<T>() where T : ScrollingListPanelItem
+		{
+			GameObject go = new GameObject("Item");
+			go.AddComponent<BoxCollider>();
+			T item = go.AddComponent<T>();
+			ScrollingListPanelItem1 named = item as ScrollingListPanelItem1;
+			if (named != null)
+			{
+				named.image = Child(go, "Picture").AddComponent<ScrollableTexture>();
+				named.label = Label(go, "Name", "");
+			}
+			ScrollingListPanelTrailerItem trailer = item as ScrollingListPanelTrailerItem;
+			if (trailer != null) trailer.image = Child(go, "Trailer").AddComponent<UITexture>();
+			return go;
+		}
+
+		static GameObject PopularityPanelPrefab()
+		{
+			GameObject go;
+			PopularityPanel panel = Panel<PopularityPanel>("Popularity Panel", out go);
+			panel.filterList = List(go, "Filters");
+			panel.filterList.useChildren = true;
+			panel.genreList = List(go, "Genres");
+			panel.genreList.gameObject.AddComponent<CenterFrameContent>().container = go.transform;
+
+			panel.filterButtonPrefab = new GameObject("Popularity Filter");
+			PopularityFilterButton filter = panel.filterButtonPrefab.AddComponent<PopularityFilterButton>();
+			filter.boxCollider = panel.filterButtonPrefab.AddComponent<BoxCollider>();
+			filter.label = Label(panel.filterButtonPrefab, "Label", "");
+			filter.checkmark = Sprite(panel.filterButtonPrefab, "Check", "check");
+			filter.background = Sprite(panel.filterButtonPrefab, "Unchecked", "unchecked");
+
+			panel.deltalessPopularityBoxPrefab = new GameObject("Rank");
+			PopularityBox(panel.deltalessPopularityBoxPrefab.AddComponent<PopularityBoxListItem>());
+			panel.popularityBoxPrefab = new GameObject("Rank");
+			DeltaPopularityBoxListItem delta = panel.popularityBoxPrefab.AddComponent<DeltaPopularityBoxListItem>();
+			PopularityBox(delta);
+			delta.rankDeltaLabel = Label(panel.popularityBoxPrefab, "Change", "");
+			delta.arrow = Sprite(panel.popularityBoxPrefab, "Arrow", "arrow");
+			delta.colorBox = Sprite(panel.popularityBoxPrefab, "Box", "box");
+			return go;
+		}
+
+		static void PopularityBox(PopularityBoxListItem box)
+		{
+			box.genreLabel = Label(box.gameObject, "Genre", "");
+			box.rankLabel = Label(box.gameObject, "Rank Label", "");
+		}
+
+		static GameObject RatingsPanelPrefab()
+		{
+			GameObject go;
+			RatingsPanel panel = Panel<RatingsPanel>("Ratings Panel", out go);
+			panel.contentList = List(go, "Ratings");
+			panel.rottenTomatoRatingPrefab = new GameObject("Critics");
+			CriticRatingSection critic = panel.rottenTomatoRatingPrefab.AddComponent<CriticRatingSection>();
+			critic.icon = Sprite(panel.rottenTomatoRatingPrefab, "Icon", "");
+			critic.ratingLabel = Label(panel.rottenTomatoRatingPrefab, "Critics Score", "");
+			panel.consensusRatingPrefab = new GameObject("Consensus");
+			EvleniaConsensusSection consensus = panel.consensusRatingPrefab.AddComponent<EvleniaConsensusSection>();
+			consensus.icon = Sprite(panel.consensusRatingPrefab, "Icon", "");
+			consensus.ratingLabel = Label(panel.consensusRatingPrefab, "Consensus Rating", "");
+			panel.publicRatingSectionPrefab = new GameObject("Raters");
+			PublicRatingSection raters = panel.publicRatingSectionPrefab.AddComponent<PublicRatingSection>();
+			raters.label = Label(panel.publicRatingSectionPrefab, "Label", "");
+			raters.layoutList = List(panel.publicRatingSectionPrefab, "Rater List");
+			Scrolled(raters.layoutList.gameObject);
+			panel.publicRatingListItemPrefab = new GameObject("Rater");
+			panel.publicRatingListItemPrefab.AddComponent<BoxCollider>();
+			PublicRatingListItem rater = panel.publicRatingListItemPrefab.AddComponent<PublicRatingListItem>();
+			rater.photo = Child(panel.publicRatingListItemPrefab, "Photo").AddComponent<ScrollableTexture>();
+			rater.ratingIcon = Sprite(panel.publicRatingListItemPrefab, "Rating Icon", "");
+			rater.label = Label(panel.publicRatingListItemPrefab, "Name", "");
+			panel.dividerPrefab = new GameObject("Divider");
+			panel.rottenTomatoesIcons = new[] { "rotten", "fresh", "certified-fresh" };
+			panel.userRatingIcons = new[] { "not-rated", "worst-ever", "blech", "meh", "evlenia", "all-time-fayve" };
+			panel.consensusRatingIcons = panel.userRatingIcons;
+			panel.facebookThumbsUpIcon = "thumbs-up";
+			panel.publicRatingDefaultPhoto = Blank("default-photo");
+			return go;
+		}
+
+		static GameObject CastPanelPrefab()
+		{
+			GameObject go;
+			CastPanel panel = Panel<CastPanel>("Cast Panel", out go);
+			panel.sectionList = List(go, "Sections");
+			panel.castSectionPrefab = new GameObject("Cast Section");
+			CastSection section = panel.castSectionPrefab.AddComponent<CastSection>();
+			section.label = Label(panel.castSectionPrefab, "Label", "");
+			section.itemList = List(panel.castSectionPrefab, "Members");
+			Scrolled(section.itemList.gameObject);
+			panel.castMemberListItemPrefab = new GameObject("Cast Member");
+			panel.castMemberListItemPrefab.AddComponent<BoxCollider>();
+			CastMemberListItem member = panel.castMemberListItemPrefab.AddComponent<CastMemberListItem>();
+			member.texture = Child(panel.castMemberListItemPrefab, "Photo").AddComponent<ScrollableTexture>();
+			member.label = Label(panel.castMemberListItemPrefab, "Name", "");
+			panel.castSectionDividerPrefab = new GameObject("Divider");
+			panel.defaultPhoto = Blank("default-photo");
+			return go;
+		}
+	}
+}
