@@ -144,7 +144,8 @@ namespace EvleniaPlayer
 				prefabtory.contentPanels.scrollingListPanel, prefabtory.contentPanels.scrollingListPanelWithButton, prefabtory.contentPanels.scrollingListPanelItem1,
 				prefabtory.contentPanels.scrollingListPanelTrailerItem, prefabtory.contentPanels.popularityPanel, prefabtory.contentPanels.ratingsPanel,
 				prefabtory.contentPanels.castPanel, ((MovieDetailController)screens.entityTypeDetailsControllerMap[1]).movieDetailsScreenStuff.ratingSliderPrefab.gameObject,
-				labelController.rotorLabelPrefab.gameObject, titleController.rotorTitlePrefab.gameObject, hudController.prefabs.rotorHudPrefab.gameObject,
+				prefabtory.entityDetail.movieActionScreen, prefabtory.entityDetail.tvActionScreen, prefabtory.entityDetail.entityTitleEditor,
+				((ParticipantDetailController)screens.entityTypeDetailsControllerMap[6]).photoViewerPrefab.gameObject, labelController.rotorLabelPrefab.gameObject, titleController.rotorTitlePrefab.gameObject, hudController.prefabs.rotorHudPrefab.gameObject,
 				hudController.prefabs.noContentGenericTextPrefab.gameObject, hudController.prefabs.noContentLinkFacebookPrefab.gameObject,
 				hudController.prefabs.noContentChannelsMarqueePrefab.gameObject, prefabtory.cylaNex.filterSettingScreen })
 				SetLayer(prefab, NguiLayer);

@@ -37,7 +37,14 @@ namespace EvleniaPlayer
 				SlideToRateElement slider = RatingSliderPrefab();
 				movie.movieDetailsScreenStuff = new MovieDetailController.MovieDetailsScreenStuff { ratingSliderPrefab = slider };
 				participant.participantDetailsScreenStuff = new ParticipantDetailController.ParticipantDetailsScreenStuff { slideToRatePrefab = slider };
-				prefabtory.entityDetail = new Prefabtory.EntityDetail { detailsScreenTablet = DetailsScreenPrefab() };
+				prefabtory.entityDetail = new Prefabtory.EntityDetail
+				{
+					detailsScreenTablet = DetailsScreenPrefab(),
+					movieActionScreen = MovieActionScreenPrefab(),
+					tvActionScreen = TvActionScreenPrefab(),
+					entityTitleEditor = TitleEditorPrefab(),
+				};
+				participant.photoViewerPrefab = PhotoViewerPrefab();
 				prefabtory.sidebarElements = new Prefabtory.SidebarElements
 				{
 					addToWishlistButton = ToggleButton(new GameObject("Sidebar"), "Wishlist Button", "Wishlist").gameObject,
@@ -117,6 +124,72 @@ namespace EvleniaPlayer
 			screen.loadingSpinner.loadingReel = Sprite(spinner, "Reel", "spinner").transform;
 			spinner.SetActive(false);
 			return go;
+		}
+
+		static GameObject MovieActionScreenPrefab()
+		{
+			GameObject go = new GameObject("Movie Action Screen");
+			MovieServiceActionScreen screen = go.AddComponent<MovieServiceActionScreen>();
+			screen.serviceBanner = Child(go, "Banner").AddComponent<UITexture>();
+			screen.screenTitleLabel = Label(go, "Action Title", "");
+			screen.noActionLabel = Label(go, "No Actions", "");
+			screen.actionButtonListParent = List(go, "Actions");
+			screen.actionButtonPrefab = Button(new GameObject("Actions"), "Action", "").gameObject;
+			screen.closeButton = Button(go, "Close Actions Button", "Close").gameObject;
+			return go;
+		}
+
+		static GameObject TvActionScreenPrefab()
+		{
+			GameObject go = new GameObject("TV Action Screen");
+			TvServiceActionScreen screen = go.AddComponent<TvServiceActionScreen>();
+			screen.serviceBanner = Child(go, "Banner").AddComponent<UITexture>();
+			screen.screenTitleLabel = Label(go, "Action Title", "");
+			screen.statusLabel = Label(go, "Status", "");
+			screen.headerList = List(go, "Headers");
+			screen.headerLabelPrefab = Label(new GameObject("Headers"), "Header", "").gameObject;
+			screen.listContainer = List(go, "Choices");
+			screen.listItemButtonPrefab = Button(new GameObject("Choices"), "Choice", "").gameObject;
+			screen.backButton = Button(go, "Back Actions Button", "Back").gameObject;
+			screen.closeButton = Button(go, "Close Actions Button", "Close").gameObject;
+			return go;
+		}
+
+		static GameObject TitleEditorPrefab()
+		{
+			GameObject go = new GameObject("Title Editor");
+			EntityTitleEditor editor = go.AddComponent<EntityTitleEditor>();
+			editor.titleInput = Input(go, "Title Input", "", "onTitleInputSubmit", false);
+			editor.titleInput.eventReceiver = go;
+			editor.editFieldBackground = Sprite(go, "Edit Background", "field");
+			return go;
+		}
+
+		static PhotoViewer PhotoViewerPrefab()
+		{
+			GameObject go = new GameObject("Photo Viewer");
+			PhotoViewer viewer = go.AddComponent<PhotoViewer>();
+			viewer.background = Child(go, "Photo Background");
+			viewer.background.AddComponent<BoxCollider>();
+			GameObject photos = Child(go, "Photos");
+			viewer.draggablePanel = Scrolled(photos);
+			viewer.centerOnChild = Child(photos, "Strip").AddComponent<UICenterOnChild>();
+			viewer.photoPrefab = new GameObject("Photo");
+			viewer.photoPrefab.AddComponent<BoxCollider>();
+			viewer.photoPrefab.AddComponent<UIDragPanelContents>();
+			Child(viewer.photoPrefab, "Texture").AddComponent<UITexture>().gameObject.AddComponent<PhotoFluidScale>();
+			viewer.closeButton = Button(go, "Close Photos Button", "Close").gameObject.AddComponent<UIButton>();
+			viewer.headerContainer = Child(go, "Photo Header");
+			viewer.headerLabel = Label(viewer.headerContainer, "Photo Number", "");
+			viewer.footerContainer = Child(go, "Photo Footer");
+			viewer.footerLabel = Label(viewer.footerContainer, "Caption", "");
+			viewer.footerDescripition = Label(viewer.footerContainer, "Copyright", "");
+			viewer.loadingSpinner = Sprite(go, "Photo Spinner", "spinner");
+			viewer.relatedEntityButton = Button(viewer.footerContainer, "Related Button", "").gameObject;
+			viewer.relatedEntityImage = Child(viewer.relatedEntityButton, "Related Picture").AddComponent<UITexture>();
+			viewer.relatedEntityLabel = viewer.relatedEntityButton.GetComponentInChildren<UILabel>();
+			viewer.imageNotAvailableTexture = Blank("image-not-available");
+			return viewer;
 		}
 
 		static SlideToRateElement RatingSliderPrefab()

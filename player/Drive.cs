@@ -59,6 +59,12 @@ namespace EvleniaPlayer
 			if (manager != null) manager.SendMessage("BackButtonPressed", "back");
 		}
 
+		/// <summary>A link that opens the app: the device leaves it as a preference file, "/movie/name/id" as ".movie.name.id-dl.xml".</summary>
+		public static void DeepLink(string path)
+		{
+			System.IO.File.WriteAllText(Scenes.DeepLinkFolder + path.Replace('/', '.') + "-dl.xml", "");
+		}
+
 		/// <summary>The app goes to the background and comes back.</summary>
 		public static void Focus()
 		{

@@ -72,6 +72,7 @@ namespace EvleniaPlayer
 						case "drag": Drive.Drag(words[1]); break;
 						case "back": Drive.Back(); break;
 						case "focus": Drive.Focus(); break;
+						case "deeplink": Drive.DeepLink(words[1]); break;
 						case "facebook": SignInService.facebook.account = words[1] == "cancel" ? null : words[1]; break;
 						case "netflix": SignInService.netflix.account = words[1] == "cancel" ? null : words[1]; break;
 						case "quit": return 0;

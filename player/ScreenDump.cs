@@ -58,10 +58,13 @@ namespace EvleniaPlayer
 				if (input == null || child.gameObject != input.label.gameObject) Walk(child.gameObject, lines);
 		}
 
-		/// <summary>What a button shows: the text of its labels.</summary>
+		/// <summary>What a button shows: the text of its labels, or else its pictures, named by the folder and file of their images.</summary>
 		public static string ButtonText(GameObject go)
 		{
-			return string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text.Replace('\n', ' ')).Where(t => t != ""));
+			string text = string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text.Replace('\n', ' ')).Where(t => t != ""));
+			if (text != "") return text;
+			return string.Join(" ", go.GetComponentsInChildren<UITexture>().Where(t => t.mainTexture != null)
+				.Select(t => System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(t.mainTexture.name.Split('?')[0])) + "/" + System.IO.Path.GetFileNameWithoutExtension(t.mainTexture.name.Split('?')[0])));
 		}
 
 		static bool InButton(GameObject go)

@@ -474,7 +474,12 @@ public class UIDraggablePanel : IgnoreTimeScale
 		MoveRelative(new Vector3(cr.x - x, cr.y - y, 0f));
 	}
 
-	public void Press(bool pressed) { mPressed = pressed; }
+	/// <summary>A press; its release recentres the panel on the child nearest its centre, if it has a UICenterOnChild.</summary>
+	public void Press(bool pressed)
+	{
+		mPressed = pressed;
+		if (!pressed) foreach (UICenterOnChild center in GetComponentsInChildren<UICenterOnChild>()) center.Recenter();
+	}
 
 	/// <summary>Moves by the current touch's delta on the axes the scale allows, while pressed.</summary>
 	public void Drag()
@@ -490,8 +495,11 @@ public class UIDragPanelContents : MonoBehaviour
 {
 	public UIDraggablePanel draggablePanel;
 
-	void OnPress(bool pressed) { if (draggablePanel != null) draggablePanel.Press(pressed); }
-	void OnDrag(Vector2 delta) { if (draggablePanel != null) draggablePanel.Drag(); }
+	/// <summary>The panel it was given, or else the draggable panel among its parents.</summary>
+	UIDraggablePanel Panel { get { return draggablePanel != null ? draggablePanel : (draggablePanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject)); } }
+
+	void OnPress(bool pressed) { if (Panel != null) Panel.Press(pressed); }
+	void OnDrag(Vector2 delta) { if (Panel != null) Panel.Drag(); }
 }
 
 /// <summary>Centres the draggable panel on the child nearest its centre.</summary>
