@@ -7,51 +7,17 @@ using Xunit;
 namespace Evlenia.Tests
 {
 	/// <summary>The main scene's jobs: a signed-in user browses the rows, driven through the player's touch.</summary>
-	public class BrowseTests : IDisposable
+	public class BrowseTests : MainSceneTests
 	{
-		EvleniaServer.Backend backend;
+		void ToCylaNex(string user = "u1001") { Harness.ToCylaNex(backend, user); }
 
-		public BrowseTests()
-		{
-			backend = EvleniaServer.Backend.Start();
-			Harness.Boot(Build.BuildTypes.DEV, backend);
-			EvleniaPrefs.instance.carouselRotation = false;
-		}
+		static string Row(string rotor) { return Harness.Row(rotor); }
 
-		public void Dispose() { backend.Stop(); }
-
-		/// <summary>A saved session of the user, which the login scene restores into CylaNex.</summary>
-		void ToCylaNex(string user = "u1001")
-		{
-			EvleniaPrefs.instance.userFvAuthToken = backend.store.NewToken(backend.store.users[user]);
-			EvleniaPrefs.instance.EvleniaVersion = "1.2";
-			Harness.ToLoginScene();
-			Harness.Until(() => Application.loadedLevelName == "CylaNex");
-		}
-
-		/// <summary>The screen's line for a rotor, or null when it is not shown.</summary>
-		static string Row(string rotor)
-		{
-			return ScreenDump.Lines().FirstOrDefault(l => l.StartsWith("rotor   " + rotor + ":") || l.StartsWith("rotor   " + rotor + " ("));
-		}
-
-		/// <summary>Waits for the rotor to show the text, then for it to settle in place.</summary>
-		static void UntilRow(string rotor, string text)
-		{
-			Harness.Until(() => Row(rotor) != null && Row(rotor).Contains(text));
-			EngineHost.Run(1f);
-		}
+		static void UntilRow(string rotor, string text) { Harness.UntilRow(rotor, text); }
 
 		static bool Message(string key) { return ScreenDump.Lines().Contains("label   Message: " + Localization.instance.Get(key)); }
 
 		static void Click(string name) { Drive.Click(name); EngineHost.Run(1f); }
-
-		/// <summary>Frames for a span of real time, for what the server would answer by then.</summary>
-		static void RealTime(double seconds)
-		{
-			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-			Harness.Until(() => DateTime.UtcNow > end);
-		}
 
 		[Fact]
 		public void B1_PresetsInMarquee_ChoosingOneRebuildsTheRows()
@@ -124,7 +90,7 @@ namespace Evlenia.Tests
 			Assert.Contains("[Search]", Row("Marquee Rotor"));
 			Drive.Submit("Search Field");
 			Assert.False(Harness.Shown("Reel"));
-			RealTime(1);
+			Harness.RealTime(1);
 			Assert.Null(Row("Film Rotor 0"));
 
 			Drive.Type("Search Field", "paper");
@@ -203,7 +169,7 @@ namespace Evlenia.Tests
 
 			int before = loads;
 			Drive.Focus();
-			RealTime(1);
+			Harness.RealTime(1);
 			Assert.Equal(before, loads);
 			backend.store.seed.genres.Add(new EvleniaServer.Genre { id = "western", name = "Western" });
 			Drive.Focus();

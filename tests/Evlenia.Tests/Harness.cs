@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using EvleniaPlayer;
 using UnityEngine;
@@ -46,6 +47,35 @@ namespace Evlenia.Tests
 			EngineHost.Frame();
 		}
 
+		/// <summary>A saved session of the user, which the login scene restores into CylaNex.</summary>
+		public static void ToCylaNex(EvleniaServer.Backend backend, string user = "u1001")
+		{
+			EvleniaPrefs.instance.userFvAuthToken = backend.store.NewToken(backend.store.users[user]);
+			EvleniaPrefs.instance.EvleniaVersion = "1.2";
+			ToLoginScene();
+			Until(() => Application.loadedLevelName == "CylaNex");
+		}
+
+		/// <summary>The screen's line for a rotor, or null when it is not shown.</summary>
+		public static string Row(string rotor)
+		{
+			return ScreenDump.Lines().FirstOrDefault(l => l.StartsWith("rotor   " + rotor + ":") || l.StartsWith("rotor   " + rotor + " ("));
+		}
+
+		/// <summary>Waits for the rotor to show the text, then for it to settle in place.</summary>
+		public static void UntilRow(string rotor, string text)
+		{
+			Until(() => Row(rotor) != null && Row(rotor).Contains(text));
+			EngineHost.Run(1f);
+		}
+
+		/// <summary>Frames for a span of real time, for what the server would answer by then.</summary>
+		public static void RealTime(double seconds)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			Until(() => DateTime.UtcNow > end);
+		}
+
 		/// <summary>True when an object of that name is shown.</summary>
 		public static bool Shown(string name)
 		{
@@ -68,5 +98,20 @@ namespace Evlenia.Tests
 				EngineHost.Frame();
 			}
 		}
+	}
+
+	/// <summary>A backend of its own for each test, and a booted player whose rows do not turn by themselves.</summary>
+	public abstract class MainSceneTests : IDisposable
+	{
+		protected EvleniaServer.Backend backend;
+
+		protected MainSceneTests()
+		{
+			backend = EvleniaServer.Backend.Start();
+			Harness.Boot(Build.BuildTypes.DEV, backend);
+			EvleniaPrefs.instance.carouselRotation = false;
+		}
+
+		public void Dispose() { backend.Stop(); }
 	}
 }

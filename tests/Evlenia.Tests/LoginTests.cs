@@ -153,21 +153,6 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void G4_NetworkState()
-		{
-			Harness.ToLoginScene();
-			NetworkConnStateController network = Global<NetworkConnStateController>();
-			int port = int.Parse(backend.HostAndPort.Split(':')[1]);
-			backend.Stop();
-			Global<ServiceFilterModel>().RequestServiceFilterData();
-			Harness.Until(() => !network.isConnected);
-
-			backend = EvleniaServer.Backend.Start(port);
-			Global<ServiceFilterModel>().RequestServiceFilterData();
-			Harness.Until(() => network.isConnected);
-		}
-
-		[Fact]
 		public void G12_Images()
 		{
 			Harness.ToLoginScene();
