@@ -14,7 +14,7 @@ namespace EvleniaPlayer
 		static void BuildCylaNex()
 		{
 			GameObject sceneScripts = new GameObject("Scene Scripts") { tag = ComponentTags.SceneScripts };
-			new GameObject("Controllers") { tag = "Controllers" };
+			Child(sceneScripts, "Controllers").tag = "Controllers";
 			GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>();
 			camera.transform.position = new Vector3(0f, -1.7f, -10f);
@@ -139,6 +139,7 @@ namespace EvleniaPlayer
 				prefabtory.cylaNex = new Prefabtory.CylaNex { filterSettingScreen = FilterSettingPrefab() };
 			}
 			BuildDetails(sceneScripts, screens, prefabtory);
+			BuildChannels(sceneScripts, screens, prefabtory);
 			foreach (GameObject prefab in new[] { prefabtory.entityDetail.detailsScreenTablet, prefabtory.sidebarElements.addToWishlistButton, prefabtory.sidebarElements.addToChannelButton,
 				prefabtory.detailsHeaderElements.headerShareButton, prefabtory.contentPanels.availabilityPanel, prefabtory.contentPanels.aboutPanel,
 				prefabtory.contentPanels.scrollingListPanel, prefabtory.contentPanels.scrollingListPanelWithButton, prefabtory.contentPanels.scrollingListPanelItem1,

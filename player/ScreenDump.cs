@@ -27,12 +27,12 @@ namespace EvleniaPlayer
 		/// <summary>A button shows the text of its labels; an input, its text or its placeholder.</summary>
 		static void Walk(GameObject go, List<string> lines)
 		{
-			if (!go.activeInHierarchy || go.GetComponent<RotorTitle>() != null) return;
+			if (!go.activeInHierarchy) return;
 			RotorBase rotor = go.GetComponent<RotorBase>();
 			if (rotor != null) { if (ShownRotors().Contains(rotor)) lines.Add(Row(rotor)); return; }
 			ReturnToTopButton top = go.GetComponent<ReturnToTopButton>();
 			if (top != null && !top.IsShowing) return;
-			if (go.GetComponent<RotorLabel>() != null)
+			if (go.GetComponent<RotorLabel>() != null || go.GetComponent<RotorTitle>() != null)
 			{
 				foreach (Transform child in go.transform) if (UICamera.IsTouchable(child.gameObject)) Walk(child.gameObject, lines);
 				return;

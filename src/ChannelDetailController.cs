@@ -539,6 +539,7 @@ public class ChannelDetailController : AbstractDetailsScreenController {
       // The rename request is sent only when the name actually changed.
       if (updatedTitle != channelDetailData.name) {
         channelModel.ChangeChannelTitle(userId, channelId, updatedTitle);
+        channelDetailData.name = updatedTitle;
         string notificationMessage = string.Format(Localization.instance.Get("Channel Title Change Notification"), updatedTitle);
         SendMessage("CreateNotification", notificationMessage);
         screenController.RefreshRotorsOnScreenClose();

@@ -411,6 +411,7 @@ public class ChannelModel : MonoBehaviour
 		{
 			mChannelPrivacyUpdateAPI.init( userId, channelData.name, isPublic, channelData.description, channelId );
 			mChannelPrivacyUpdateAPI.run();
+			channelData.is_public = isPublic;
 		}
 	}
 
@@ -560,6 +561,7 @@ public class ChannelModel : MonoBehaviour
 		{
 			mChannelUpdateMetadataAPI.init( userId, title, channelData.is_public, channelData.description, channelId );
 			mChannelUpdateMetadataAPI.run();	
+			channelData.name = title;
 		}
 	}
 

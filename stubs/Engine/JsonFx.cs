@@ -11,7 +11,7 @@ namespace JsonFx.Json
 		{
 			MissingMemberHandling = MissingMemberHandling.Ignore,
 			NullValueHandling = NullValueHandling.Include,
-			Converters = { new StringEnumConverter() },
+			Converters = { new StringEnumConverter(), new UntypedConverter() },
 		};
 
 		readonly string input;
@@ -21,6 +21,37 @@ namespace JsonFx.Json
 		public T Deserialize<T>() { return Deserialize<T>(input); }
 
 		public static T Deserialize<T>(string value) { return JsonConvert.DeserializeObject<T>(value, settings); }
+	}
+
+	/// <summary>What JsonFx makes of untyped values: objects as Dictionary&lt;string, object&gt;, arrays as object[], whole numbers as int where they fit.</summary>
+	class UntypedConverter : JsonConverter
+	{
+		public override bool CanConvert(System.Type objectType) { return objectType == typeof(object); }
+		public override bool CanWrite { get { return false; } }
+		public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, JsonSerializer serializer) { }
+
+		public override object ReadJson(Newtonsoft.Json.JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+		{
+			return Untyped(Newtonsoft.Json.Linq.JToken.ReadFrom(reader));
+		}
+
+		static object Untyped(Newtonsoft.Json.Linq.JToken token)
+		{
+			switch (token.Type)
+			{
+				case Newtonsoft.Json.Linq.JTokenType.Object:
+					System.Collections.Generic.Dictionary<string, object> map = new System.Collections.Generic.Dictionary<string, object>();
+					foreach (Newtonsoft.Json.Linq.JProperty p in ((Newtonsoft.Json.Linq.JObject)token).Properties()) map[p.Name] = Untyped(p.Value);
+					return map;
+				case Newtonsoft.Json.Linq.JTokenType.Array:
+					return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select((Newtonsoft.Json.Linq.JArray)token, Untyped));
+				case Newtonsoft.Json.Linq.JTokenType.Integer:
+					long l = (long)token;
+					return l >= int.MinValue && l <= int.MaxValue ? (object)(int)l : l;
+				default:
+					return ((Newtonsoft.Json.Linq.JValue)token).Value;
+			}
+		}
 	}
 
 	public class JsonWriter

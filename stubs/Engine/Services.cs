@@ -206,6 +206,15 @@ namespace UnityEngine
 			bool isPng = png != null && png.Length >= 24 && png[1] == 'P' && png[2] == 'N' && png[3] == 'G';
 			int w = isPng ? png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19] : 8;
 			int h = isPng ? png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23] : 8;
+			// A "Title" text chunk names what the picture shows, wherever it was loaded from.
+			for (int at = 8; isPng && at + 8 <= png.Length; )
+			{
+				int length = png[at] << 24 | png[at + 1] << 16 | png[at + 2] << 8 | png[at + 3];
+				if (length < 0 || at + 12 + length > png.Length) break;
+				string text = System.Text.Encoding.ASCII.GetString(png, at + 8, length);
+				if (System.Text.Encoding.ASCII.GetString(png, at + 4, 4) == "tEXt" && text.StartsWith("Title\0")) name = text.Substring(6);
+				at += 12 + length;
+			}
 			return new Texture2D(w, h) { name = name };
 		}
 

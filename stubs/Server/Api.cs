@@ -446,7 +446,8 @@ namespace EvleniaServer
 			}));
 			app.MapPost("/api/user/me/channel_following", Do(true, (ctx, caller) =>
 			{
-				Channel c = store.channels.FirstOrDefault(x => x.uri == Str(Body(ctx), "follow_id") && Visible(x, caller));
+				string id = Str(Body(ctx), "follow_id");
+				Channel c = store.channels.FirstOrDefault(x => x.uri == id && Visible(x, caller));
 				if (c == null) return Status(404, "No such channel");
 				if (store.channelFollows.Add((caller.uri, c.uri)) && c.owner != caller.uri)
 				{
@@ -535,7 +536,7 @@ namespace EvleniaServer
 				store.beacons.Add(ctx.Request.Path);
 				return new { status = OK };
 			}));
-			app.MapGet("/img/{**path}", () => Results.Bytes(BlankPng, "image/png"));
+			app.MapGet("/img/{**path}", (HttpContext ctx) => Results.Bytes(MakePng(16, 24, ctx.Request.Path), "image/png"));
 
 			// Netflix's queue API, which the app calls signed with OAuth: a title goes into the user's queue once.
 			app.MapPost("/netflix/users/{user}/queues/{queue}", (HttpContext ctx) =>
@@ -751,10 +752,8 @@ namespace EvleniaServer
 			return query.Trim().Length > 0 && name.IndexOf(query.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
 		}
 
-		/// <summary>A blank 16x24 PNG: missing art.</summary>
-		static readonly byte[] BlankPng = MakePng(16, 24);
-
-		static byte[] MakePng(int width, int height)
+		/// <summary>A blank PNG, missing art, that carries the path it was asked under as its title (a tEXt chunk).</summary>
+		static byte[] MakePng(int width, int height, string title)
 		{
 			MemoryStream raw = new MemoryStream();
 			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
@@ -762,6 +761,7 @@ namespace EvleniaServer
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
 			Chunk(png, "IHDR", new byte[] { 0, 0, 0, (byte)width, 0, 0, 0, (byte)height, 8, 2, 0, 0, 0 });
+			Chunk(png, "tEXt", System.Text.Encoding.ASCII.GetBytes("Title\0" + title));
 			Chunk(png, "IDAT", raw.ToArray());
 			Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();

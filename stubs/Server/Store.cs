@@ -26,7 +26,7 @@ namespace EvleniaServer
 		public string about_me { get; set; } = "";
 		public bool is_public { get; set; } = true;
 		public List<string> myservices { get; set; } = new List<string>();
-		public Dictionary<string, JsonNode> prefs = new Dictionary<string, JsonNode>();
+		public Dictionary<string, JsonNode> prefs { get; set; } = new Dictionary<string, JsonNode>();
 		public int facebookCode, netflixCode;
 	}
 

@@ -17,8 +17,6 @@ namespace Evlenia.Tests
 
 		static bool Message(string key) { return ScreenDump.Lines().Contains("label   Message: " + Localization.instance.Get(key)); }
 
-		static void Click(string name) { Drive.Click(name); EngineHost.Run(1f); }
-
 		[Fact]
 		public void B1_PresetsInMarquee_ChoosingOneRebuildsTheRows()
 		{

@@ -9,10 +9,6 @@ namespace Evlenia.Tests
 	/// <summary>The details screens: a signed-in user opens titles and people from the rows and acts on them.</summary>
 	public class DetailsTests : MainSceneTests
 	{
-		static bool Shows(string line) { return ScreenDump.Lines().Contains(line); }
-
-		static void Click(string name) { Drive.Click(name); EngineHost.Run(1f); }
-
 		/// <summary>Taps a title at the front of a row, on the "Award Winners" preset or a genre's rows, and waits for its details and their pictures.</summary>
 		void Open(string title, string genre = null)
 		{

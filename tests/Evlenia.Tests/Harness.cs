@@ -113,5 +113,11 @@ namespace Evlenia.Tests
 		}
 
 		public void Dispose() { backend.Stop(); }
+
+		/// <summary>True when the screen has the line.</summary>
+		protected static bool Shows(string line) { return ScreenDump.Lines().Contains(line); }
+
+		/// <summary>A touch, and a second of the app's time for what it starts.</summary>
+		protected static void Click(string name) { Drive.Click(name); EngineHost.Run(1f); }
 	}
 }
