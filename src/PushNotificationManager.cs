@@ -27,9 +27,9 @@ public class PushNotificationManager : MonoBehaviour {
                 // become "0A-FF"; this string form is what gets stored.
                 string strToken = System.BitConverter.ToString(token);
                 EvleniaPrefs.instance.notificationDeviceId = strToken;
-                // Constructing the register call only after the token is saved, so the request can
-                // read notificationDeviceId from prefs.
+                // Once the token is saved, the device is registered with the signed-in user's token.
                 m_registerForNotication = new EvleniaApiRegisterDevice();
+                m_registerForNotication.post(EvleniaPrefs.instance.userFvAuthToken, strToken, "apns");
                 awaitingNotificationToken = false;
             }
 
@@ -49,8 +49,8 @@ public class PushNotificationManager : MonoBehaviour {
         // request notification tokens
         // Get our authentication for the session
         string userFvAuthToken = EvleniaPrefs.instance.userFvAuthToken;
-        // Registration is attempted only when no auth token is stored yet.
-        if (string.IsNullOrEmpty(userFvAuthToken))
+        // Registration is attempted only when a user is signed in, whose token the register call sends.
+        if (!string.IsNullOrEmpty(userFvAuthToken))
         {
             // determine whether we already have a notification device id
             string notificationToken = EvleniaPrefs.instance.notificationDeviceId;

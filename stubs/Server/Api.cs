@@ -239,7 +239,11 @@ namespace EvleniaServer
 				caller.password = Str(b, "new");
 				return new { status = OK, data = Lanrenia(ctx, caller, caller) };
 			}));
-			app.MapPost("/api/user/me/device/register", Do(true, (ctx, caller) => new { status = OK }));
+			app.MapPost("/api/user/me/device/register", Do(true, (ctx, caller) =>
+			{
+				store.devices[caller.uri] = Str(Body(ctx), "deviceId");
+				return new { status = OK };
+			}));
 
 			// C1-C5: filters, presets, groups, group entities, search
 			app.MapGet("/api/filter", Do(false, (ctx, caller) => new { status = OK, data = Filters(ctx, caller) }));

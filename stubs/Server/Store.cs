@@ -109,6 +109,8 @@ namespace EvleniaServer
 		/// <summary>Entity lists of the groups handed out, by group id.</summary>
 		public readonly Dictionary<string, List<string>> groups = new Dictionary<string, List<string>>();
 		public readonly List<string> beacons = new List<string>();
+		/// <summary>Push notification device ids registered, by user.</summary>
+		public readonly Dictionary<string, string> devices = new Dictionary<string, string>();
 		/// <summary>Netflix's queues: "user/queue" → title refs, in order.</summary>
 		public readonly Dictionary<string, List<string>> netflixQueues = new Dictionary<string, List<string>>();
 		int nextId = 1;

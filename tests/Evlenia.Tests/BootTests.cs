@@ -65,13 +65,19 @@ namespace Evlenia.Tests
 		{
 			Harness.Boot();
 			EngineHost.Run(0.2f);
-			Assert.Single(EngineHost.deviceLog, l => l.StartsWith("register for notifications"));
-			Assert.Equal(System.BitConverter.ToString(NotificationServices.deviceToken), EvleniaPrefs.instance.notificationDeviceId);
-
-			Harness.Boot();
-			EvleniaPrefs.instance.userFvAuthToken = "signed-in";
-			EngineHost.Run(0.2f);
 			Assert.DoesNotContain(EngineHost.deviceLog, l => l.StartsWith("register for notifications"));
+
+			EvleniaServer.Backend backend = EvleniaServer.Backend.Start();
+			try
+			{
+				Harness.Boot(Build.BuildTypes.DEV, backend);
+				EvleniaPrefs.instance.userFvAuthToken = backend.store.NewToken(backend.store.users["u1001"]);
+				Harness.Until(() => backend.store.devices.ContainsKey("u1001"));
+				Assert.Single(EngineHost.deviceLog, l => l.StartsWith("register for notifications"));
+				Assert.Equal(System.BitConverter.ToString(NotificationServices.deviceToken), backend.store.devices["u1001"]);
+				Assert.Equal(backend.store.devices["u1001"], EvleniaPrefs.instance.notificationDeviceId);
+			}
+			finally { backend.Stop(); }
 		}
 	}
 }
