@@ -66,12 +66,13 @@ namespace EvleniaPlayer
 			}
 		}
 
-		/// <summary>A content panel: its title, and a root every panel's widgets hang from.</summary>
+		/// <summary>A content panel: a root every panel's widgets hang from, and its title where it has one.</summary>
 		static T Panel<T>(string name, out GameObject go) where T : Component
 		{
 			go = new GameObject(name);
 			T panel = go.AddComponent<T>();
-			typeof(T).GetField("titleLabel").SetValue(panel, Label(go, "Title", ""));
+			System.Reflection.FieldInfo title = typeof(T).GetField("titleLabel");
+			if (title != null) title.SetValue(panel, Label(go, "Title", ""));
 			return panel;
 		}
 
