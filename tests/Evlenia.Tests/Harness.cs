@@ -20,7 +20,7 @@ namespace Evlenia.Tests
 			foreach (Type t in typeof(Build).Assembly.GetTypes())
 			{
 				FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-				if (f != null && !t.ContainsGenericParameters) f.SetValue(null, null);
+				if (f != null && !t.ContainsGenericParameters && t != typeof(EvleniaLogger)) f.SetValue(null, null);
 			}
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -28,6 +28,9 @@ namespace Evlenia.Tests
 			if (backend != null) EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
 			Scenes.Register(buildType);
 			EngineHost.LoadLevelNow(Scenes.Boot);
+			// The logger goes last: a worker thread of the previous test that logs on its way out
+			// keeps the old one until the new build exists.
+			typeof(EvleniaLogger).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>Signs in through the app's API class and keeps the token, as LoginModel does.</summary>
@@ -54,6 +57,11 @@ namespace Evlenia.Tests
 			EvleniaPrefs.instance.EvleniaVersion = "1.2";
 			ToLoginScene();
 			Until(() => Application.loadedLevelName == "CylaNex");
+			// The first frames in real time, as on a device: the one-time notices, due a second or
+			// two after the scene starts, expect the profile to have arrived by then.
+			MyProfileModel profile = GameObject.FindWithTag(ComponentTags.SceneScripts).GetComponent<MyProfileModel>();
+			for (DateTime end = DateTime.UtcNow.AddSeconds(5); !profile.AboutReady && DateTime.UtcNow < end; System.Threading.Thread.Sleep((int)(Time.deltaTime * 1000)))
+				EngineHost.Frame();
 		}
 
 		/// <summary>The screen's line for a rotor, or null when it is not shown.</summary>
@@ -94,7 +102,7 @@ namespace Evlenia.Tests
 			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
 			while (!condition())
 			{
-				Assert.True(DateTime.UtcNow < end, "timed out");
+				Assert.True(DateTime.UtcNow < end, "timed out on this screen:\n" + string.Join("\n", ScreenDump.Lines()));
 				EngineHost.Frame();
 			}
 		}

@@ -24,6 +24,7 @@ namespace Evlenia.Tests
 		public void P1_AnotherUsersRatingsGenresChannelsFollowersAndFollowing()
 		{
 			OpenAnn();
+			Harness.Until(() => Shows("button  Genre Tab: genres/genre-comedy"));
 			string[] screen = ScreenDump.Lines().ToArray();
 			Assert.Contains("label   Header Title: Ann", screen);
 			Assert.Contains("button  Title Item: Laugh Track", screen);
