@@ -72,10 +72,11 @@ public class EvleniaApiEntitiesInGroup : EvleniaApiBase
 		}
 		
 		m_requestList.Add(hash);
+		// The fields are copied now: a later init must not change the request this thread sends.
+		string url = m_url;
+		int presetIndex = m_presetIndex, filterIndex = m_filterIndex, groupIndex = m_groupIndex, entityCount = m_entityCount, entityOffset = m_entityOffset;
 		var thread = new Thread(() => {			
-			// The fields are passed as arguments, but the lambda reads them when the thread
-			// starts, not when it is created.
-			worker(m_url, m_presetIndex, m_filterIndex, m_groupIndex, m_entityCount, m_entityOffset, hash);
+			worker(url, presetIndex, filterIndex, groupIndex, entityCount, entityOffset, hash);
 		});
 		thread.Start();
 	}
