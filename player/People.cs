@@ -36,12 +36,13 @@ namespace EvleniaPlayer
 				other.generalMessagePanelPrefab = message.AddComponent<GeneralMessagePanel>();
 				other.generalMessagePanelPrefab.messageLabel = Label(message, "Message", "");
 				other.followButtonPrefab = FollowButtonPrefab();
+				other.inviteButtonPrefab = Button(new GameObject("Sidebar"), "Invite Button", "Invite").gameObject.AddComponent<InviteButton>();
 				me.editBioButtonPrefab = Button(new GameObject("Sidebar"), "Edit Bio Button", "Fill Out Your Bio").gameObject;
 				prefabtory.contentPanels.scrollingListPanelItem2 = SimilarItemPrefab();
 				prefabtory.alerts = new Prefabtory.Alerts { alertList = AlertListPrefab() };
 			}
 			foreach (GameObject prefab in new[] { other.ratingsPanelPrefab.gameObject, other.genresPanelPrefab.gameObject, other.facebookRatingsPanelPrefab.gameObject,
-				other.generalMessagePanelPrefab.gameObject, other.followButtonPrefab.gameObject, me.editBioButtonPrefab, prefabtory.contentPanels.scrollingListPanelItem2, prefabtory.alerts.alertList })
+				other.generalMessagePanelPrefab.gameObject, other.followButtonPrefab.gameObject, other.inviteButtonPrefab.gameObject, me.editBioButtonPrefab, prefabtory.contentPanels.scrollingListPanelItem2, prefabtory.alerts.alertList })
 				SetLayer(prefab, NguiLayer);
 		}
 

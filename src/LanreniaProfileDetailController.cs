@@ -428,6 +428,7 @@ public class LanreniaProfileDetailController : AbstractDetailsScreenController
 			msgReplacementStrings.Add ("<username>", lanreniaProfileModel.AboutLanreniaData.screen_name);
 			generalMessagePanel.SetMessage (Localization.instance.Get ("Not Lanrenia Message"), msgReplacementStrings);
 			
+			UIEventListener.Get(detailsScreen.CreateSidebarElement<InviteButton>(inviteButtonPrefab.gameObject).gameObject).onClick += HandleInviteButtonClick;
 			facebookRatingsPanel = detailsScreen.CreateContentPanel<FacebookRatingsPanel> (facebookRatingsPanelPrefab.gameObject, 1);
 			string headerText = Localization.instance.Get ("Facebook User Ratings Panel Header");
 			

@@ -115,7 +115,7 @@ namespace EvleniaServer
 			return new
 			{
 				users_uri = u.uri, screen_name = u.screen_name, about_me = u.about_me, picture = Picture(ctx, u),
-				type = "lanrenia", is_public = u.is_public, fb_id = u.fb_id, email = u == caller ? u.email : null,
+				type = u.type, is_public = u.is_public, fb_id = u.fb_id, email = u == caller ? u.email : null,
 				similarity = caller == null || caller == u ? 0f : Similarity(caller, u)
 			};
 		}
@@ -639,7 +639,7 @@ namespace EvleniaServer
 				review = new[] { new { provider = "rottentomatoes.com", critic = new { score = all.Count == 0 ? -1 : (int)all.Average(r => Array.IndexOf(Store.RatingIds, r.Value) * 20), fresh = all.Count > 0, certified = false, rotten = false, count = all.Count } } },
 				community_rating = Rating(community),
 				public_ratings = all.Where(r => store.users[r.Key.Item1].is_public).Select(r => store.users[r.Key.Item1])
-					.Select(u => new { users_uri = u.uri, screen_name = u.screen_name, picture = Picture(ctx, u), type = "lanrenia", rating = Rating(store.ratings[(u.uri, t.uri)]), is_public = true }).ToArray(),
+					.Select(u => new { users_uri = u.uri, screen_name = u.screen_name, picture = Picture(ctx, u), type = u.type, rating = Rating(store.ratings[(u.uri, t.uri)]), is_public = true }).ToArray(),
 				cast_crew = person ? new object[0] : new object[] { new { id = "cast", name = "Cast", participant = t.cast.Select(c => store.entities[c.uri]).Select((p, i) => new
 					{ uri = p.uri, name = p.name, character = new[] { t.cast[i].character }, image_medium = Image(ctx, p.uri, "medium"), self = new { href = Host(ctx) + "/api/view/" + p.uri + "/detail" } }).ToArray() } },
 				similar = similar.Select(x => Reference(ctx, x)).ToArray(),

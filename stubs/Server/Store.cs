@@ -23,6 +23,8 @@ namespace EvleniaServer
 		public string password { get; set; }
 		public string screen_name { get; set; }
 		public string fb_id { get; set; }
+		/// <summary>"facebook" for a Facebook friend who is not a member.</summary>
+		public string type { get; set; } = "lanrenia";
 		public string about_me { get; set; } = "";
 		public bool is_public { get; set; } = true;
 		public List<string> myservices { get; set; } = new List<string>();

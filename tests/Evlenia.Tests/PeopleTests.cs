@@ -35,7 +35,7 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void P2_UnfollowAndFollowReachTheServer()
+		public void P2_UnfollowAndFollowReachTheServer_InviteAsksFacebook()
 		{
 			OpenAnn();
 			Click("Follow Button");
@@ -44,6 +44,18 @@ namespace Evlenia.Tests
 			Click("Follow Button");
 			Harness.Until(() => Shows("button  Follow Button: Following"));
 			Assert.Contains(("u1001", "u1002"), backend.store.follows);
+
+			Click("Close Button");
+			Click("Search Button");
+			Drive.Type("Search Field", "laugh");
+			Drive.Submit("Search Field");
+			Harness.UntilRow("Film Rotor 0", "[Laugh Track]");
+			Drive.Click("Laugh Track");
+			Harness.Until(() => Shows("button  Rater: Zoe"));
+			Drive.Click("Zoe");
+			Harness.Until(() => Shows("button  Invite Button: Invite"));
+			Click("Invite Button");
+			Assert.Contains("facebook request to zoe.fb: Evlenia", EngineHost.deviceLog);
 		}
 
 		[Fact]
