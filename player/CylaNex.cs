@@ -141,6 +141,7 @@ namespace EvleniaPlayer
 			BuildDetails(sceneScripts, screens, prefabtory);
 			BuildChannels(sceneScripts, screens, prefabtory);
 			BuildPeople(sceneScripts, screens, prefabtory);
+			BuildSettings(sceneScripts, prefabtory);
 			foreach (GameObject prefab in new[] { prefabtory.entityDetail.detailsScreenTablet, prefabtory.sidebarElements.addToWishlistButton, prefabtory.sidebarElements.addToChannelButton,
 				prefabtory.detailsHeaderElements.headerShareButton, prefabtory.contentPanels.availabilityPanel, prefabtory.contentPanels.aboutPanel,
 				prefabtory.contentPanels.scrollingListPanel, prefabtory.contentPanels.scrollingListPanelWithButton, prefabtory.contentPanels.scrollingListPanelItem1,

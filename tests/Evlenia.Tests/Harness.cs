@@ -22,12 +22,17 @@ namespace Evlenia.Tests
 				FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
 				if (f != null && !t.ContainsGenericParameters && t != typeof(EvleniaLogger)) f.SetValue(null, null);
 			}
+			// The device's back button and sign-in page reach the app through a manager object that
+			// its class sets up once a process: each test's app gets its own, with no old listeners.
+			foreach (FieldInfo e in typeof(SytarixUtilsAndroidManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+				e.SetValue(null, null);
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "evlenia-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Application.persistentDataPath);
 			Application.resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 			if (backend != null) EvleniaPrefs.instance.apiHostName = backend.HostAndPort;
 			Scenes.Register(buildType);
 			EngineHost.LoadLevelNow(Scenes.Boot);
+			Prime31.AbstractManager.initialize(typeof(SytarixUtilsAndroidManager));
 			// The logger goes last: a worker thread of the previous test that logs on its way out
 			// keeps the old one until the new build exists.
 			typeof(EvleniaLogger).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

@@ -1,0 +1,93 @@
+using System.Linq;
+using EvleniaPlayer;
+using UnityEngine;
+using Xunit;
+
+namespace Evlenia.Tests
+{
+	/// <summary>Settings and navigation, from the HUD's settings button.</summary>
+	public class SettingsTests : MainSceneTests
+	{
+		void OpenSettings()
+		{
+			Harness.ToCylaNex(backend);
+			Harness.Until(() => Harness.Shown("Settings Button"));
+			Click("Settings Button");
+		}
+
+		[Fact]
+		public void S1_ForwardBackAndCloseKeepTheHistory()
+		{
+			OpenSettings();
+			string[] sections = ScreenDump.Lines().Where(l => l.StartsWith("button  ") && l.EndsWith(": " + l.Substring(8, l.IndexOf(':') - 8))).Select(l => l.Substring(8, l.IndexOf(':') - 8)).ToArray();
+			Assert.Equal(new[] { "General", "Debug", "Profile", "My Services", "Link Services", "Sharing", "About" }, sections);
+			Click("General");
+			Assert.True(Harness.Shown("Show Titles Button"));
+			Click("Back Settings Button");
+			Click("About");
+			Click("Back Settings Button");
+			Assert.True(Harness.Shown("Log Out Button"));
+			Click("Close Settings Button");
+			Assert.False(Harness.Shown("Log Out Button"));
+		}
+
+		[Fact]
+		public void S2_TitlesInRotorsCarouselFeedbackAndRefresh()
+		{
+			OpenSettings();
+			Click("General");
+			Click("Show Titles Button");
+			Assert.False(EvleniaPrefs.instance.showTitlesInRotors);
+			Assert.Equal("unselected", Drive.Find("Show Titles Button/Selected").GetComponent<UISprite>().spriteName);
+			Click("Rotate Rotors Button");
+			Assert.True(EvleniaPrefs.instance.carouselRotation);
+			Assert.Equal("selected", Drive.Find("Rotate Rotors Button/Selected").GetComponent<UISprite>().spriteName);
+			Click("Feedback Button");
+			Assert.Contains("OpenURL http://" + backend.HostAndPort + "/feedback", EngineHost.deviceLog);
+			int loads = 0;
+			EngineHost.LevelLoaded += name => loads++;
+			Click("Refresh Button");
+			Assert.Equal(1, loads);
+			Assert.Equal("CylaNex", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void S7_VersionPrivacyAndTerms()
+		{
+			OpenSettings();
+			Click("About");
+			Assert.Contains("label   About Evlenia: Version 1.2g (b57) " + backend.HostAndPort, ScreenDump.Lines());
+			Click("Privacy Policy Button");
+			Click("Terms Button");
+			Assert.Contains("OpenURL http://" + backend.HostAndPort + "/privacy", EngineHost.deviceLog);
+			Assert.Contains("OpenURL http://" + backend.HostAndPort + "/terms", EngineHost.deviceLog);
+		}
+
+		[Fact]
+		public void S9_LogOutForgetsTheSession()
+		{
+			OpenSettings();
+			Click("Log Out Button");
+			Harness.Until(() => Application.loadedLevelName == "Evlenia Login");
+			EngineHost.Frame();
+			Assert.True(Harness.Shown("Login Button"));
+			Assert.Equal("", EvleniaPrefs.instance.userFvAuthToken);
+		}
+
+		[Fact]
+		public void G7_BackWalksTheHistoryThenLeavesTheApp()
+		{
+			OpenSettings();
+			Click("General");
+			Drive.Back();
+			EngineHost.Run(1f);
+			Assert.True(Harness.Shown("Log Out Button"));
+			Drive.Back();
+			EngineHost.Run(1f);
+			Assert.False(Harness.Shown("Log Out Button"));
+			Assert.DoesNotContain("Quit", EngineHost.deviceLog);
+			Drive.Back();
+			Assert.Contains("Quit", EngineHost.deviceLog);
+		}
+	}
+}
