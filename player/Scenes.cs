@@ -68,7 +68,7 @@ namespace EvleniaPlayer
 				prefabs.welcomeScreen = WelcomePrefab();
 				prefabs.loginScreen = LoginPrefab();
 				prefabs.profileScreen = SignupPrefab();
-				prefabs.servicesScreen = ServicesPrefab();
+				prefabs.servicesScreen = ServicesPrefab<PickServicesScreen>("Pick Services Screen");
 			}
 			sceneScripts.AddComponent<ModalDialogController>();
 			sceneScripts.AddComponent<ScreenNameValidatorModel>();
@@ -126,12 +126,14 @@ namespace EvleniaPlayer
 			return go;
 		}
 
-		static GameObject ServicesPrefab()
+		/// <summary>The services list, for onboarding's pick and for the settings, which also go back.</summary>
+		static GameObject ServicesPrefab<T>(string name) where T : MyServicesSettingsScreen
 		{
-			GameObject go = new GameObject("Pick Services Screen");
-			PickServicesScreen screen = go.AddComponent<PickServicesScreen>();
+			GameObject go = new GameObject(name);
+			T screen = go.AddComponent<T>();
 			Label(go, "Title", "Pick your services");
 			screen.closeButton = Button(go, "Done Button", "Done");
+			if (!(screen is PickServicesScreen)) screen.backButton = Button(go, "Back Settings Button", "Back");
 			screen.list = Child(go, "Services").AddComponent<LayoutList>();
 
 			screen.sectionPrefab = new GameObject("Section");

@@ -26,9 +26,13 @@ namespace EvleniaPlayer
 					settingsSectionsScreen = SectionsPrefab(),
 					generalSettingsScreen = GeneralPrefab(),
 					aboutSettingsScreen = AboutPrefab(),
+					sharingSettingsScreen = SharingPrefab(),
+					linkServicesSettingsScreen = LinkServicesPrefab(),
+					myServicesSettingsScreen = ServicesPrefab<MyServicesSettingsScreen>("My Services Settings Screen"),
 				};
 			}
-			foreach (GameObject prefab in new[] { prefabtory.settings.settingsSectionsScreen, prefabtory.settings.generalSettingsScreen, prefabtory.settings.aboutSettingsScreen })
+			foreach (GameObject prefab in new[] { prefabtory.settings.settingsSectionsScreen, prefabtory.settings.generalSettingsScreen, prefabtory.settings.aboutSettingsScreen,
+				prefabtory.settings.sharingSettingsScreen, prefabtory.settings.linkServicesSettingsScreen, prefabtory.settings.myServicesSettingsScreen })
 				SetLayer(prefab, NguiLayer);
 		}
 
@@ -52,6 +56,32 @@ namespace EvleniaPlayer
 			screen.rotateRotorsButton = ToggleButton(go, "Rotate Rotors Button", "Carousel Rotation");
 			screen.feedbackButton = Button(go, "Feedback Button", "Send Feedback");
 			screen.refreshSceneButton = Button(go, "Refresh Button", "Refresh");
+			screen.backButton = Button(go, "Back Settings Button", "Back");
+			screen.closeButton = Button(go, "Close Settings Button", "Close");
+			return go;
+		}
+
+		static GameObject SharingPrefab()
+		{
+			GameObject go = new GameObject("Sharing Settings Screen");
+			SharingSettingsScreen screen = go.AddComponent<SharingSettingsScreen>();
+			screen.optionList = Child(go, "Options");
+			screen.publicButton = ToggleButton(screen.optionList, "Public Profile Button", "Public Profile");
+			screen.facebookPermissionButton = ToggleButton(screen.optionList, "Share On Facebook Button", "Share On Facebook");
+			screen.backButton = Button(go, "Back Settings Button", "Back");
+			screen.closeButton = Button(go, "Close Settings Button", "Close");
+			return go;
+		}
+
+		static GameObject LinkServicesPrefab()
+		{
+			GameObject go = new GameObject("Link Services Settings Screen");
+			LinkServicesSettingsScreen screen = go.AddComponent<LinkServicesSettingsScreen>();
+			screen.facebookContentContainer = Child(go, "Facebook");
+			screen.facebookButton = ToggleButton(screen.facebookContentContainer, "Facebook Link Button", "Facebook");
+			screen.facebookPermissionButton = ToggleButton(screen.facebookContentContainer, "Facebook Sharing Button", "Share On Facebook");
+			screen.netflixContentContainer = Child(go, "Netflix");
+			screen.netflixButton = ToggleButton(screen.netflixContentContainer, "Netflix Link Button", "Netflix");
 			screen.backButton = Button(go, "Back Settings Button", "Back");
 			screen.closeButton = Button(go, "Close Settings Button", "Close");
 			return go;

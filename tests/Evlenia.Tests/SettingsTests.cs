@@ -52,6 +52,35 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
+		public void S4_PublicOrPrivateProfileAndFacebookSharing()
+		{
+			OpenSettings();
+			Click("Sharing");
+			Harness.Until(() => Drive.Find("Public Profile Button/Selected").GetComponent<UISprite>().spriteName == "selected");
+			Click("Public Profile Button");
+			Click("Dialog Button 1");
+			Harness.Until(() => !backend.store.users["u1001"].is_public);
+			Assert.Equal("unselected", Drive.Find("Public Profile Button/Selected").GetComponent<UISprite>().spriteName);
+			Click("Public Profile Button");
+			Harness.Until(() => backend.store.users["u1001"].is_public);
+			Click("Share On Facebook Button");
+			Harness.Until(() => Drive.Find("Share On Facebook Button/Selected").GetComponent<UISprite>().spriteName == "selected");
+			Assert.True(EvleniaPrefs.instance.publishEvleniaPosts);
+		}
+
+		[Fact]
+		public void S6_MyServicesChangeTheServersPresetAndTheRows()
+		{
+			OpenSettings();
+			Click("My Services");
+			Harness.Until(() => Harness.Shown("Hulu Plus"));
+			Click("Hulu Plus");
+			Click("Done Button");
+			Harness.Until(() => backend.store.users["u1001"].myservices.Contains("Hulu:sub"));
+			Assert.False(Harness.Shown("Done Button"));
+		}
+
+		[Fact]
 		public void S7_VersionPrivacyAndTerms()
 		{
 			OpenSettings();
