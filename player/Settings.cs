@@ -14,6 +14,8 @@ namespace EvleniaPlayer
 			SettingsSectionsModel model = sceneScripts.AddComponent<SettingsSectionsModel>();
 			model.sections = new[] { "General", "Debug", "Profile", "My Services", "Link Services", "Sharing", "About" }
 				.Select(name => new SettingsSectionsModel.SettingsSection { localizedString = name, isAdminOnly = name == "Debug" }).ToArray();
+			sceneScripts.AddComponent<ScreenNameValidatorModel>();
+			sceneScripts.AddComponent<GeneralNotificationsController>();
 			MessageProcessor messages = sceneScripts.GetComponent<MessageProcessor>();
 			messages.feedbackPath = "http://{0}/feedback";
 			messages.privacyPolicyPath = "http://{0}/privacy";
@@ -29,10 +31,11 @@ namespace EvleniaPlayer
 					sharingSettingsScreen = SharingPrefab(),
 					linkServicesSettingsScreen = LinkServicesPrefab(),
 					myServicesSettingsScreen = ServicesPrefab<MyServicesSettingsScreen>("My Services Settings Screen"),
+					profileSettingsScreen = ProfileSettingsPrefab(),
 				};
 			}
 			foreach (GameObject prefab in new[] { prefabtory.settings.settingsSectionsScreen, prefabtory.settings.generalSettingsScreen, prefabtory.settings.aboutSettingsScreen,
-				prefabtory.settings.sharingSettingsScreen, prefabtory.settings.linkServicesSettingsScreen, prefabtory.settings.myServicesSettingsScreen })
+				prefabtory.settings.sharingSettingsScreen, prefabtory.settings.linkServicesSettingsScreen, prefabtory.settings.myServicesSettingsScreen, prefabtory.settings.profileSettingsScreen })
 				SetLayer(prefab, NguiLayer);
 		}
 
@@ -56,6 +59,26 @@ namespace EvleniaPlayer
 			screen.rotateRotorsButton = ToggleButton(go, "Rotate Rotors Button", "Carousel Rotation");
 			screen.feedbackButton = Button(go, "Feedback Button", "Send Feedback");
 			screen.refreshSceneButton = Button(go, "Refresh Button", "Refresh");
+			screen.backButton = Button(go, "Back Settings Button", "Back");
+			screen.closeButton = Button(go, "Close Settings Button", "Close");
+			return go;
+		}
+
+		static GameObject ProfileSettingsPrefab()
+		{
+			GameObject go = new GameObject("Profile Settings Screen");
+			ProfileSettingsScreen screen = go.AddComponent<ProfileSettingsScreen>();
+			screen.updateProfileContent = Child(go, "Profile Fields");
+			screen.updateProfileLayout = screen.updateProfileContent.AddComponent<LayoutList>();
+			screen.screenNameInput = StatusInput(screen.updateProfileContent, "Screen Name Input", "Screen Name", "OnSubmit", false);
+			screen.screenNameInfoLabel = Label(screen.updateProfileContent, "Screen Name Status", "");
+			screen.passwordTitleLabel = Label(screen.updateProfileContent, "Password Title", "Change Password");
+			screen.oldPasswordInput = Input(screen.updateProfileContent, "Old Password Input", "Current Password", "OnSubmit", true);
+			screen.newPasswordInput = StatusInput(screen.updateProfileContent, "New Password Input", "New Password", "OnSubmit", true);
+			screen.confirmPasswordInput = StatusInput(screen.updateProfileContent, "Confirm Password Input", "Confirm Password", "OnSubmit", true);
+			screen.passwordInfoLabel = Label(screen.updateProfileContent, "Password Status", "");
+			screen.bioInput = Input(screen.updateProfileContent, "Bio Input", "About Me", "OnSubmit", false);
+			screen.validateInputDelay = 0.5f;
 			screen.backButton = Button(go, "Back Settings Button", "Back");
 			screen.closeButton = Button(go, "Close Settings Button", "Close");
 			return go;

@@ -52,6 +52,32 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
+		public void S3_TakenNameAndBadPasswordsShowTheirStatus_ValidChangesReachTheServer()
+		{
+			OpenSettings();
+			Click("Profile");
+			Drive.Type("Screen Name Input", "Ann");
+			Harness.Until(() => Shows("label   Screen Name Status: That screen name is taken"));
+			Drive.Type("New Password Input", "abc");
+			Drive.Type("Confirm Password Input", "abd");
+			Harness.RealTime(1);
+			Assert.Equal(3, ScreenDump.Lines().Count(l => l == "sprite  Declined: declined"));
+
+			Click("Back Settings Button");
+			Click("Dialog Button 0");
+			Assert.Equal("Bob", backend.store.users["u1001"].screen_name);
+			Click("Profile");
+			Drive.Type("Screen Name Input", "Robert");
+			Drive.Type("Bio Input", "Heists and capers");
+			Harness.Until(() => Shows("sprite  Approved: approved"));
+			Click("Back Settings Button");
+			Click("Dialog Button 1");
+			Harness.Until(() => backend.store.users["u1001"].screen_name == "Robert" && backend.store.users["u1001"].about_me == "Heists and capers");
+			Harness.Until(() => EngineHost.deviceLog.Contains("com.sytarix.utils.SytarixUtilsPlugin.showToast(Username Changed)"));
+			Assert.Equal("heist123", backend.store.users["u1001"].password);
+		}
+
+		[Fact]
 		public void S4_PublicOrPrivateProfileAndFacebookSharing()
 		{
 			OpenSettings();
