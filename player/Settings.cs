@@ -32,10 +32,12 @@ namespace EvleniaPlayer
 					linkServicesSettingsScreen = LinkServicesPrefab(),
 					myServicesSettingsScreen = ServicesPrefab<MyServicesSettingsScreen>("My Services Settings Screen"),
 					profileSettingsScreen = ProfileSettingsPrefab(),
+					debugSettingsScreen = DebugSettingsPrefab(),
 				};
 			}
 			foreach (GameObject prefab in new[] { prefabtory.settings.settingsSectionsScreen, prefabtory.settings.generalSettingsScreen, prefabtory.settings.aboutSettingsScreen,
-				prefabtory.settings.sharingSettingsScreen, prefabtory.settings.linkServicesSettingsScreen, prefabtory.settings.myServicesSettingsScreen, prefabtory.settings.profileSettingsScreen })
+				prefabtory.settings.sharingSettingsScreen, prefabtory.settings.linkServicesSettingsScreen, prefabtory.settings.myServicesSettingsScreen, prefabtory.settings.profileSettingsScreen,
+				prefabtory.settings.debugSettingsScreen })
 				SetLayer(prefab, NguiLayer);
 		}
 
@@ -79,6 +81,28 @@ namespace EvleniaPlayer
 			screen.passwordInfoLabel = Label(screen.updateProfileContent, "Password Status", "");
 			screen.bioInput = Input(screen.updateProfileContent, "Bio Input", "About Me", "OnSubmit", false);
 			screen.validateInputDelay = 0.5f;
+			screen.backButton = Button(go, "Back Settings Button", "Back");
+			screen.closeButton = Button(go, "Close Settings Button", "Close");
+			return go;
+		}
+
+		/// <summary>The debug section: its list and one prefab for each kind of item (the host is an input).</summary>
+		static GameObject DebugSettingsPrefab()
+		{
+			GameObject go = new GameObject("Debug Settings Screen");
+			DebugSettingsScreen screen = go.AddComponent<DebugSettingsScreen>();
+			screen.listItemParent = List(go, "Debug Items");
+			GameObject items = new GameObject("Debug Items");
+			DebugSettingsInput input = Input(items, "Debug Input", "", "OnSubmit", false).gameObject.AddComponent<DebugSettingsInput>();
+			input.input = input.GetComponent<UIInput>();
+			input.titleLabel = Label(input.gameObject, "Debug Title", "");
+			DebugSettingsNote note = Child(items, "Debug Note").AddComponent<DebugSettingsNote>();
+			note.label = Label(note.gameObject, "Note", "");
+			screen.listItemTypes = new[]
+			{
+				new DebugSettingsScreen.ListItemPrefab { type = DebugSettingsScreen.ListItemType.InputField, prefab = input.gameObject },
+				new DebugSettingsScreen.ListItemPrefab { type = DebugSettingsScreen.ListItemType.Note, prefab = note.gameObject },
+			};
 			screen.backButton = Button(go, "Back Settings Button", "Back");
 			screen.closeButton = Button(go, "Close Settings Button", "Close");
 			return go;

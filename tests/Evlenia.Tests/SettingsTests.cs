@@ -119,6 +119,19 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
+		public void S8_DebugSectionChangesTheApiHostAndLogsOut()
+		{
+			OpenSettings();
+			Click("Debug");
+			Assert.True(Shows("input   Debug Input: " + backend.HostAndPort));
+			Drive.Type("Debug Input", "\b\b\b\b\b5080");
+			Click("Back Settings Button");
+			Harness.Until(() => Application.loadedLevelName == "Evlenia Login");
+			Assert.Equal("127.0.0.1:5080", EvleniaPrefs.instance.apiHostName);
+			Assert.Equal("", EvleniaPrefs.instance.userFvAuthToken);
+		}
+
+		[Fact]
 		public void S9_LogOutForgetsTheSession()
 		{
 			OpenSettings();
