@@ -7,7 +7,16 @@ using UnityEngine;
 /// </summary>
 public class NetflixModel : MonoBehaviour {
 
-	private const string LoginUrl = "https://www.netflix.example/oauth/login";
+	/// <summary>
+	/// Netflix's sign-in page, begun through the backend for the signed-in user: the page's callback
+	/// tells the backend the account is linked.
+	/// </summary>
+	private string LoginUrl {
+		get {
+			return EvleniaApiHttpHeader.instance.ProtocolScheme + EvleniaApiHttpHeader.instance.HostName
+				+ "/api/netflix/authorize?authToken=" + EvleniaPrefs.instance.userFvAuthToken;
+		}
+	}
 
 	public event Action NotifyNetflixLinkSucceededEvent;
 	public event Action<string> NotifyNetflixLinkFailedEvent;

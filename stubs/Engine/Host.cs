@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			allObjects.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
+			allObjects.Clear(); destroyQueue.Clear(); deviceAnswers.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
 			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset();
 			Input.button = Input.down = Input.up = false;
@@ -72,10 +72,14 @@ namespace UnityEngine
 
 		internal static void RequestLevel(string name) { pendingLevel = name; }
 
+		/// <summary>What the device answers once the app has gone on: delivered at the next frame.</summary>
+		internal static readonly List<Action> deviceAnswers = new List<Action>();
+
 		/// <summary>Runs one frame of Time.deltaTime.</summary>
 		public static void Frame()
 		{
 			Time.Advance();
+			foreach (Action answer in deviceAnswers.ToList()) { deviceAnswers.Remove(answer); answer(); }
 			foreach (MonoBehaviour mb in Running())
 				if (!mb.started)
 				{

@@ -350,7 +350,8 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// A Java class of an Android plugin: the device records each static call. Its Netflix sign-in
-	/// page answers through the Netflix sign-in service, sending the OAuth result back by message.
+	/// page answers through the Netflix sign-in service, sending the OAuth result back by message at
+	/// the next frame, once the app has gone on.
 	/// </summary>
 	public class AndroidJavaClass
 	{
@@ -374,13 +375,16 @@ namespace UnityEngine
 
 		static void ShowNetflixLogin(object[] args)
 		{
-			SignInService.netflix.Login("oauth", (token, error) =>
+			SignInService.netflix.Login("oauth", (token, error) => EngineHost.deviceAnswers.Add(() =>
 			{
 				GameObject receiver = GameObject.Find("SytarixUtilsAndroidManager");
 				if (receiver == null) return;
-				if (error == null) receiver.SendMessage("OAuthSuccess", args[0] + "?user_id=" + token.Substring("netflix:".Length));
-				else receiver.SendMessage("OAuthCancelled", error);
-			});
+				if (error != null) { receiver.SendMessage("OAuthCancelled", error); return; }
+				// The page ends at its callback address, with the Netflix user id; the app is told that address.
+				string callback = args[0] + (((string)args[0]).Contains("?") ? "&" : "?") + "user_id=" + token.Substring("netflix:".Length);
+				if (callback.StartsWith("http://")) WWW.Get(callback);
+				receiver.SendMessage("OAuthSuccess", callback);
+			}));
 		}
 	}
 }
@@ -404,6 +408,12 @@ namespace UnityEngine
 		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture { get { return Texture2D.FromPng(bytes, url); } }
 		public Texture2D textureNonReadable { get { return texture; } }
+
+		/// <summary>Loads the address and waits for the answer, as a web page the device shows does.</summary>
+		internal static void Get(string url)
+		{
+			try { client.GetAsync(url).GetAwaiter().GetResult().Dispose(); } catch (System.Net.Http.HttpRequestException) { }
+		}
 
 		public WWW(string url)
 		{

@@ -210,13 +210,14 @@ namespace EvleniaServer
 				return new { status = OK, data = new { users_id = u.id, authToken = store.NewToken(u) } };
 			}));
 			// Facebook sign-in: the device's access token "facebook:<account>" names the Facebook account;
-			// an account no user has yet becomes a new user.
+			// an account no user has yet is linked to the signed-in caller, or else becomes a new user.
 			app.MapPost("/api/authorization/facebook", Do(false, (ctx, caller) =>
 			{
 				string token = Str(Body(ctx), "access_token") ?? "";
 				if (!token.StartsWith("facebook:") || token.Length == "facebook:".Length) return Status(401, "Facebook did not accept the token");
 				string account = token.Substring("facebook:".Length);
 				User u = store.users.Values.FirstOrDefault(x => x.fb_id == account);
+				if (u == null && caller != null) (u = caller).fb_id = account;
 				if (u == null)
 				{
 					u = new User { uri = store.NewId("u-"), fb_id = account, screen_name = account, id = 2000 + store.users.Count };
@@ -527,6 +528,14 @@ namespace EvleniaServer
 					alerts = store.alerts.Count(a => a.recipient == caller.uri && a.published < 2)
 				}
 			}));
+			// Netflix's sign-in page begun for a member: its callback, with the Netflix user id, links the account.
+			app.MapGet("/api/netflix/authorize", (HttpContext ctx) =>
+			{
+				User u;
+				lock (store.sync)
+					if (store.tokens.TryGetValue((string)ctx.Request.Query["authToken"], out u) && !string.IsNullOrEmpty(ctx.Request.Query["user_id"])) u.netflixCode = 4;
+				return Results.Text("<html><body>Netflix</body></html>", "text/html");
+			});
 			app.MapGet("/api/{service}/delete", Do(true, (ctx, caller) =>
 			{
 				string service = (string)ctx.Request.RouteValues["service"];

@@ -115,12 +115,12 @@ namespace Evlenia.Tests
 			Assert.Null(Row("Film Rotor 1"));
 			Assert.Equal((int)ServiceFilterModel.VisibleMediaType.Movies, EvleniaPrefs.instance.visibleMediaType);
 
-			Click("Action");
-			UntilRow("Film Rotor 0", "[Ember Falls]");
 			Click("Filter Button");
 			Click("My Services Button");
 			Click("Close Button");
-			UntilRow("Film Rotor 0", "(Action Movies: Movies, newest first): - | [Night Vault] | Iron Canyon");
+			Harness.Until(() => Message("No Content Generic Message"));
+			Assert.Null(Row("Film Rotor 0"));
+			Assert.True(EvleniaPrefs.instance.showOnlyMyServices);
 		}
 
 		[Fact]

@@ -24,14 +24,9 @@ namespace Evlenia.Tests
 		public void P1_AnotherUsersRatingsGenresChannelsFollowersAndFollowing()
 		{
 			OpenAnn();
-			Harness.Until(() => Shows("button  Genre Tab: genres/genre-comedy"));
-			string[] screen = ScreenDump.Lines().ToArray();
-			Assert.Contains("label   Header Title: Ann", screen);
-			Assert.Contains("button  Title Item: Laugh Track", screen);
-			Assert.Contains("button  Genre Tab: genres/genre-comedy", screen);
-			Assert.Contains("label   Description: Comedies first", screen);
-			Assert.Contains("button  Item: Feel Good", screen);
-			Assert.Contains("label   Title: Ann's Followers", screen);
+			string[] expected = { "label   Header Title: Ann", "button  Title Item: Laugh Track", "button  Genre Tab: genres/genre-comedy",
+				"label   Description: Comedies first", "button  Item: Feel Good", "label   Title: Ann's Followers" };
+			Harness.Until(() => expected.All(Shows));
 		}
 
 		[Fact]

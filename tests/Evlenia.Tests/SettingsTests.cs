@@ -95,6 +95,26 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
+		public void S5_LinkAndUnlinkChangeTheStatusTheServerReports()
+		{
+			OpenSettings();
+			Click("Link Services");
+			SignInService.netflix.account = "bob.nf";
+			Click("Netflix Link Button");
+			Harness.Until(() => backend.store.users["u1001"].netflixCode == 4);
+			Harness.Until(() => Drive.Find("Netflix Link Button/Selected").GetComponent<UISprite>().spriteName == "unselected");
+			Click("Netflix Link Button");
+			Harness.Until(() => backend.store.users["u1001"].netflixCode == 0);
+
+			SignInService.facebook.account = "bob.fb";
+			Click("Facebook Link Button");
+			Harness.Until(() => backend.store.users["u1001"].facebookCode == 4);
+			Harness.Until(() => Drive.Find("Facebook Link Button/Selected").GetComponent<UISprite>().spriteName == "unselected");
+			Click("Facebook Link Button");
+			Harness.Until(() => backend.store.users["u1001"].facebookCode == 0);
+		}
+
+		[Fact]
 		public void S6_MyServicesChangeTheServersPresetAndTheRows()
 		{
 			OpenSettings();
