@@ -57,6 +57,7 @@ namespace EvleniaPlayer
 			sceneScripts.AddComponent<ModalDialogController>();
 			sceneScripts.AddComponent<WindowNavController>();
 			sceneScripts.AddComponent<MessageProcessor>();
+			sceneScripts.AddComponent<SettingsStateController>();
 
 			rotors.browseModel = browse;
 			rotors.rotorStack = stack;

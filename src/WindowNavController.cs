@@ -67,6 +67,7 @@ public class WindowNavController : MonoBehaviour
         CloseCurrentScreen();
         history.Clear();
         lastNav = string.Empty;
+        sceneScripts.BroadcastMessage("IntentCloseSettings", SendMessageOptions.DontRequireReceiver);
     }
 
     private void trackNavWindow(string GoTo)

@@ -110,6 +110,13 @@ namespace Evlenia.Tests
 			Click("Facebook Link Button");
 			Harness.Until(() => backend.store.users["u1001"].facebookCode == 4);
 			Harness.Until(() => Drive.Find("Facebook Link Button/Selected").GetComponent<UISprite>().spriteName == "unselected");
+			int loads = 0;
+			EngineHost.LevelLoaded += name => loads++;
+			Click("Close Settings Button");
+			Harness.Until(() => loads == 1 && Harness.Shown("Settings Button"));
+			Click("Settings Button");
+			Click("Link Services");
+			Harness.Until(() => Drive.Find("Facebook Link Button/Selected").GetComponent<UISprite>().spriteName == "unselected");
 			Click("Facebook Link Button");
 			Harness.Until(() => backend.store.users["u1001"].facebookCode == 0);
 		}
