@@ -146,9 +146,17 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void S8_DebugSectionChangesTheApiHostAndLogsOut()
+		public void S8_DebugSectionChangesTheApiHostAndLogsOut_NotShownInProd()
 		{
 			OpenSettings();
+			Click("Close Settings Button");
+			Build.Instance.type = Build.BuildTypes.PROD;
+			Click("Settings Button");
+			Assert.True(Harness.Shown("General"));
+			Assert.False(Harness.Shown("Debug"));
+			Click("Close Settings Button");
+			Build.Instance.type = Build.BuildTypes.DEV;
+			Click("Settings Button");
 			Click("Debug");
 			Assert.True(Shows("input   Debug Input: " + backend.HostAndPort));
 			Drive.Type("Debug Input", "\b\b\b\b\b5080");
