@@ -41,7 +41,7 @@ namespace EvleniaPlayer
 			UILabel label = go.GetComponent<UILabel>();
 			bool touchable = UICamera.IsTouchable(go) && go.layer != 2;
 			if (input != null)
-				lines.Add("input   " + go.name + ": " + (input.text != "" ? (input.isPassword ? new string('*', input.text.Length) : input.text) : "[" + input.defaultText + "]"));
+				lines.Add("input   " + go.name + ": " + (input.text != "" ? (input.isPassword ? new string('*', input.text.Length) : input.text) : "[" + (input.label != null ? input.label.text : input.defaultText) + "]"));
 			else if (touchable)
 				lines.Add("button  " + go.name + ": " + ButtonText(go));
 			else if (label != null && label.enabled && label.text != "" && !InButton(go))
