@@ -117,10 +117,7 @@ namespace Evlenia.Tests
 		{
 			Harness.ToCylaNex(backend);
 			Harness.UntilRow("Film Rotor 0", "(Action Movies");
-			Click("Search Button");
-			Drive.Type("Search Field", "laugh");
-			Drive.Submit("Search Field");
-			Harness.UntilRow("Film Rotor 0", "[Laugh Track]");
+			Search("laugh", "[Laugh Track]");
 			Drive.Click("Laugh Track");
 			Harness.Until(() => Shows("button  Item: Feel Good"));
 			Drive.Click("Feel Good");

@@ -53,10 +53,7 @@ namespace Evlenia.Tests
 		{
 			Harness.ToCylaNex(backend);
 			Harness.UntilRow("Film Rotor 0", "(Action Movies");
-			Click("Search Button");
-			Drive.Type("Search Field", "pace");
-			Drive.Submit("Search Field");
-			Harness.UntilRow("Film Rotor 0", "(People: People matching \"pace\"): - | [Alan Pace] | (end)");
+			Search("pace", "(People: People matching \"pace\"): - | [Alan Pace] | (end)");
 			Drive.Click("Alan Pace");
 			Harness.Until(() => Shows("label   Title: Mediagraphy"));
 			string[] screen = ScreenDump.Lines().ToArray();

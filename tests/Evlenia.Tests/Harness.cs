@@ -132,5 +132,14 @@ namespace Evlenia.Tests
 
 		/// <summary>A touch, and a second of the app's time for what it starts.</summary>
 		protected static void Click(string name) { Drive.Click(name); EngineHost.Run(1f); }
+
+		/// <summary>Searches from the HUD and waits for the first row to show what is expected.</summary>
+		protected static void Search(string term, string expectedRow)
+		{
+			Click("Search Button");
+			Drive.Type("Search Field", term);
+			Drive.Submit("Search Field");
+			Harness.UntilRow("Film Rotor 0", expectedRow);
+		}
 	}
 }

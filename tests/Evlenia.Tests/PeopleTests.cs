@@ -41,10 +41,7 @@ namespace Evlenia.Tests
 			Assert.Contains(("u1001", "u1002"), backend.store.follows);
 
 			Click("Close Button");
-			Click("Search Button");
-			Drive.Type("Search Field", "laugh");
-			Drive.Submit("Search Field");
-			Harness.UntilRow("Film Rotor 0", "[Laugh Track]");
+			Search("laugh", "[Laugh Track]");
 			Drive.Click("Laugh Track");
 			Harness.Until(() => Shows("button  Rater: Zoe"));
 			Drive.Click("Zoe");
