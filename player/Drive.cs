@@ -31,10 +31,11 @@ namespace EvleniaPlayer
 			return null;
 		}
 
-		/// <summary>Touches the named button or input, or else the shown button with that text, or else the shown slide with that title.</summary>
+		/// <summary>Touches the named button or input, or else the shown button with that text (an NGUI or a GUI one), or else the shown slide with that title.</summary>
 		public static void Click(string path)
 		{
 			GameObject go = Lookup(path) ?? EngineHost.SceneObjects().FirstOrDefault(b => UICamera.IsTouchable(b) && b.GetComponent<RotarySlide>() == null && ScreenDump.ButtonText(b) == path);
+			if (go == null && GUILayout.shown.Contains("[" + path + "]")) { GUILayout.pressed = path; EngineHost.Frame(); return; }
 			if (go == null) { Touch(Slide(path), Vector2.zero); return; }
 			if (!UICamera.IsTouchable(go)) throw new ArgumentException("\"" + path + "\" can't be touched");
 			UICamera.Click(go);

@@ -45,6 +45,7 @@ namespace EvleniaPlayer
 			globalScripts.AddComponent<AnalyticsManager>();
 			globalScripts.AddComponent<PushNotificationManager>();
 			globalScripts.AddComponent<NativeRequestManager>();
+			if (buildType != Build.BuildTypes.PROD) globalScripts.AddComponent<DebugController>();
 			// The device's folder of the app's shared preferences, where deep links arrive on Android.
 			System.IO.Directory.CreateDirectory(DeepLinkFolder);
 

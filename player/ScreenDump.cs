@@ -13,6 +13,7 @@ namespace EvleniaPlayer
 			StringBuilder sb = new StringBuilder();
 			sb.AppendLine("== scene \"" + Application.loadedLevelName + "\" ==");
 			foreach (string line in Lines()) sb.AppendLine(line);
+			foreach (string line in GUILayout.shown) sb.AppendLine("gui     " + line.Replace('\n', ' '));
 			return sb.ToString();
 		}
 

@@ -93,6 +93,26 @@ public class DebugController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The test panel button shows or hides the debug and console windows and the QA helpers.
+	/// </summary>
+	void OnGUI()
+	{
+		if( GUILayout.Button( m_testPanelLabel ) )
+		{
+			m_testPanelEnabled = !m_testPanelEnabled;
+			m_testPanelLabel = m_testPanelEnabled ? DISABLE_PANEL : ENABLE_PANEL;
+		}
+
+		if( m_testPanelEnabled )
+		{
+			mDebugWindowRect = GUILayout.Window( 0, mDebugWindowRect, DebugWindow, "Debug" );
+			mDebugConsoleRect = GUILayout.Window( 1, mDebugConsoleRect, DebugConsole, "Console" );
+			ericDebug.OnGUI();
+			jcDebug.OnGUI();
+		}
+	}
+
 	void DebugWindow( int windowID )
 	{
 		mGeneralDebugInfo.Render();

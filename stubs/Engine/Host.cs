@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop: scene loading through registered builders, the frame
-// (Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction), Instantiate's copy of
+// (Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, destruction), Instantiate's copy of
 // serialized fields, and what the device was asked (deviceLog). The player and the tests drive it.
 using System;
 using System.Collections;
@@ -41,13 +41,20 @@ namespace UnityEngine
 
 		class Scope : IDisposable { public void Dispose() { creatingAssets--; } }
 
+		/// <summary>DllImport("__Internal") reaches the device runtime: the stand-in library built from native/MonoGc.c.</summary>
+		static EngineHost()
+		{
+			System.Runtime.Loader.AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) => name != "__Internal" ? IntPtr.Zero
+				: System.Runtime.InteropServices.NativeLibrary.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "libmonogc.so"));
+		}
+
 		public static IEnumerable<GameObject> SceneObjects() { return allObjects.Where(go => go.live).ToList(); }
 
 		public static void Reset()
 		{
 			allObjects.Clear(); destroyQueue.Clear(); deviceAnswers.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
-			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset();
+			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset(); GUILayout.EndFrame(); GUILayout.EndFrame();
 			Input.button = Input.down = Input.up = false;
 		}
 
@@ -97,6 +104,8 @@ namespace UnityEngine
 			}
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "LateUpdate", null, false);
+			foreach (MonoBehaviour mb in Running()) if (mb.started) Call(mb, "OnGUI", null, false);
+			GUILayout.EndFrame();
 			RunCoroutines(true);
 			while (destroyQueue.Count > 0)
 			{

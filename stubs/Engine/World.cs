@@ -214,11 +214,40 @@ namespace UnityEngine
 	public class GUIStyle { public int fontSize; public GUIStyleState normal { get; private set; } = new GUIStyleState(); }
 	public class GUILayoutOption { }
 
-	/// <summary>Immediate-mode debug drawing: nothing is shown and no button is ever pressed.</summary>
+	public static class GUI
+	{
+		public delegate void WindowFunction(int id);
+	}
+
+	/// <summary>
+	/// Immediate-mode drawing: what OnGUI draws in a frame is kept as text lines for the player's
+	/// screen ("[text]" a button, "== title ==" a window), and a button answers true once the player
+	/// has pressed the button with its text.
+	/// </summary>
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static List<string> shown = new List<string>();
+		internal static List<string> drawing = new List<string>();
+		public static string pressed;
+
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			drawing.Add("[" + text.Trim() + "]");
+			if (pressed != text.Trim()) return false;
+			pressed = null;
+			return true;
+		}
+
+		public static void Label(string text, params GUILayoutOption[] options) { drawing.Add(text.Trim()); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(text); }
+
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
+		{
+			drawing.Add("== " + text + " ==");
+			func(id);
+			return screenRect;
+		}
+
+		internal static void EndFrame() { shown = drawing; drawing = new List<string>(); pressed = null; }
 	}
 }

@@ -1,3 +1,5 @@
+using System.Linq;
+using EvleniaPlayer;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +50,31 @@ namespace Evlenia.Tests
 			equipButton.AddComponent<EquipRandomItem>().equipment = equipment;
 			UICamera.Click(equipButton);
 			Assert.Equal("Sword", equipment.GetItem(InvBaseItem.Slot.Weapon).baseItem.name);
+		}
+	}
+
+	/// <summary>What the scenes hold in the main scene.</summary>
+	public class UiSceneTests : MainSceneTests
+	{
+		[Fact]
+		public void G9_DebugWindowShowsBuildAndRotorTimings_QaAccountCachesADeepLink()
+		{
+			EvleniaPrefs.instance.userFvEmail = "QA.Tester1@mail.example";
+			Harness.ToCylaNex(backend, "u1004");
+			Assert.Equal(new[] { "[Enable Test Panel]" }, GUILayout.shown);
+			Click("Enable Test Panel");
+			Harness.Until(() => GUILayout.shown.Contains("(✓) Group #1: Action Movies"));
+			Assert.Contains("Version 1.2g (b57)\n" + backend.HostAndPort, GUILayout.shown);
+			Assert.Contains(GUILayout.shown, l => l.StartsWith("Rotor Debug Info:  1 groups (") && l.EndsWith(" secs)"));
+			Assert.Contains(GUILayout.shown, l => l.StartsWith("Mono Used Size: ") && l.EndsWith(" MB"));
+
+			EvleniaPrefs.instance.userFvEmail = "bob@mail.example";
+			EngineHost.Frame();
+			Assert.DoesNotContain("[Cache Deep Link URL]", GUILayout.shown);
+			EvleniaPrefs.instance.userFvEmail = "QA.Tester1@mail.example";
+			EngineHost.Frame();
+			Click("Cache Deep Link URL");
+			Harness.Until(() => Harness.Shown("Header Title") && Harness.Text("Header Title") == "Captain Phillips");
 		}
 	}
 }
