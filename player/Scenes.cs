@@ -29,6 +29,7 @@ namespace EvleniaPlayer
 				build.appStore = Build.AppStore.GOOGLE_PLAY;
 				build.BuildString = "57";
 				buildPrefab.AddComponent<StartupManager>();
+				Resources.prefabs["Compositor"] = CompositorPrefab();
 			}
 
 			GameObject globalScripts = new GameObject("Global Scripts") { tag = ComponentTags.GlobalScripts };
@@ -58,6 +59,18 @@ namespace EvleniaPlayer
 			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		}
 	
+
+		/// <summary>Resources/Compositor: the camera, GUITexture and GUIText that composite jobs draw with.</summary>
+		static GameObject CompositorPrefab()
+		{
+			GameObject go = new GameObject("Compositor");
+			Compositor compositor = go.AddComponent<Compositor>();
+			compositor.compCamera = Child(go, "Camera").AddComponent<Camera>();
+			compositor.compCamera.orthographic = true;
+			compositor.compGuiTexture = Child(go, "GUI Texture").AddComponent<GUITexture>();
+			compositor.compGuiText = Child(go, "GUI Text").AddComponent<GUIText>();
+			return go;
+		}
 
 		static void BuildLogin()
 		{

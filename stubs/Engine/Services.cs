@@ -168,11 +168,16 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>Finds the file that starts with the path, in the resources folder.</summary>
+		/// <summary>Finds a prefab the player built, or else the file that starts with the path, in the resources folder.</summary>
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		/// <summary>The prefabs the player builds, by their path under Resources.</summary>
+		public static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
 		public static Object Load(string path, Type type)
 		{
+			Object prefab;
+			if (prefabs.TryGetValue(path, out prefab) && type.IsInstanceOfType(prefab)) return prefab;
 			if (Application.resourcesPath == null) return null;
 			string dir = Path.Combine(Application.resourcesPath, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;
@@ -285,7 +290,7 @@ namespace UnityEngine
 
 	public class GUIElement : Behaviour
 	{
-		public Rect GetScreenRect() { return new Rect(0f, 0f, Screen.width, Screen.height); }
+		public virtual Rect GetScreenRect() { return new Rect(0f, 0f, Screen.width, Screen.height); }
 	}
 
 	public enum TextAlignment { Left, Center, Right }
@@ -300,6 +305,17 @@ namespace UnityEngine
 		public Vector2 pixelOffset;
 		public TextAlignment alignment;
 		public TextAnchor anchor;
+
+		/// <summary>
+		/// The text's extent as the stand-in font sets it: each character half the font size wide
+		/// (the default size 16), each line the font size times the line spacing high.
+		/// </summary>
+		public override Rect GetScreenRect()
+		{
+			int size = fontSize > 0 ? fontSize : 16;
+			string[] lines = text.Split('\n');
+			return new Rect(pixelOffset.x, pixelOffset.y, lines.Max(l => l.Length) * size / 2f, lines.Length * size * lineSpacing);
+		}
 	}
 
 	public class GUITexture : GUIElement

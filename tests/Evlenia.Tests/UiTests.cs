@@ -53,6 +53,38 @@ namespace Evlenia.Tests
 		}
 	}
 
+	public class CompositorTests
+	{
+		[Fact]
+		public void U3_CompositeJobWrapsItsTextAndHandsItsTextureToTheUITexture()
+		{
+			Harness.Boot();
+			GameObject card = new GameObject("Card");
+			CompositeJobToUITexture job = card.AddComponent<CompositeJobToUITexture>();
+			job.textureWidth = 400;
+			job.textureHeight = 200;
+			job.createImmediately = true;
+			CompositeTextureLayer picture = card.AddComponent<CompositeTextureLayer>();
+			picture.isEnabled = picture.releaseAssetAfterComposite = true;
+			picture.texture = new Texture2D(8, 8);
+			CompositeTextLayer caption = card.AddComponent<CompositeTextLayer>();
+			caption.isEnabled = true;
+			caption.size = 20;
+			caption.lineSpacing = 1;
+			caption.maxAreaWidth = 60;
+			caption.maxLines = 2;
+			caption.text = "one two three four five six";
+			EngineHost.Frame();
+
+			Texture texture = card.GetComponent<UITexture>().mainTexture;
+			Assert.Equal(new[] { 200, 100 }, new[] { texture.width, texture.height });
+			Assert.Equal("one two \nthree four ...", Compositor.instance.compGuiText.text);
+			Assert.Equal(10, Compositor.instance.compGuiText.fontSize);
+			Assert.Null(picture.texture);
+			Assert.False(Compositor.instance.compGuiText.gameObject.activeSelf);
+		}
+	}
+
 	/// <summary>What the scenes hold in the main scene.</summary>
 	public class UiSceneTests : MainSceneTests
 	{
