@@ -344,6 +344,7 @@ namespace EvleniaPlayer
 			hud.returnToTopButton.buttonBackground = Child(top, "Background").AddComponent<UITexture>();
 			hud.returnToTopButton.buttonBackground.transform.localScale = new Vector3(200f, 40f, 1f);
 			hud.returnToTopButton.anchor = top.AddComponent<FluidLayoutAnchor>();
+			hud.returnToTopButton.anchor.side = FluidLayoutAnchor.Side.Top;
 			hud.returnToTopButton.animationSpeed = 0.3f;
 			hud.returnToTopButton.offsetScale = 1f;
 			Label(top, "Label", "Back to top");

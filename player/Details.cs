@@ -242,6 +242,9 @@ namespace EvleniaPlayer
 			T panel = Panel<T>(name, out go);
 			panel.list = List(go, "Items");
 			panel.list.axis = LayoutList.Axis.Horizontal;
+			// A row that DoubleScroll turns sideways, by the items that DragPanelContents registers.
+			go.AddComponent<DoubleScrollChildPanel>().draggablePanel = Scrolled(panel.list.gameObject);
+			panel.list.GetComponent<UIDraggablePanel>().scale = new Vector3(1f, 0f, 0f);
 			ScrollingListPanelWithButton withButton = panel as ScrollingListPanelWithButton;
 			if (withButton != null) withButton.button = Button(go, "List Button", "");
 			return go;
@@ -252,6 +255,7 @@ namespace EvleniaPlayer
 		{
 			GameObject go = new GameObject("Item");
 			go.AddComponent<BoxCollider>();
+			go.AddComponent<DragPanelContents>();
 			T item = go.AddComponent<T>();
 			ScrollingListPanelItem1 named = item as ScrollingListPanelItem1;
 			if (named != null)

@@ -128,6 +128,7 @@ namespace EvleniaPlayer
 		{
 			GameObject go = new GameObject("Item");
 			go.AddComponent<BoxCollider>();
+			go.AddComponent<DragPanelContents>();
 			ScrollingListPanelItem2 item = go.AddComponent<ScrollingListPanelItem2>();
 			item.image = Child(go, "Picture").AddComponent<ScrollableTexture>();
 			item.label = Label(go, "Name", "");

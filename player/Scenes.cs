@@ -161,14 +161,28 @@ namespace EvleniaPlayer
 			return go;
 		}
 
-		/// <summary>The "Selected" sprite that shows an EvleniaButton's state.</summary>
+		/// <summary>The "Selected" sprite that shows an EvleniaButton's state: its picture, tint and, when disabled, fading.</summary>
 		static void SelectedMark(GameObject button)
 		{
-			Sprite(button, "Selected", "").gameObject.AddComponent<EvleniaButtonSprite>().stateActions = new[]
+			GameObject mark = Sprite(button, "Selected", "").gameObject;
+			mark.AddComponent<EvleniaButtonSprite>().stateActions = new[]
 			{
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Normal, spriteName = "unselected" },
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Pressed, spriteName = "pressed" },
 				new EvleniaButtonSprite.StateSpriteAction { state = EvleniaButton.ButtonState.Active, spriteName = "selected" },
+			};
+			mark.AddComponent<EvleniaButtonTint>().stateActions = new[]
+			{
+				new EvleniaButtonTint.StateTintAction { state = EvleniaButton.ButtonState.Pressed, color = Color.gray },
+				new EvleniaButtonTint.StateTintAction { state = EvleniaButton.ButtonState.Normal },
+				new EvleniaButtonTint.StateTintAction { state = EvleniaButton.ButtonState.Active },
+			};
+			mark.AddComponent<EvleniaButtonAlpha>().stateActions = new[]
+			{
+				new EvleniaButtonAlpha.StateAlphaAction { state = EvleniaButton.ButtonState.Disabled, alpha = 0.4f },
+				new EvleniaButtonAlpha.StateAlphaAction { state = EvleniaButton.ButtonState.Normal, alpha = 1f },
+				new EvleniaButtonAlpha.StateAlphaAction { state = EvleniaButton.ButtonState.Pressed, alpha = 1f },
+				new EvleniaButtonAlpha.StateAlphaAction { state = EvleniaButton.ButtonState.Active, alpha = 1f },
 			};
 		}
 

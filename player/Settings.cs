@@ -47,10 +47,39 @@ namespace EvleniaPlayer
 			SettingsSectionsScreen screen = go.AddComponent<SettingsSectionsScreen>();
 			Label(go, "Settings Title", "Settings");
 			screen.sectionButtonListParent = List(go, "Sections");
-			screen.settingsSectionButtonPrefab = Button(new GameObject("Sections"), "Section", "").gameObject;
+			screen.sectionButtonListParent.axis = LayoutList.Axis.Vertical;
+			screen.sectionButtonListParent.gameObject.AddComponent<RoundedList2>();
+			screen.sectionButtonListParent.gameObject.AddComponent<RadioList>();
+			screen.settingsSectionButtonPrefab = SectionButtonPrefab();
 			screen.logoutButton = Button(go, "Log Out Button", "Log Out");
 			screen.closeButton = Button(go, "Close Settings Button", "Close").gameObject;
 			return go;
+		}
+
+		/// <summary>A section's button: the group's rounded background for its place in the list, and the chosen one's tint.</summary>
+		static GameObject SectionButtonPrefab()
+		{
+			GameObject go = Button(new GameObject("Sections"), "Section", "").gameObject;
+			RoundedList2Item rounded = go.AddComponent<RoundedList2Item>();
+			rounded.topSprite = SectionBackground(go, "top");
+			rounded.middleSprite = SectionBackground(go, "middle");
+			rounded.bottomSprite = SectionBackground(go, "bottom");
+			rounded.singleSprite = SectionBackground(go, "single");
+			go.AddComponent<ListItemPadding>().paddingAfter = 2;
+			RadioListItem radio = go.AddComponent<RadioListItem>();
+			radio.text = go.GetComponentInChildren<UILabel>();
+			radio.text.pivot = UIWidget.Pivot.TopLeft;
+			radio.selectedTextColor = Color.yellow;
+			radio.deselectedTextColor = Color.white;
+			return go;
+		}
+
+		static UISprite SectionBackground(GameObject button, string place)
+		{
+			UISprite sprite = Sprite(button, "Background", place);
+			sprite.pivot = UIWidget.Pivot.TopLeft;
+			sprite.transform.localScale = new Vector3(320f, 44f, 1f);
+			return sprite;
 		}
 
 		static GameObject GeneralPrefab()

@@ -19,7 +19,7 @@ namespace Evlenia.Tests
 			EngineHost.Reset();
 			foreach (Type t in typeof(Build).Assembly.GetTypes())
 			{
-				FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+				FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic) ?? t.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
 				if (f != null && !t.ContainsGenericParameters && t != typeof(EvleniaLogger)) f.SetValue(null, null);
 			}
 			// The device's back button and sign-in page reach the app through a manager object that

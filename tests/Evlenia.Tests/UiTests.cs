@@ -89,6 +89,48 @@ namespace Evlenia.Tests
 	public class UiSceneTests : MainSceneTests
 	{
 		[Fact]
+		public void U1_SettingsSectionsStackByTheirBoundsAndPadding_ReturnToTopFollowsAResize()
+		{
+			Harness.ToCylaNex(backend);
+			Transform top = EngineHost.SceneObjects().Single(go => go.name == "Return To Top Button").transform;
+			Harness.Until(() => top.localPosition.y > 0f);
+			float y = top.localPosition.y;
+			Screen.height = 600;
+			try
+			{
+				EngineHost.Frame();
+				Assert.Equal(y - 100f, top.localPosition.y);
+			}
+			finally { Screen.height = 800; }
+
+			Click("Settings Button");
+			LayoutList sections = Drive.Find("Sections").GetComponent<LayoutList>();
+			Assert.Equal(new[] { 0f, -46f, -92f, -138f, -184f, -230f, -276f }, Enumerable.Range(0, 7).Select(i => sections.GetChildAt(i).localPosition.y));
+		}
+
+		[Fact]
+		public void U2_PressSwapsTheMarksSpriteAndTint_RadioListKeepsOneSectionSelected()
+		{
+			Harness.ToCylaNex(backend);
+			Click("Settings Button");
+			UILabel general = Drive.Find("General/Label").GetComponent<UILabel>(), about = Drive.Find("About/Label").GetComponent<UILabel>();
+			UICamera.Click(about.transform.parent.gameObject);
+			Assert.Equal(new[] { Color.white, Color.yellow }, new[] { general.color, about.color });
+			UICamera.Click(general.transform.parent.gameObject);
+			Assert.Equal(new[] { Color.yellow, Color.white }, new[] { general.color, about.color });
+
+			EngineHost.Run(1f);
+			GameObject showTitles = Drive.Find("Show Titles Button");
+			UISprite mark = showTitles.transform.Find("Selected").GetComponent<UISprite>();
+			showTitles.SendMessage("OnPress", true);
+			Assert.Equal("pressed", mark.spriteName);
+			Assert.Equal(Color.gray, mark.color);
+			showTitles.SendMessage("OnPress", false);
+			Assert.Equal("selected", mark.spriteName);
+			Assert.Equal(Color.white, mark.color);
+		}
+
+		[Fact]
 		public void G9_DebugWindowShowsBuildAndRotorTimings_QaAccountCachesADeepLink()
 		{
 			EvleniaPrefs.instance.userFvEmail = "QA.Tester1@mail.example";
