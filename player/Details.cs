@@ -105,6 +105,7 @@ namespace EvleniaPlayer
 			screen.posterElement = Child(screen.sidebarElementContainer.gameObject, "Poster").AddComponent<PosterElement>();
 			screen.posterElement.posterTexture = Child(screen.posterElement.gameObject, "Poster Image").AddComponent<UITexture>();
 			screen.posterElement.posterTexture.gameObject.AddComponent<BoxCollider>();
+			screen.posterElement.posterTexture.gameObject.AddComponent<AspectRatioSetting>();
 			screen.sidebarBottomPadding = Child(screen.sidebarElementContainer.gameObject, "Sidebar Padding").transform;
 
 			screen.contentPanelContainer = List(go, "Content");

@@ -56,7 +56,7 @@ namespace EvleniaPlayer
 			return go;
 		}
 
-		/// <summary>A section's button: the group's rounded background for its place in the list, and the chosen one's tint.</summary>
+		/// <summary>A section's button: the group's rounded background for its place in the list, a collider of its size, and the chosen one's tint.</summary>
 		static GameObject SectionButtonPrefab()
 		{
 			GameObject go = Button(new GameObject("Sections"), "Section", "").gameObject;
@@ -66,6 +66,7 @@ namespace EvleniaPlayer
 			rounded.bottomSprite = SectionBackground(go, "bottom");
 			rounded.singleSprite = SectionBackground(go, "single");
 			go.AddComponent<ListItemPadding>().paddingAfter = 2;
+			go.AddComponent<FluidLayoutScaleCollider>();
 			RadioListItem radio = go.AddComponent<RadioListItem>();
 			radio.text = go.GetComponentInChildren<UILabel>();
 			radio.text.pivot = UIWidget.Pivot.TopLeft;
