@@ -244,8 +244,9 @@ namespace EvleniaPlayer
 			panel.list = List(go, "Items");
 			panel.list.axis = LayoutList.Axis.Horizontal;
 			// A row that DoubleScroll turns sideways, by the items that DragPanelContents registers.
-			go.AddComponent<DoubleScrollChildPanel>().draggablePanel = Scrolled(panel.list.gameObject);
-			panel.list.GetComponent<UIDraggablePanel>().scale = new Vector3(1f, 0f, 0f);
+			UIDraggablePanel row = Scrolled(panel.list.gameObject);
+			row.scale = new Vector3(1f, 0f, 0f);
+			go.AddComponent<DoubleScrollChildPanel>().draggablePanel = row;
 			ScrollingListPanelWithButton withButton = panel as ScrollingListPanelWithButton;
 			if (withButton != null) withButton.button = Button(go, "List Button", "");
 			return go;

@@ -54,7 +54,7 @@ namespace UnityEngine
 		{
 			allObjects.Clear(); destroyQueue.Clear(); deviceAnswers.Clear(); invokes.Clear(); coroutines.Clear(); deviceLog.Clear(); installedApps.Clear();
 			scenes.Clear(); pendingLevel = null; pendingAwake = null; creatingAssets = 0; LevelLoaded = null;
-			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset(); GUILayout.EndFrame(); GUILayout.EndFrame();
+			Time.Reset(); Application.Reset(); PlayerPrefs.Reset(); Localization.current = null; UICamera.Reset(); SignInService.facebook.Reset(); SignInService.netflix.Reset(); NotificationServices.Reset(); GUILayout.drawing.Clear(); GUILayout.EndFrame();
 			Input.button = Input.down = Input.up = false;
 		}
 
