@@ -36,7 +36,7 @@ public class ProfileSettingsScreen : MonoBehaviour
 	public void Initialize(string screenName, string bio, bool showPasswordFields)
 	{
 		updateProfileContent.SetActive(true);
-		screenNameInput.label.text = screenName;
+		screenNameInput.text = screenName;
 		// Both info labels start hidden, because the controller reads a visible label as an
 		// unresolved error.
 		screenNameInfoLabel.gameObject.SetActive(false);
@@ -46,7 +46,7 @@ public class ProfileSettingsScreen : MonoBehaviour
 		newPasswordInput.gameObject.SetActive(showPasswordFields);
 		confirmPasswordInput.gameObject.SetActive(showPasswordFields);
 		passwordInfoLabel.gameObject.SetActive(false);
-		bioInput.label.text = bio;
+		bioInput.text = bio;
 
 		isInitialized = true;
 	}

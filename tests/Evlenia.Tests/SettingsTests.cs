@@ -56,7 +56,10 @@ namespace Evlenia.Tests
 		{
 			OpenSettings();
 			Click("Profile");
-			Drive.Type("Screen Name Input", "Ann");
+			Click("Back Settings Button");
+			Assert.False(Harness.Shown("Dialog Button 1"));
+			Click("Profile");
+			Drive.Type("Screen Name Input", "\b\b\bAnn");
 			Harness.Until(() => Shows("label   Screen Name Status: That screen name is taken"));
 			Drive.Type("New Password Input", "abc");
 			Drive.Type("Confirm Password Input", "abd");
@@ -67,14 +70,22 @@ namespace Evlenia.Tests
 			Click("Dialog Button 0");
 			Assert.Equal("Bob", backend.store.users["u1001"].screen_name);
 			Click("Profile");
-			Drive.Type("Screen Name Input", "Robert");
-			Drive.Type("Bio Input", "Heists and capers");
+			Drive.Type("Old Password Input", "heist123");
+			Drive.Type("New Password Input", "newpass1");
+			Drive.Type("Confirm Password Input", "newpass1");
+			Click("Back Settings Button");
+			Click("Dialog Button 1");
+			Harness.Until(() => backend.store.users["u1001"].password == "newpass1");
+			Assert.Equal(("Bob", "I like heists"), (backend.store.users["u1001"].screen_name, backend.store.users["u1001"].about_me));
+			Click("Profile");
+			Drive.Type("Screen Name Input", "\b\b\bRobert");
+			Drive.Type("Bio Input", new string('\b', 13) + "Heists and capers");
 			Harness.Until(() => Shows("sprite  Approved: approved"));
 			Click("Back Settings Button");
 			Click("Dialog Button 1");
 			Harness.Until(() => backend.store.users["u1001"].screen_name == "Robert" && backend.store.users["u1001"].about_me == "Heists and capers");
 			Harness.Until(() => EngineHost.deviceLog.Contains("com.sytarix.utils.SytarixUtilsPlugin.showToast(Username Changed)"));
-			Assert.Equal("heist123", backend.store.users["u1001"].password);
+			Assert.Equal("newpass1", backend.store.users["u1001"].password);
 		}
 
 		[Fact]
