@@ -3,9 +3,12 @@ using UnityEngine;
 public class DebugSettingsController : MonoBehaviour {
 	private DebugSettingsScreen screen;
 	private GameObject sceneScripts;
+	private BrowseModel browseModel;
 
 	private void Awake() {
 		sceneScripts = GameObject.FindWithTag("Scene Scripts");
+		browseModel = sceneScripts.GetComponent<BrowseModel>();
+		browseModel.OnDeepLinking += OnDeepLink;
 
 		screen = UICamera.mainCamera.Create<DebugSettingsScreen>(Prefabtory.instance.settings.debugSettingsScreen);
 
@@ -27,6 +30,7 @@ public class DebugSettingsController : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
+		browseModel.OnDeepLinking -= OnDeepLink;
 		if(screen != null) {
 			Destroy(screen.gameObject);
 		}

@@ -157,7 +157,7 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void S8_DebugSectionChangesTheApiHostAndLogsOut_NotShownInProd()
+		public void S8_DebugSectionChangesTheApiHostAndLogsOut_ClosesOnADeepLink_NotShownInProd()
 		{
 			OpenSettings();
 			Click("Close Settings Button");
@@ -167,6 +167,13 @@ namespace Evlenia.Tests
 			Assert.False(Harness.Shown("Debug"));
 			Click("Close Settings Button");
 			Build.Instance.type = Build.BuildTypes.DEV;
+			Click("Settings Button");
+			Click("Debug");
+			Drive.DeepLink("/movie/laugh-track/m-0003");
+			Drive.Focus();
+			Harness.Until(() => Shows("label   Header Title: Laugh Track"));
+			Assert.False(Harness.Shown("Debug Input"));
+			Click("Close Button");
 			Click("Settings Button");
 			Click("Debug");
 			Assert.True(Shows("input   Debug Input: " + backend.HostAndPort));
