@@ -48,7 +48,7 @@ namespace EvleniaPlayer
 			else if (label != null && label.enabled && label.text != "" && !InButton(go))
 				lines.Add("label   " + go.name + ": " + label.text.Replace('\n', ' '));
 			UISprite sprite = go.GetComponent<UISprite>();
-			if (sprite != null && sprite.enabled) lines.Add("sprite  " + go.name + ": " + sprite.spriteName);
+			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add("sprite  " + go.name + ": " + sprite.spriteName);
 			UITexture texture = go.GetComponent<UITexture>();
 			if (texture != null && texture.enabled) lines.Add("image   " + go.name + ": " + (texture.mainTexture != null ? texture.mainTexture.name : "(none)"));
 			GUIText text = go.GetComponent<GUIText>();

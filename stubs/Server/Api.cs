@@ -690,7 +690,7 @@ namespace EvleniaServer
 				new { id = "friends", name = "Friends", type = "friends", style = "", items = friends },
 				new { id = "channels", name = "Channels", type = "ticket", style = "", items = new[] { new { id = "channels-mine", name = "My Channels" }, new { id = "channels-following", name = "Following" } } },
 				new { id = "community", name = "Community", type = "ticket", style = "", items = new[] { new { id = "community-following", name = "Following" },
-					new { id = "community-fayvers-me", name = "Fayvers Like Me" }, new { id = "community-following-recommendation", name = "Suggested" } } },
+					new { id = "community-fayvers-me", name = "Fayvers Like Me" }, new { id = "community-following-recommendation", name = "Suggested" }, new { id = "community-friends", name = "Friends" } } },
 			};
 		}
 
@@ -734,10 +734,13 @@ namespace EvleniaServer
 						result.Add((c.name, c.description, c.items.ToList(), c.uri));
 					break;
 				case "community":
-					IEnumerable<User> people = ticket == "community-fayvers-me" ? store.users.Values.Where(u => u != caller && Similarity(caller, u) > 0f).OrderByDescending(u => Similarity(caller, u))
+					// Friends: the caller's Facebook friends, the other users with a Facebook account, once Facebook is linked.
+					IEnumerable<User> people = ticket == "community-friends" ? store.users.Values.Where(u => caller.facebookCode == 4 && u != caller && u.fb_id != null)
+						: ticket == "community-fayvers-me" ? store.users.Values.Where(u => u != caller && Similarity(caller, u) > 0f).OrderByDescending(u => Similarity(caller, u))
 						: ticket == "community-following-recommendation" ? store.users.Values.Where(u => u != caller && u.is_public && !store.follows.Contains((caller.uri, u.uri)))
 						: store.users.Values.Where(u => store.follows.Contains((caller.uri, u.uri)));
-					result.Add(("People", "Evlenia members", people.Select(u => u.uri).ToList(), null));
+					if (ticket != "community-friends" || people.Any())
+						result.Add(("People", "Evlenia members", people.Select(u => u.uri).ToList(), null));
 					break;
 				case "search":
 					// Only the groups with matches: no match at all is no groups.

@@ -137,7 +137,7 @@ namespace Evlenia.Tests
 		}
 
 		[Fact]
-		public void B8_EmptyPresetShowsItsMessage()
+		public void B8_EmptyPresetShowsItsMessage_FriendsAskToLinkFacebook()
 		{
 			ToCylaNex("u1003");
 			UntilRow("Marquee Rotor", "[Popular]");
@@ -145,6 +145,16 @@ namespace Evlenia.Tests
 			Click("My Watchlist");
 			Harness.Until(() => Message("No Content Watchlist"));
 			Assert.Null(Row("Film Rotor 0"));
+
+			foreach (string slide in new[] { "My Ratings", "Channels", "Community", "Suggested", "Friends" })
+				Click(slide);
+			Harness.Until(() => Harness.Shown("Link Facebook Button"));
+			Click("Share Checkbox");
+			Assert.True(EvleniaPrefs.instance.publishEvleniaPosts);
+			SignInService.facebook.account = "cara.fb";
+			Click("Link Facebook Button");
+			UntilRow("Film Rotor 0", "(People: Evlenia members): - | [Ann] | Zoe");
+			Assert.Equal(4, backend.store.users["u1003"].facebookCode);
 		}
 
 		[Fact]
