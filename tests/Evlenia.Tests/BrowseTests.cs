@@ -166,10 +166,15 @@ namespace Evlenia.Tests
 			UntilRow("Film Rotor 0", "[Ember Falls]");
 			GameObject sceneScripts = GameObject.FindWithTag(ComponentTags.SceneScripts);
 
+			EvleniaPrefs.instance.showTitlesInRotors = false;
+			sceneScripts.BroadcastMessage("UpdateEntitySlideLabelsVisibility");
+			EngineHost.Frame();
+			Assert.EndsWith("(titles hidden)", Row("Film Rotor 0"));
 			EvleniaPrefs.instance.showTitlesInRotors = true;
 			sceneScripts.BroadcastMessage("UpdateEntitySlideLabelsVisibility");
 			EngineHost.Frame();
 			Assert.Contains(EngineHost.SceneObjects(), go => go.name == "Title" && go.activeInHierarchy && go.GetComponent<UILabel>().text == "Ember Falls");
+			Assert.DoesNotContain("(titles hidden)", Row("Film Rotor 0"));
 
 			sceneScripts.BroadcastMessage("IntentEnableCarouselRotation", true);
 			EngineHost.Run(10f);
