@@ -146,7 +146,10 @@ namespace Evlenia.Tests
 			Harness.Until(() => Message("No Content Watchlist"));
 			Assert.Null(Row("Film Rotor 0"));
 
-			foreach (string slide in new[] { "My Ratings", "Channels", "Community", "Suggested", "Friends" })
+			Click("My Ratings");
+			Click("Channels");
+			Harness.Until(() => Shows("image   Image: NoContentChannels"));
+			foreach (string slide in new[] { "Community", "Suggested", "Friends" })
 				Click(slide);
 			Harness.Until(() => Harness.Shown("Link Facebook Button"));
 			Click("Share Checkbox");
