@@ -120,8 +120,9 @@ namespace EvleniaPlayer
 				.FirstOrDefault(l => l != null && l.gameObject.activeInHierarchy && (l.transform.position - l.anchorOffset - rotor.transform.position).magnitude < 0.01f);
 			string name = label == null ? "" : " (" + label.label.text + (label.descriptionLabel.text != "" ? ": " + label.descriptionLabel.text : "") + ")";
 			RotarySlide front = rotor.slides[rotor.FrontSlideIndex];
-			bool titlesHidden = FacingSlides(rotor).OfType<SimpleEntitySlide>().Any(s => !string.IsNullOrEmpty(s.entityName) && !s.titleLabel.gameObject.activeSelf);
-			return "rotor   " + rotor.name + name + ": " + string.Join(" | ", FacingSlides(rotor).Select(s => s == front ? "[" + SlideTitle(s) + "]" : SlideTitle(s)))
+			List<RotarySlide> facing = FacingSlides(rotor).ToList();
+			bool titlesHidden = facing.OfType<SimpleEntitySlide>().Any(s => !string.IsNullOrEmpty(s.entityName) && !s.titleLabel.gameObject.activeSelf);
+			return "rotor   " + rotor.name + name + ": " + string.Join(" | ", facing.Select(s => s == front ? "[" + SlideTitle(s) + "]" : SlideTitle(s)))
 				+ (titlesHidden ? " (titles hidden)" : "");
 		}
 	}
