@@ -176,9 +176,9 @@ public class LanreniaProfileDetailController : AbstractDetailsScreenController
 	//--------------------------------------------------------------------------
 	private void HandleEntitiesByGenreReceived()
 	{
-		// Responses for a member other than the one this screen was set up with are ignored, so a
-		// late reply from a previous profile cannot fill these panels.
-		if( this.lanreniaProfileModel.lanreniaUri != this.uri )
+		// Responses after disabling, or for a member other than the one this screen was set up
+		// with, are ignored, so a late reply cannot fill a panel that is gone.
+		if( !enabled || this.lanreniaProfileModel.lanreniaUri != this.uri )
 		{
 			return;
 		}

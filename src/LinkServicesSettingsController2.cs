@@ -46,13 +46,13 @@ public class LinkServicesSettingsController2 : MonoBehaviour {
 
 		if(screen != null) {
 			Destroy(screen.gameObject);
-			// Model events are removed only when the screen exists, and the starting-state handler
-			// is removed here as well in case the model never became ready.
-			middlewareStatusModel.OnServiceStatusChanged -= HandleServiceStatusChanged;
-			middlewareStatusModel.OnMiddlewareStatus -= HandleMiddlewareStatusReady;
-			middlewareStatusModel.OnPublishPermissionStatus -= HandlePublishPermissionStatus;
-			middlewareStatusModel.OnMiddlewareStatus -= SetStartingFacebookLinkedState;
 		}
+		// Model events are removed whether or not the screen still exists, and the starting-state
+		// handler is removed here as well in case the model never became ready.
+		middlewareStatusModel.OnServiceStatusChanged -= HandleServiceStatusChanged;
+		middlewareStatusModel.OnMiddlewareStatus -= HandleMiddlewareStatusReady;
+		middlewareStatusModel.OnPublishPermissionStatus -= HandlePublishPermissionStatus;
+		middlewareStatusModel.OnMiddlewareStatus -= SetStartingFacebookLinkedState;
 	}
 	
 	/// <summary>

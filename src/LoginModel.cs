@@ -46,9 +46,8 @@ public class LoginModel : MonoBehaviour {
 			
 			if (isValidateCredentials) {
 				LoginRequired ();
-    			// Here errorCode is not reset, so this branch runs again on every later frame
-    			// until it changes.
     			isValidateCredentials = false;
+				m_evleniaAuth.errorCode = EvleniaErrorCodes.NoError;
 			} else {
 				if (NotifyEvleniaLoginFailedEvent != null) {
 			    	NotifyEvleniaLoginFailedEvent(m_evleniaAuth.errorCode);

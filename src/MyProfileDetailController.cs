@@ -518,11 +518,9 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 	
 	private void CreateFollowingPanel()
 	{	
-		// FollowingData.data is used in the log line before the null check below, so a null array
-		// fails there first.
 		FollowData[] followingData = this.myProfileModel.FollowingData.data;
 		
-		EvleniaLogger.instance.Log("Following count: "+followingData.Length, false );
+		EvleniaLogger.instance.Log("Following count: "+(followingData != null ? followingData.Length : 0), false );
 		
 		if( followingData != null && followingData.Length > 0 )
 		{
@@ -560,11 +558,11 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 	}
 	
 	/// <summary>
-	/// Has no enabled check, unlike the other handlers, and asks for the following list every time
-	/// the follower list arrives.
+	/// Asks for the following list every time the follower list arrives while this screen is shown.
 	/// </summary>
 	private void HandleFollowerListReceived()
 	{
+		if( !this.enabled ) return;
 		this.myProfileModel.RequestMyFollowingList();
 		CreateFollowerPanel();
 	}
@@ -620,8 +618,7 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 	{	
 		LanreniaProfile.Lanrenia[] similarLanreniaData = this.myProfileModel.SimilarLanreniaData.data;
 		
-		// The count is logged before the null check, so a null data array throws here.
-		EvleniaLogger.instance.Log("Similar Fayvers Count: "+similarLanreniaData.Length, false );
+		EvleniaLogger.instance.Log("Similar Fayvers Count: "+(similarLanreniaData != null ? similarLanreniaData.Length : 0), false );
 		
 		if( similarLanreniaData != null && similarLanreniaData.Length > 0 )
 		{

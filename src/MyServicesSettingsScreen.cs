@@ -53,13 +53,12 @@ public class MyServicesSettingsScreen : MonoBehaviour
 
 	public void SetServiceStatus(string serviceId, bool active)
 	{
-		// Linear scan that updates only the first list item whose id matches.
+		// Linear scan that updates every list item whose id matches (one per section).
 		foreach (var serviceListItem in serviceListItems) {
 			if (serviceListItem.Value != serviceId) continue;
 
 			var evleniaButton = serviceListItem.Key.GetComponent<EvleniaButton>();
 			evleniaButton.isButtonActive = active;
-			break;
 		}
 	}
 	

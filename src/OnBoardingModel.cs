@@ -40,8 +40,8 @@ public class OnBoardingModel : MonoBehaviour
 		{	
 			try 
 			{
-				// A malformed response or missing data throws here, is logged, and then no success
-				// event fires.
+				// A malformed response or missing data throws here, is logged, and is reported as a
+				// failure.
 				OnBoardingData.SignUpResponse loginResponse = SafeJson.SafeJson<OnBoardingData.SignUpResponse>.Deserialize(response[0]);
 				EvleniaPrefs.instance.userFvAuthToken = loginResponse.data.authToken;
 				
@@ -52,6 +52,8 @@ public class OnBoardingModel : MonoBehaviour
 			catch(Exception e) 
 			{
 				EvleniaLogger.instance.Log(e.ToString(), false);
+				if (OnUserRegistrationFailed != null)
+					OnUserRegistrationFailed(e.Message);
 			}
 		}
 		

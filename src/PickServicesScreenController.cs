@@ -115,9 +115,8 @@ public class PickServicesScreenController : MonoBehaviour
 				data.sections[i].services.Add(myservice);
 			
 				// Every listed service is recorded as on at build time, so closing without taps
-				// still saves all of them as selected. A service id appearing in two presets would
-				// make Add throw here.
-				changedServices.Add(service.id, true);
+				// still saves all of them as selected. A service id may appear in two presets.
+				changedServices[service.id] = true;
 			}
 		}
 		screen.Initialize(data);

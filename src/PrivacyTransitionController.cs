@@ -17,6 +17,11 @@ public class PrivacyTransitionController : MonoBehaviour
         Invoke("RequestPrivacyAwarePref", this.delay);
     }
 
+    void OnDestroy()
+    {
+        this.myProfileModel.OnRequestUserPrefSucceeded -= HandleUserPrefReceived;
+    }
+
     private void RequestPrivacyAwarePref()
     {
         this.myProfileModel.RequestUserPref("privacyAware");

@@ -27,9 +27,10 @@ public class ServiceAssetModel : MonoBehaviour
 
 	public Texture2D LoadIcon (Service service, IconStyle iconStyle)
 	{
-		// Path is "<style folder>/<clientId>.png" under Resources. For example, "My Service
-		// Settings/abc.png". A style missing from iconTypeString throws KeyNotFoundException.
-		string iconPath = string.Format("{0}/{1}.png", iconTypeString[iconStyle], service.clientId);
+		// Path is "<style folder>/<clientId>" under Resources, without the file's extension. For
+		// example, "My Service Settings/abc". A style missing from iconTypeString throws
+		// KeyNotFoundException.
+		string iconPath = string.Format("{0}/{1}", iconTypeString[iconStyle], service.clientId);
 		return Resources.Load (iconPath, typeof (Texture2D)) as Texture2D;
 	}
 

@@ -198,12 +198,14 @@ public class SignupScreenController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Editing the password re-runs only the password check. The confirm icon changes only when the
-	/// confirm field itself is edited.
+	/// Editing the password re-runs the password check, and the confirm check once the confirm
+	/// field has been checked.
 	/// </summary>
 	void HandleNewPasswordTextChange (GameObject go, string text)
 	{
 		ValidateNewPassword();
+		if (screen.passwordConfirmInput.GetComponent<InputStatusIcon>().status != InputStatusIcon.Status.None)
+			ValidateConfirmPassword();
 	}
 
 	void HandleConfirmPasswordTextChange (GameObject go, string text)

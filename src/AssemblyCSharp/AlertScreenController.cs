@@ -71,7 +71,8 @@ namespace AssemblyCSharp
             }
 
             screen.Initialize(alertList);
-            // This runs on every update, so each update adds one more click handler.
+            // This runs on every update, so the handler is taken off before it is added again.
+            screen.onAlertClicked -= HandleAlertClicked;
             screen.onAlertClicked += HandleAlertClicked;
         }
 

@@ -28,6 +28,7 @@ public class MyProfileModel : LanreniaProfileBaseModel
 	public event Action OnUpdatePrivacySucceeded;
 	public event Action OnUpdatePrivacyFailed;
 	private EvleniaApiLanreniaPrivacyUpdate m_updatePrivacy;
+	private bool isPublicBeforeUpdate;
 
 	public event Action<string,object> OnRequestUserPrefSucceeded;
     private EvleniaApiPrefs m_getPrefs;
@@ -65,7 +66,7 @@ public class MyProfileModel : LanreniaProfileBaseModel
 			this.processUpdateBio( singleRequestData[0] );
 		
 		// An error fires the failed event once, and the code is then reset to NoError so the next
-		// frame does not report it again. The privacy request has no such check here.
+		// frame does not report it again.
 		if( this.m_updateBio.errorCode != EvleniaErrorCodes.NoError )
 		{
 			if( this.OnUpdateBioFailed != null )
@@ -98,6 +99,15 @@ public class MyProfileModel : LanreniaProfileBaseModel
 		singleRequestData = this.m_updatePrivacy.Dequeue();
 		if( singleRequestData != null )
 			this.processUpdatePrivacy( singleRequestData[0] );
+		
+		// A failed privacy request puts back the value that the optimistic update replaced.
+		if( this.m_updatePrivacy.errorCode != EvleniaErrorCodes.NoError )
+		{
+			this.isPublic = this.isPublicBeforeUpdate;
+			if( this.OnUpdatePrivacyFailed != null )
+				this.OnUpdatePrivacyFailed();
+			this.m_updatePrivacy.errorCode = EvleniaErrorCodes.NoError;
+		}
 		
 		singleRequestData = this.m_getPrefs.Dequeue();
 		if( singleRequestData != null )
@@ -248,7 +258,9 @@ public class MyProfileModel : LanreniaProfileBaseModel
 	public void UpdateMyPrivacySetting( bool makePublic )
 	{
 		// Applies the new setting and reports success before the request is sent.
-		// processUpdatePrivacy later corrects isPublic from the response.
+		// processUpdatePrivacy later corrects isPublic from the response, and a failed request
+		// restores the value kept here.
+		this.isPublicBeforeUpdate = this.isPublic;
 		this.isPublic = makePublic;
 		
 		if(this.OnUpdatePrivacySucceeded != null)

@@ -131,6 +131,11 @@ namespace Evlenia.Tests
 			Drive.Type("Confirm Password Input", "\bc123");
 			Drive.Type("Screen Name Input", "\b\b\bDave");
 			Harness.Until(() => new[] { "Email Input", "Password Input", "Confirm Password Input", "Screen Name Input" }.All(i => Mark(i) == "Approved"));
+			// Editing the password checks the confirmation again.
+			Drive.Type("Password Input", "4");
+			Harness.Until(() => Mark("Confirm Password Input") == "Declined");
+			Drive.Type("Password Input", "\b");
+			Harness.Until(() => Mark("Confirm Password Input") == "Approved");
 			Drive.Click("Sign Up Button");
 			Harness.Until(() => Harness.Shown("Done Button"));
 			Assert.Contains(backend.store.users.Values, u => u.email == "dave@mail.com" && u.screen_name == "Dave" && u.password == "abc123");
@@ -139,6 +144,8 @@ namespace Evlenia.Tests
 		[Fact]
 		public void L6_PickServicesAtOnboarding()
 		{
+			// A service listed under two presets.
+			backend.store.seed.servicePresets[1].service_filters.Add("Hulu:sub");
 			SignUpForm("erin@mail.com", "secret9", "secret9", "Erin");
 			Harness.Until(() => Mark("Screen Name Input") == "Approved");
 			Drive.Click("Sign Up Button");
