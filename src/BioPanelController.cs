@@ -42,16 +42,15 @@ public class BioPanelController : MonoBehaviour {
 	
 	/// <summary>
 	/// Expects "year-month-day". For example, "1970-05-02" becomes a DateTime shown in the current
-	/// culture's short date format.
+	/// culture's short date format. A partial date ("1970", or "1970-00-00") shows its year part.
 	/// </summary>
 	string GetPrettyBirthdayFromData(string birthDayFromData) {
 		string[] birthDateParts = birthDayFromData.Split('-');
 		int year;
-		int.TryParse(birthDateParts[0], out year);
-		int month;
-		int.TryParse(birthDateParts[1], out month);
-		int day;
-		int.TryParse(birthDateParts[2], out day);
+		int month = 0;
+		int day = 0;
+		if (!int.TryParse(birthDateParts[0], out year) || birthDateParts.Length < 3 || !int.TryParse(birthDateParts[1], out month) || !int.TryParse(birthDateParts[2], out day) || year < 1 || month < 1 || day < 1)
+			return birthDateParts[0];
 		System.DateTime birthday = new System.DateTime(year, month, day); 
 		return (birthday.ToString("d"));
 	}

@@ -501,7 +501,7 @@ public class ChannelDetailController : AbstractDetailsScreenController {
       // as the new setting.
       privacyButton.isButtonActive = !privacyButton.isButtonActive;
       
-      string updatedState = privacyButton.isButtonActive ? "make-private" : "make-public";
+      string updatedState = privacyButton.isButtonActive ? "make-public" : "make-private";
       AnalyticsManager.trackPrivacyAction(updatedState, "channel");
 
       channelModel.SetChannelPrivacy(userId, channelId, privacyButton.isButtonActive);
@@ -598,7 +598,9 @@ public class ChannelDetailController : AbstractDetailsScreenController {
   
   void HandleChannelPrivacyUpdated(bool isPublic) {
     EvleniaLogger.instance.Log("channel is public: " + isPublic);
-    privacyButton.isButtonActive = isPublic;
+    // There is no button once the screen is left, nor on a channel of another user.
+    if (privacyButton != null)
+      privacyButton.isButtonActive = isPublic;
   }
   
   bool IsUserOwnedChannel() {

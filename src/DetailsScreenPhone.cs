@@ -107,8 +107,7 @@ public class DetailsScreenPhone : DetailsScreenBase
     public override void SetTitleEditMode(bool isEditMode)
     {
         // The editor is built on the first request for edit mode and reused afterwards. A call
-        // with false finds no editor until one with true has happened since the last
-        // ClearContents.
+        // with false before any with true since the last ClearContents has no editor to leave.
         if (isEditMode && entityTitleEditor == null)
         {
             entityTitleEditor = headerContainer.Create<EntityTitleEditor>(Prefabtory.instance.entityDetail.entityTitleEditor);
@@ -116,7 +115,8 @@ public class DetailsScreenPhone : DetailsScreenBase
             entityTitleEditor.originalTitleField = headerLabel;
         }
 
-        entityTitleEditor.SetEditMode(isEditMode);
+        if (entityTitleEditor != null)
+            entityTitleEditor.SetEditMode(isEditMode);
     }
 
     public override T CreateContentPanel<T>(GameObject prefab, int position = -1)

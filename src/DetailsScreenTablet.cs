@@ -89,8 +89,8 @@ public class DetailsScreenTablet : DetailsScreenBase
 
     public override void SetTitleEditMode(bool isEditMode)
     {
-        // Same lazy creation as on phone. A call with false needs an editor created by an earlier
-        // call with true.
+        // Same lazy creation as on phone. A call with false before any with true has no editor
+        // to leave.
         if (isEditMode && entityTitleEditor == null)
         {
             entityTitleEditor = headerContainer.Create<EntityTitleEditor>(Prefabtory.instance.entityDetail.entityTitleEditor);
@@ -98,7 +98,8 @@ public class DetailsScreenTablet : DetailsScreenBase
             entityTitleEditor.originalTitleField = headerLabel;
         }
 
-        entityTitleEditor.SetEditMode(isEditMode);
+        if (entityTitleEditor != null)
+            entityTitleEditor.SetEditMode(isEditMode);
     }
 
     public override T CreateContentPanel<T>(GameObject prefab, int position = -1)

@@ -12,8 +12,8 @@ public class EntityTitleEditor : MonoBehaviour
 	public UISprite editFieldBackground;
 	
 	/// <summary>
-	/// Must be assigned before SetEditMode runs, since it is not serialized and is shown again on
-	/// destroy.
+	/// Must be assigned before SetEditMode runs, since it is not serialized; it is shown again on
+	/// destroy when assigned.
 	/// </summary>
 	[NonSerialized] public UILabel originalTitleField;
 	
@@ -26,7 +26,8 @@ public class EntityTitleEditor : MonoBehaviour
 	}
 			
 	void OnDestroy() {
-		originalTitleField.gameObject.SetActive(true);
+		if(originalTitleField != null)
+			originalTitleField.gameObject.SetActive(true);
 	}
 			
 	public void SetEditMode(bool isEditMode)

@@ -124,9 +124,10 @@ public class MovieDetailController : AbstractDetailsScreenController
 		// The add-to-channel buttons stay disabled until HandleMyChannelsData receives the user's
 		// channel list.
 		this.isUserChannelsListDirty = true;
-		// Clearing this makes the similar panel's button go back to "add to channel" instead of
+		// Clearing these makes the similar panel's button go back to "add to channel" instead of
 		// opening a channel created from an earlier title.
 		this.newlyCreatedChannelId = null;
+		this.channelTriggerLocation = ChannelTriggerLocation.SideBar;
 		
 		// On a cache hit the panels are built at once through the same handler that the network
 		// response uses, so both paths share the stale checks.
@@ -816,8 +817,10 @@ public class MovieDetailController : AbstractDetailsScreenController
 		
 		SytarixUtils v = new SytarixUtils();
 		
-		string ctaText = string.Format("My #Evlenia: {0} {1}", this.d.name, this.d.self.www);
-		v.Share( this.d.self.www, this.d.name, this.d.image_medium, string.Empty);
+		// With no self block there is no address to share, and the name alone is shared.
+		string www = this.d.self != null ? this.d.self.www : null;
+		string ctaText = string.Format("My #Evlenia: {0} {1}", this.d.name, www);
+		v.Share( www, this.d.name, this.d.image_medium, string.Empty);
 	}
 	
 	/// <summary>
@@ -956,6 +959,9 @@ public class MovieDetailController : AbstractDetailsScreenController
 	
 	private void HandleEntitiesAddedToChannel(string userId, string channelId)
 	{
+		// A channel created from another screen is not this screen's to announce.
+		if (!this.enabled) return;
+
 		// Use the channel name instead of the uri to display to the user
 		string evleniaPlaylistName = channelId;
 		// The channel id is shown when no summary is cached for it.

@@ -90,9 +90,9 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 
     public override BreadcrumbModel.Data GetBreadcrumbData()
     {
-        // Returns null when the screen was left or the loaded data belongs to another entity, so
-        // no stale breadcrumb is stored.
-        if (this.d.uri != this.uri || this.enabled == false)
+        // Returns null when the screen was left, nothing has loaded yet or the loaded data belongs
+        // to another entity, so no stale breadcrumb is stored.
+        if (this.d == null || this.d.uri != this.uri || this.enabled == false)
         {
             return null;
         }
@@ -349,6 +349,9 @@ public class ParticipantDetailController : AbstractDetailsScreenController
         // HandleEntityDetailData.
         this.uri = null;
         this.ratingSlider = null;
+        // The poster outlives this screen's content, so its click handler is taken off here.
+        if (this.hasContent && detailsScreen != null)
+            UIEventListener.Get(detailsScreen.posterElement.posterTexture.gameObject).onClick -= HandlePosterClick;
 
         if (this.mediagraphyPanel != null)
         {
@@ -420,15 +423,16 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 	}
 	
         SytarixUtils utils = new SytarixUtils();
-        string message = string.Format("My #Evlenia: {0} {1}", d.name, d.self.www);
-        // Reads d.self.www without the null check used above, so d.self is expected here.
-        utils.Share(d.self.www, d.name, d.image_medium, string.Empty);
+        // With no self block there is no address to share, and the name alone is shared.
+        string www = d.self != null ? d.self.www : null;
+        string message = string.Format("My #Evlenia: {0} {1}", d.name, www);
+        utils.Share(www, d.name, d.image_medium, string.Empty);
     }
 
     private void HandleMediagraphyMovieClick(GameObject buttonClicked, int index)
     {
         ScreenController.ScreenSetupData newScreen = new ScreenController.ScreenSetupData();
-        newScreen.detailsScreenType = HardCodedEvleniaData.DetailsScreenType.Movie;
+        newScreen.detailsScreenType = EvleniaDataUtils.EntityTypeToDetailsScreenType(d.similar[index].category.id);
         newScreen.detailControllerData = d.similar[index].uri; 
         newScreen.title = d.similar[index].name;
         newScreen.PosterTransitionFrom(buttonClicked.GetComponentInChildren<UITexture>());
@@ -611,8 +615,9 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 
     private void HandleEntitiesAddedToChannel(string userId, string channelId)
     {
-        // Notifies only when this entity's category id is 6.
-        if (this.d.category.id == 6)
+        // Notifies only while this screen is shown with its data, and only when this entity's
+        // category id is 6.
+        if (this.enabled && this.d != null && this.d.category.id == 6)
         {
             string channelName = channelId;
             ChannelDataNS.ChannelData channelData = channelModel.GetChannelSummary(userId, channelId);

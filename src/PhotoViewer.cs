@@ -185,6 +185,9 @@ public class PhotoViewer : ResizeEventHandler
         textureWidget.enabled = false;
 
         ImageManager.instance.RequestImage(this, data.photoData[index].photoURL, (Texture2D texture) => {
+            // A later SetData may have destroyed this photo while its image was on the way.
+            if(photoGameObject == null)
+                return;
             textureWidget.enabled = true;
 
             // The spinner is cleared only when the centered photo's image arrives; neighbour loads

@@ -49,7 +49,7 @@ public class RatingsPanel : MonoBehaviour
             criticRating.icon.spriteName = rottenTomatoesIcons[(int)data.rottenTomatoRating.ratingRank];
             criticRating.ratingLabel.text = data.rottenTomatoRating.ratingValue.ToString() + "%";
 
-            if (data.evleniaConsensus != null)
+            if (data.evleniaConsensus != null || (data.raters != null && data.raters.Length > 0))
                 contentList.AddToList(contentList.Create<Transform>(dividerPrefab));
         }
 

@@ -72,8 +72,9 @@ public class ServiceActionManager {
                 try {
                     
                     OAuthNetflixConsumer netflixConsumer = new OAuthNetflixConsumer();
-                    // Uses extraBlockData.href, which is null when there is no url_app block.
-                    string responseString = netflixConsumer.addToQueue(extraBlockData.href, serviceActionData.service_filter_id);
+                    // Uses extraBlockData.href; with no url_app block there is no title to add, which
+                    // is told as a failure below.
+                    string responseString = extraBlockData != null ? netflixConsumer.addToQueue(extraBlockData.href, serviceActionData.service_filter_id) : string.Empty;
                     
                     if (responseString.Contains("\"message\": \"success\"")) {
                         sytarixUtils.showMessage("Netflix Response","Successfully added title to Netflix queue");
@@ -83,11 +84,13 @@ public class ServiceActionManager {
                     
                 } catch ( System.Exception e ) {
                     // Failures are told apart by text in the exception message; any other failure
-                    // shows nothing.
+                    // shows the general queue message.
                     if ( e.Message.Contains( "Precondition Failed" ) ) {
                         sytarixUtils.showMessage( "Netflix Response", "Netflix title is already in the Queue." );
                     } else if ( e.Message.Contains( "Bad Request" ) ) {
                         sytarixUtils.showMessage( "Netflix Response", "Action not available for your Netflix subscription." );
+                    } else {
+                        sytarixUtils.showMessage("Netflix Response", "Unable to Access Netflix Queue. If this problem persists, please re-link your Netflix account in the Settings panel.");
                     }
                 }
             } else if (serviceActionData.action_id == 17) {

@@ -42,11 +42,11 @@ namespace EntityActionTvData
                     }
                 }
 
+                // This mutates the shared TvSeason, so the list from an earlier call with another
+                // service is overwritten, with an empty list where no episode matches.
+                data[index].actionableEpisodeList = subEpisodes;
                 if(subEpisodes.Count > 0)
                 {
-                    // This mutates the shared TvSeason, so the list from an earlier call with
-                    // another service is overwritten.
-                    data[index].actionableEpisodeList = subEpisodes;
                     subSet.Add(data[index]);
                 }
                 else

@@ -46,10 +46,37 @@ namespace Evlenia.Tests
 			Click("Create Channel Button");
 			Assert.True(Harness.Shown("Create Channel Button"));
 			Drive.Type("New Channel Input", "Crime Time");
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			Debug.output = log;
 			Click("Create Channel Button");
 			Assert.False(Harness.Shown("Create Channel Button"));
 			Harness.Until(() => backend.store.channels.Any(c => c.name == "Crime Time" && c.owner == "u1001" && c.items.SequenceEqual(new[] { "m-0001" })));
 			Harness.Until(() => EngineHost.deviceLog.Any(l => l.Contains("showToast(Night Vault was added to Crime Time.)")));
+			Debug.output = System.IO.TextWriter.Null;
+			// The person screen, never opened, has nothing to say of it.
+			Assert.DoesNotContain("Exception", log.ToString());
+
+			// A channel of a similar title's "more like this": its button goes to the channel, the title before keeps its own.
+			Drive.Click("Paper Alibi");
+			Harness.Until(() => Shows("label   Header Title: Paper Alibi") && Shows("button  List Button: Add All To Channel"));
+			Click("List Button");
+			Drive.Type("New Channel Input", "Alibis");
+			Click("Create Channel Button");
+			Harness.Until(() => Shows("button  List Button: Go To Channel"));
+			Click("Back Button");
+			Harness.Until(() => Shows("label   Header Title: Night Vault"));
+			Harness.RealTime(0.5);
+			Assert.Contains("button  List Button: Add All To Channel", ScreenDump.Lines());
+
+			// A person's mediagraphy: only the person's screen tells of it.
+			Drive.Click("Alan Pace as Vincent Marsh");
+			Harness.Until(() => Shows("label   Title: Mediagraphy"));
+			Harness.RealTime(0.5);
+			Click("List Button");
+			Drive.Type("New Channel Input", "Pace");
+			Click("Create Channel Button");
+			Harness.Until(() => EngineHost.deviceLog.Any(l => l.Contains("showToast(Mediagraphy was added to Pace.)")));
+			Assert.DoesNotContain(EngineHost.deviceLog, l => l.Contains("Night Vault was added to Pace"));
 		}
 
 		[Fact]

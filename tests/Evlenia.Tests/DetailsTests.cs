@@ -62,6 +62,11 @@ namespace Evlenia.Tests
 			Assert.Contains("label   Consensus Rating: Not Rated", screen);
 			Assert.Contains("button  Item: The Quiet Harbor", screen);
 			Assert.Contains("button  Item: Meg Rowe", screen);
+
+			// A birth date that has only its year.
+			backend.store.entities["p-0019"].date_of_birth = "1961";
+			Drive.Click("Meg Rowe");
+			Harness.Until(() => Shows("label   Metadata: Born: 1961 Birthname: Margaret Rowe Actress, Writer"));
 		}
 
 		[Fact]
@@ -155,7 +160,12 @@ namespace Evlenia.Tests
 		public void D10_PhotosPageInTheViewer()
 		{
 			OpenPerson();
+			// Seen a second time, the poster still opens one viewer.
+			Click("Back Button");
+			Drive.Click("Alan Pace as Vincent Marsh");
+			Harness.Until(() => Shows("label   Header Title: Alan Pace") && Shows("button  Poster Image: p-0017/hd"));
 			Click("p-0017/hd");
+			Assert.Single(ScreenDump.Lines(), l => l.StartsWith("button  Close Photos Button"));
 			Click("Photo Background");
 			Assert.Contains("label   Photo Number: 1 Of 3", ScreenDump.Lines());
 			Drive.Drag("Photo(Clone) -1300 0");
