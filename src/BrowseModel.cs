@@ -204,13 +204,9 @@ public class BrowseModel : MonoBehaviour {
             if (filters == null) {
                 selectedFilterItem = string.Empty;
             } else {
-                // The bounds use filters.data[0], not the filter block of the current preset. An
-                // index from IndexOfFilterItem is valid only when the two are the same block.
-                if (value < 0 || value > filters.data[0].items.Length - 1) {
-                    selectedFilterItem = string.Empty;
-                } else {
-                    selectedFilterItem = filters.data[0].items[value].id;
-                }
+                // The index is taken in the current preset's filter block, as IndexOfFilterItem gives it.
+                FilterDataItem filterItem = GetFilterItem(value);
+                selectedFilterItem = filterItem != null ? filterItem.id : string.Empty;
             }
         }
     }
@@ -258,9 +254,8 @@ public class BrowseModel : MonoBehaviour {
             // be loaded.
             EntityDataRoot entityRoot = GetEntityData(0, -1, 1); // First suggested entities in the second group.
             if (entityRoot != null) {
-                // Assumes the group has at least five slots. Slots not yet fetched are added as
-                // null.
-                for (int i = 0; i < SuggestedToRateCount; i++) {
+                // Up to five slots. Slots not yet fetched are added as null.
+                for (int i = 0; i < SuggestedToRateCount && i < entityRoot.data.Length; i++) {
                     suggestedSlides.Add(entityRoot.data[i]);
                 }
             }
@@ -406,11 +401,13 @@ public class BrowseModel : MonoBehaviour {
             int groupIndex = (int)qPresetGroup[3];
             int offset = (int)qPresetGroup[4];
             // The entity slot array must already exist. RequestEntitiesInGroup creates it before
-            // sending, but if UpsertMasterData removed the key in the meantime, the lookup in
-            // ProcessEntitiesInGroupData throws.
-            ProcessEntitiesInGroupData(entityData, presetIndex, filterIndex, groupIndex, offset);
-            if (OnEntitiesRequestComplete != null) {
-                OnEntitiesRequestComplete(presetIndex, filterIndex, groupIndex);
+            // sending; if UpsertMasterData removed the key in the meantime, the late reply is
+            // dropped.
+            if (mMasterEntitiesInGroupData.ContainsKey(GetMasterLookupKey(presetIndex, filterIndex))) {
+                ProcessEntitiesInGroupData(entityData, presetIndex, filterIndex, groupIndex, offset);
+                if (OnEntitiesRequestComplete != null) {
+                    OnEntitiesRequestComplete(presetIndex, filterIndex, groupIndex);
+                }
             }
         }
         if (mEntitiesInGroupAsync.errorCode != EvleniaErrorCodes.NoError) {
@@ -533,9 +530,9 @@ public class BrowseModel : MonoBehaviour {
             emptyEntityDataRoot.data = new EntityData[groupItemCount];
             masterGroupedData.Add(groupIndex, emptyEntityDataRoot);
         }
-        // Checks slots offset to offset+count-1. A single null slot causes the whole range to be
-        // fetched again.
-        for (int i = offset + count, j = offset; j < i; j++) {
+        // Checks slots offset to offset+count-1, up to the group's last slot. A single null slot
+        // causes the whole range to be fetched again.
+        for (int i = Math.Min(offset + count, masterGroupedData[groupIndex].data.Length), j = offset; j < i; j++) {
             if (masterGroupedData[groupIndex].data[j] == null) {
                 needsToRetrieve = true;
                 break;
@@ -605,8 +602,8 @@ public class BrowseModel : MonoBehaviour {
                     int leftBumper = (i + left) % totalGroupItemCount;
                     if (groupedData[groupIndex].data[leftBumper] == null) {
                         // Example: with 20 items, 6 slides and left 16, this gives 16 - (6 - 4) =
-                        // 14. The result can be negative when left is near 0.
-                        int emptyLeftBumperIndex = left - (rotorSlideCount - ((totalGroupItemCount - left) % rotorSlideCount));
+                        // 14. Near 0 the page starts at 0 instead of a negative offset.
+                        int emptyLeftBumperIndex = Mathf.Max(0, left - (rotorSlideCount - ((totalGroupItemCount - left) % rotorSlideCount)));
                         RequestEntitiesInGroup(presetIndex, filterIndex, groupIndex, rotorSlideCount, emptyLeftBumperIndex, false);
                         break;
                     }
@@ -627,7 +624,10 @@ public class BrowseModel : MonoBehaviour {
         }
 
         int presetItemIndex = searchPresetIndex;
-        // searchPresetIndex can be -1, and then this indexing throws.
+        // Without a search preset there is nothing to search with.
+        if (presetItemIndex == -1) {
+            return;
+        }
         PresetDataItem searchPresetItem = presets.data[0].items[presetItemIndex];
 
         mSearch.init(searchPresetItem.id, searchPresetItem.id, searchTerm, presetItemIndex);
@@ -718,9 +718,8 @@ public class BrowseModel : MonoBehaviour {
     }
 
     private string GetMasterLookupKey(int presetId, int filterId) {
-        // The key hashes the concatenated digits. Pairs like (1,12) and (11,2) both give "112" and
-        // share one cache entry.
-        return (presetId.ToString() + filterId.ToString()).GetHashCode().ToString();
+        // The two indexes are kept apart, so pairs like (1,12) and (11,2) have entries of their own.
+        return presetId.ToString() + "/" + filterId.ToString();
     }
 
     private int IndexOfPreset(string presetId) {
@@ -740,9 +739,9 @@ public class BrowseModel : MonoBehaviour {
             return -1;
         }
 
-        // Reading selectedPresetData can start the lazy selectedPreset setup, and it throws when
-        // no preset matches.
-        if (selectedPresetData.children == null || selectedPresetData.children.Length == 0) {
+        // Reading selectedPresetData can start the lazy selectedPreset setup; it is null when no
+        // preset matches.
+        if (selectedPresetData == null || selectedPresetData.children == null || selectedPresetData.children.Length == 0) {
             return -1;
         }
         string filterId = selectedPresetData.children[0].id;
@@ -762,8 +761,8 @@ public class BrowseModel : MonoBehaviour {
     }
 
     private FilterDataItem GetFilterItem(int index) {
-        // Unlike IndexOfFilterItem, this does not check whether filters is null first.
-        if (selectedPresetData.children == null || selectedPresetData.children.Length == 0) {
+        // Like IndexOfFilterItem, nothing is found before filters and presets have loaded.
+        if (this.filters == null || selectedPresetData == null || selectedPresetData.children == null || selectedPresetData.children.Length == 0) {
             return null;
         }
         string filterId = selectedPresetData.children[0].id;

@@ -284,6 +284,14 @@ public class ChannelModel : MonoBehaviour
 			}
 		}
 
+		// Update All Channels Privacy
+		response = mChannelPrivacyUpdateBulk.Dequeue();
+		if ( response != null )
+		{
+			if( OnChannelUpdatePrivacyBulk != null )
+				OnChannelUpdatePrivacyBulk();
+		}
+
 		//Fetch Channel Followed
 		response = mChannelFollowing.Dequeue();
 		if( response != null )
@@ -365,7 +373,7 @@ public class ChannelModel : MonoBehaviour
 
 	/// <summary>
 	/// Sends the full list of uris to keep, not the ones to delete, so the channel detail must
-	/// already be cached; with no cache the kept list is empty.
+	/// already be cached; with no cached titles nothing is sent.
 	/// </summary>
 	public void DeleteChannelEntity( string userId, string channelId, params string[] entitiesToDelete )
 	{		
@@ -376,6 +384,8 @@ public class ChannelModel : MonoBehaviour
 			foreach( ChannelEntity entity in existingChannel.data )
 				channelEntityUris.Add( entity.uri );
 		}
+		if( channelEntityUris.Count == 0 )
+			return;
 
 		// Keeps uris from the cached channel that are not in entitiesToDelete, going by the method
 		// name.

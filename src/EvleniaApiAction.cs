@@ -46,18 +46,22 @@ public class EvleniaApiAction : EvleniaApiBase
 		List<string> items = new List<string>();
 		
 		// m_lastAccessed is shared by all uris, so one expiry clears every entry. With the base
-		// default of 0 seconds, a cached entry is never reused.
-		if(m_entityAction.ContainsKey(m_uri))
+		// default of 0 seconds, a cached entry is never reused. The workers share the cache, so it
+		// is only touched under its lock.
+		lock (m_entityAction)
 		{
-			if(DateTime.Now.toEpochTime() - m_lastAccessed < ApiCacheTimeLengthSec)
+			if(m_entityAction.ContainsKey(m_uri))
 			{
-				items.Add(m_entityAction[m_uri]);
-				Enqueue(items);
+				if(DateTime.Now.toEpochTime() - m_lastAccessed < ApiCacheTimeLengthSec)
+				{
+					items.Add(m_entityAction[m_uri]);
+					Enqueue(items);
+					
+					return;
+				}
+				else { m_entityAction.Clear();}
 				
-				return;
 			}
-			else { m_entityAction.Clear();}
-			
 		}
 		
 		string url = ApiProtocolScheme + ApiHostName + API + m_uri + ACTION;
@@ -86,8 +90,11 @@ public class EvleniaApiAction : EvleniaApiBase
 			{
 				items.Add(responseString);
 				Enqueue(items);
-				m_entityAction.Add(m_uri, responseString);
-				m_lastAccessed = DateTime.Now.toEpochTime();
+				lock (m_entityAction)
+				{
+					m_entityAction[m_uri] = responseString;
+					m_lastAccessed = DateTime.Now.toEpochTime();
+				}
 			}
 		}
 		else

@@ -36,10 +36,15 @@ public class EvleniaApiActionTvEpisode : EvleniaApiBase {
         // build a hash key
         string key = this.lookupCacheHashKey(uri, season);
 
-        if(_cache.ContainsKey(key) == true)
+        // The season fetches share the cache from their threads, so it is only touched under its
+        // lock.
+        string cachedText;
+        bool isCached;
+        lock (this._cache) isCached = this._cache.TryGetValue(key, out cachedText);
+        if(isCached == true)
         {
             // fill-out the request, then move on and exit.
-            list.Add(this._cache[key]);
+            list.Add(cachedText);
             list.Add(season.ToString());
             Enqueue(list); // Adds to queue ready for dequeue() from main thread
         }
@@ -63,11 +68,13 @@ public class EvleniaApiActionTvEpisode : EvleniaApiBase {
                 Enqueue(list); // Adds to queue ready for dequeue() from main thread
 
                 // cache the season data
-                if(this._cache.ContainsKey(key)) {
-                    this._cache.Remove(key);
+                lock (this._cache) {
+                    if(this._cache.ContainsKey(key)) {
+                        this._cache.Remove(key);
+                    }
+                    
+                    this._cache.Add(key, httpRequest.response.Text);
                 }
-                
-                this._cache.Add(key, httpRequest.response.Text);
             }
             else
             {

@@ -26,7 +26,7 @@ public class EvleniaApiEntitiesInGroup : EvleniaApiBase
 	/// <summary>
 	/// Holds hashes of requests that are still in flight, so the same URL and offset pair is not
 	/// fetched twice at once. This List is touched from both the main thread and the worker
-	/// threads.
+	/// threads, always under its lock.
 	/// </summary>
 	private List<int> m_requestList = new List<int>();
 	
@@ -65,13 +65,16 @@ public class EvleniaApiEntitiesInGroup : EvleniaApiBase
 		// The key is the URL plus the offset. Different counts at the same offset count as
 		// duplicates, and unequal strings can rarely share a hash.
 		int hash = (m_url + m_entityOffset.ToString()).GetHashCode();
-		if (m_requestList.Contains(hash))
+		lock (m_requestList)
 		{
-			// Don't request duplicate requests
-			return;
+			if (m_requestList.Contains(hash))
+			{
+				// Don't request duplicate requests
+				return;
+			}
+			
+			m_requestList.Add(hash);
 		}
-		
-		m_requestList.Add(hash);
 		// The fields are copied now: a later init must not change the request this thread sends.
 		string url = m_url;
 		int presetIndex = m_presetIndex, filterIndex = m_filterIndex, groupIndex = m_groupIndex, entityCount = m_entityCount, entityOffset = m_entityOffset;
@@ -121,12 +124,12 @@ public class EvleniaApiEntitiesInGroup : EvleniaApiBase
 			{
 				// The hash is removed on every path, so the same page can be requested again
 				// later.
-				m_requestList.Remove(hash);
+				lock (m_requestList) m_requestList.Remove(hash);
 			}
 		}
 		else
 		{
-			m_requestList.Remove(hash);
+			lock (m_requestList) m_requestList.Remove(hash);
 			ReportNetworkError(request);
 		}	
 	}

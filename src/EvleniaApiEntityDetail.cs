@@ -44,20 +44,23 @@ public class EvleniaApiEntityDetail : EvleniaApiBase
 	{	
 		List<string> list = new List<string>();
 		
-		// Look up cache
-		if (m_entityDetailCache.ContainsKey(uri))
+		// Look up cache; the workers share it, so it is only touched under its lock.
+		lock (m_entityDetailCache)
 		{
-			// A single m_lastAccessed timestamp covers the whole cache, so one fresh fetch keeps
-			// every cached entry alive for another ApiCacheTimeLengthSec seconds.
-			if (System.DateTime.Now.toEpochTime() - m_lastAccessed < ApiCacheTimeLengthSec)
+			if (m_entityDetailCache.ContainsKey(uri))
 			{
-				list.Add(m_entityDetailCache[uri]);
-				Enqueue(list);
-				return;
-			}
-			else
-			{
-				m_entityDetailCache.Clear();
+				// A single m_lastAccessed timestamp covers the whole cache, so one fresh fetch keeps
+				// every cached entry alive for another ApiCacheTimeLengthSec seconds.
+				if (System.DateTime.Now.toEpochTime() - m_lastAccessed < ApiCacheTimeLengthSec)
+				{
+					list.Add(m_entityDetailCache[uri]);
+					Enqueue(list);
+					return;
+				}
+				else
+				{
+					m_entityDetailCache.Clear();
+				}
 			}
 		}
 		
@@ -77,10 +80,12 @@ public class EvleniaApiEntityDetail : EvleniaApiBase
 			string result = request.response.Text;
 			list.Add(result);
 			Enqueue(list);
-			// The cache key is m_uri, the field, not the uri argument. Dictionary.Add throws if
-			// that key is already present.
-			m_entityDetailCache.Add(m_uri, result);
-			m_lastAccessed = DateTime.Now.toEpochTime();
+			// Kept under the uri this worker fetched; a newer reply replaces an older one.
+			lock (m_entityDetailCache)
+			{
+				m_entityDetailCache[uri] = result;
+				m_lastAccessed = DateTime.Now.toEpochTime();
+			}
 		}
 		else
 		{

@@ -78,12 +78,12 @@ public class EvleniaApiLanreniaEntitiesByGenre : EvleniaApiBase
 				list.Add(uri + "/" + genreId + "/" + categoryId);
 				Enqueue(list);
 				
-				// Entries are added once and never refreshed, so a later 200 reply still leaves
-				// the older text cached.
-				if (!m_cache.ContainsKey(url))
+				// A 200 replaces the cached text, so a later 304 returns the newest reply.
+				if (m_cache.ContainsKey(url))
 				{
-					m_cache.Add(url, request.response.Text);
+					m_cache.Remove(url);
 				}
+				m_cache.Add(url, request.response.Text);
 			}
 			else if (request.response.status == 304)
 			{

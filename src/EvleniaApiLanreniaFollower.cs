@@ -67,7 +67,7 @@ public class EvleniaApiLanreniaFollower : EvleniaApiBase
 				list.Add(request.response.Text);
 				list.Add(uri);
 				Enqueue(list);
-				// Unlike the genre and profile fetches, a 200 replaces the cached text, so a later
+				// As in the genre and profile fetches, a 200 replaces the cached text, so a later
 				// 304 returns the newest list.
 				if (m_cache.ContainsKey(url))
 				{

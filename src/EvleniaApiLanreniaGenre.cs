@@ -59,12 +59,12 @@ public class EvleniaApiLanreniaGenre : EvleniaApiBase
 				list.Add(request.response.Text);
 				Enqueue(list);
 				
-				// The first reply is stored and never replaced, so later 304 replies return that
-				// first text.
-				if (!m_cache.ContainsKey(url))
+				// A 200 replaces the cached text, so a later 304 returns the newest reply.
+				if (m_cache.ContainsKey(url))
 				{
-					m_cache.Add(url, request.response.Text);
+					m_cache.Remove(url);
 				}
+				m_cache.Add(url, request.response.Text);
 			}
 			else if (request.response.status == 304)
 			{

@@ -66,12 +66,12 @@ public class EvleniaApiLanreniaProfile : EvleniaApiBase
 				list.Add(uri);
 				Enqueue(list);
 				
-				// The first 200 reply is kept and never refreshed, so a later 304 returns the
-				// first profile text fetched.
-				if (!m_cache.ContainsKey(url))
+				// A 200 replaces the cached text, so a later 304 returns the newest reply.
+				if (m_cache.ContainsKey(url))
 				{
-					m_cache.Add(url, request.response.Text);
+					m_cache.Remove(url);
 				}
+				m_cache.Add(url, request.response.Text);
 			}
 			else if (request.response.status == 304)
 			{

@@ -28,10 +28,13 @@ public class EvleniaApiRegister : EvleniaApiBase
 
 	public string EventQueue {
 		get {
-                // Each read removes and returns one message, or null when the queue is empty.
+                // Each read removes and returns one message, or null when the queue is empty. The
+                // worker thread fills the queue, so both sides take its lock.
                 string message = null;
-				if (m_eventQueue.Count > 0) {
-					message = m_eventQueue.Dequeue();
+				lock (m_eventQueue) {
+					if (m_eventQueue.Count > 0) {
+						message = m_eventQueue.Dequeue();
+					}
 				}
 				return message;
 		}
@@ -95,7 +98,7 @@ public class EvleniaApiRegister : EvleniaApiBase
 					OnBoardingData.SignUpResponse responseData =
 						JsonReader.Deserialize<OnBoardingData.SignUpResponse>(req.response.Text);
 
-					m_eventQueue.Enqueue(responseData.message);
+					lock (m_eventQueue) m_eventQueue.Enqueue(responseData.message);
 				}
 
 			}
@@ -105,7 +108,7 @@ public class EvleniaApiRegister : EvleniaApiBase
 		} else {		// some kind of http exception!
 			// On failure the reply text, or the exception when there is no reply, is queued before
 			// the error is reported.
-			m_eventQueue.Enqueue ( (req.response != null) ? req.response.Text : req.exception.ToString () );
+			lock (m_eventQueue) m_eventQueue.Enqueue ( (req.response != null) ? req.response.Text : req.exception.ToString () );
 			this.ReportNetworkError (req);
 		}
 	}

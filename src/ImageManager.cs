@@ -250,7 +250,7 @@ public class ImageManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// URLs with an eclipid use its value, e.g. "e123"; other URLs with a query use GetHashCode,
+	/// URLs with a matched eclipid use its value, e.g. "e123"; other URLs with a query use GetHashCode,
 	/// which is not guaranteed stable across runtimes; plain URLs use an MD5 hex name.
 	/// </summary>
 	string GetFilePath( string imageUrl ) {
@@ -259,8 +259,9 @@ public class ImageManager : MonoBehaviour {
 
 		  string regex = @"^(.*)\?(eclipid=e\d+)\&(.*)";
 		  Match match = Regex.Match(imageUrl, regex);
-		  // Without a match, Groups[2] is empty and the path is the cache folder itself.
+		  // Without a match, Groups[2] is empty, and the URL's hash is used as for other queries.
 		  filename = match.Groups[2].Value.Replace("eclipid=", string.Empty);
+		  if (filename.Length == 0) filename = imageUrl.GetHashCode().ToString();
 		} else if ( imageUrl.Contains("?") ) {
 			filename = imageUrl.GetHashCode().ToString();
 		} else {

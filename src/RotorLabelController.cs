@@ -126,7 +126,7 @@ public class RotorLabelController : MonoBehaviour
 	private void HandleGroupRequestComplete(int presetIndex, int filterIndex)
 	{
 		// Give them the data if the ids match up
-		if (presetIndex != browseModel.selectedPresetIndex && filterIndex != browseModel.selectedFilterItemIndex)
+		if (presetIndex != browseModel.selectedPresetIndex || filterIndex != browseModel.selectedFilterItemIndex)
 		{
 			return;
 		}

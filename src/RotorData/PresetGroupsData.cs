@@ -57,10 +57,10 @@ namespace RotorData
                     return -1;
 
                 float simValue;
-                if (float.TryParse(similarity, out simValue))
+                if (float.TryParse(similarity, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out simValue))
                 {
-                    // E.g. "0.856" becomes 86; float.TryParse follows the current culture's
-                    // decimal separator.
+                    // E.g. "0.856" becomes 86; the server's decimal point is read whatever the
+                    // device's culture.
                     return (Mathf.RoundToInt(simValue * 100));  // convert from 0 - 1 scale to 0 - 100 percent
                 }
                 else
