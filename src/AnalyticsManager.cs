@@ -133,7 +133,7 @@ public class AnalyticsManager : MonoBehaviour {
 	
 	public static void trackViewAction(string entityType, string providerId) {
 		Dictionary<string, string> eventParams = new Dictionary<string, string>();
-		eventParams.Add("entity-type", "participant");
+		eventParams.Add("entity-type", entityType);
 		eventParams.Add("provider-id", providerId);
 		LogEvent("View Action", eventParams);
 	}

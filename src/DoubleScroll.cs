@@ -178,9 +178,9 @@ public class DoubleScroll : MonoBehaviour {
                 }
             }
 
-            // Before the threshold is crossed, nothing moves. With exclusiveAxis off, neither
-            // branch runs, so no panel is dragged.
-            if (exclusiveAxis && _exclusiveAxisVector == new Vector2(0,1)) 
+            // Before the threshold is crossed, nothing moves. With exclusiveAxis off, both the
+            // panels and the selected row are dragged.
+            if (!exclusiveAxis || _exclusiveAxisVector == new Vector2(0,1)) 
             {
                 primaryDragPanel.Drag();
 
@@ -190,8 +190,8 @@ public class DoubleScroll : MonoBehaviour {
             
             if (_selectedRow >= 0 && 
                 _selectedRow < childPanels.Count && 
-                exclusiveAxis && 
-                _exclusiveAxisVector == new Vector2(1,0) )
+                (!exclusiveAxis || 
+                _exclusiveAxisVector == new Vector2(1,0)) )
             {
           
                 childPanels[_selectedRow].draggablePanel.Drag();

@@ -26,14 +26,14 @@ public class FilterButton : MonoBehaviour {
     }
 
     public void Show() {
+        CancelInvoke("MakeButtonInvisible");
         gameObject.SetActive(true);
         AnimateTo(0);
     }
 
     public void Hide() {
         AnimateTo(hidingOffset);
-        // Deactivation waits for the slide-out to finish; a Show within that window is still
-        // undone when the Invoke fires.
+        // Deactivation waits for the slide-out to finish; a Show within that window cancels it.
         Invoke("MakeButtonInvisible", animationDuration);
     }
 

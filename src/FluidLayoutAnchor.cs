@@ -96,6 +96,10 @@ public class FluidLayoutAnchor : ResizeEventHandler {
 			localPosition.y = containerBounds.min.y;
         }
 
+        // On a scrolling axis the offset, the current position, places the object by itself.
+        if(draggablePanel != null && draggablePanel.scale.x > 0) localPosition.x = 0;
+        if(draggablePanel != null && draggablePanel.scale.y > 0) localPosition.y = 0;
+
         localPosition += offset;
         // Keeps depth untouched; only x and y follow the anchor.
         localPosition.z = transform.localPosition.z;

@@ -38,7 +38,7 @@ public class FluidLayoutCenterContent : ResizeEventHandler {
 
         if(centerVertical)
         {
-           localPosition.y = -(containerBounds.size.y - contentBounds.size.y)/2f + verticalOffset + refPos.y;
+           localPosition.y = -(containerBounds.size.y - contentBounds.size.y)/2f + verticalOffset - refPos.y;
         }
 
 		transform.localPosition = localPosition;

@@ -116,10 +116,9 @@ public class FluidLayoutScale : ResizeEventHandler
 			xVal = this.transform.localScale.x;
 		}
 
-		// Clamping applies only when min or max is non-zero. Setting only a min leaves the max at
-		// 0, and Clamp then returns 0 for any input larger than it.
+		// Clamping applies only when min or max is non-zero. A max of 0 sets no upper limit.
 		if (horizMinPixels != 0 || horizMaxPixels != 0) {
-			scale.x = UnityEngine.Mathf.Clamp (xVal, horizMinPixels, horizMaxPixels);
+			scale.x = UnityEngine.Mathf.Clamp (xVal, horizMinPixels, horizMaxPixels != 0 ? horizMaxPixels : float.MaxValue);
 		}
         else
         {
@@ -145,7 +144,7 @@ public class FluidLayoutScale : ResizeEventHandler
 		}
 
 		if (vertMinPixels != 0 || vertMaxPixels != 0) {
-			scale.y = UnityEngine.Mathf.Clamp (yVal, vertMinPixels, vertMaxPixels);
+			scale.y = UnityEngine.Mathf.Clamp (yVal, vertMinPixels, vertMaxPixels != 0 ? vertMaxPixels : float.MaxValue);
 		}
         else
         {

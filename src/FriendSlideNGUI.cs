@@ -41,9 +41,11 @@ public class FriendSlideNGUI : RotarySlide {
 		image.gameObject.SetActive(false);
 		defaultImage.gameObject.SetActive(defaultImageVisible);
 		if(!defaultImageVisible){
-			// The request is not kept or cancelled, so a late callback can still change the images
-			// after the slide gets new data.
+			// The request is not kept or cancelled, so a late callback for data the slide no longer
+			// holds is ignored.
+			FriendSlideData requested = data;
 			ImageManager.instance.RequestImage(this, data.photoURL, (Texture2D texture) => {
+				if(data != requested) return;
 				image.gameObject.SetActive(texture != null);
 				defaultImage.gameObject.SetActive(texture == null);
 				if(texture != null){

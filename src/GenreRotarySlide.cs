@@ -47,10 +47,11 @@ public class GenreRotarySlide : RotarySlide {
 		graphicGameObject.renderer.material.mainTexture = this.defaultGenreTexture;
 		if(string.IsNullOrEmpty(this.slideData.imageURL)) {return;}
 		
-		// The request is not cancelled on new data, so an older download can replace a newer
-		// image.
+		// The request is not cancelled on new data, so a download for data the slide no longer
+		// holds is ignored.
+		GenreSlideData requested = this.slideData;
 		ImageManager.instance.RequestImage(this, this.slideData.imageURL, (Texture2D texture) => {
-			if(texture != null) {
+			if(texture != null && this.slideData == requested) {
 				graphicGameObject.renderer.material.mainTexture = texture;
 			}
 		}, true);

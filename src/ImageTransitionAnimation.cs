@@ -54,8 +54,7 @@ public class ImageTransitionAnimation : MonoBehaviour {
 	}
 
 	void HandleTransitionComplete() {
-		// Throws if no handler is subscribed.
-		onAnimComplete();
+		if (onAnimComplete != null) onAnimComplete();
 		KillTransition ();
 	}
 }

@@ -72,8 +72,9 @@ public class LayoutChannelEntities : ResizeEventHandler
         // First fit in the max number of objects we fit of min element size.
         var maxColumns = Mathf.FloorToInt(leadingWidth / (float)(minElementWidth + gapX));
 
-        // when there's not enough entities for all the columns
-        numCols = Mathf.Min(maxColumns, transform.childCount);
+        // when there's not enough entities for all the columns; a container narrower than one
+        // element still has one column
+        numCols = Mathf.Max(1, Mathf.Min(maxColumns, transform.childCount));
 
         // now divide up the available width evenly into the columns available.
         // each of the columns will be the same width, snapping to max width if needed.
@@ -81,7 +82,8 @@ public class LayoutChannelEntities : ResizeEventHandler
     }
 
     protected override bool OnUpdateLayout() {
-        if (transform.childCount == 0) {
+        // No columns yet when the draw step found no container.
+        if (transform.childCount == 0 || numCols == 0) {
             return false;
         }
 

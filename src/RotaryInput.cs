@@ -33,8 +33,11 @@ public class RotaryInput : MonoBehaviour {
 	}
 
 	void Update() {
-		// All input on slides is ignored while any overlay or service link is active.
+		// All input on slides is ignored while any overlay or service link is active; a press held
+		// when one starts is dropped, ending its drag.
 		if (isDetailsScreenVisible || isLinkingToService || isModalDialogVisible || isNavWindowVisible) {
+			if (clickedSlide != null && clickedSlide.rotor.IsDragging) clickedSlide.rotor.EndDrag();
+			clickedSlide = null;
 			return;
 		}
 

@@ -341,7 +341,7 @@ public class RotorBase : MonoBehaviour
 		// For sake of responsiveness, if error in snap, don't snap to slide
 		if (slideIndex >= slideCount)
 		{
-			slideIndex = -1;
+			return;
 		}
 			
 		moveState = MoveState.Snapping;

@@ -30,7 +30,8 @@ public class RotorDebugInfo : DebugInfoAbstract
 		// Scripts".
 		if(mBrowseModel == null)
 		{
-			mBrowseModel = GameObject.Find("Scene Scripts").gameObject.GetComponent<BrowseModel>();
+			GameObject sceneScripts = GameObject.Find("Scene Scripts");
+			mBrowseModel = sceneScripts != null ? sceneScripts.GetComponent<BrowseModel>() : null;
 			if(mBrowseModel != null)
 			{
 				mBrowseModel.OnGroupRequestBegin += HandleGroupRequestBegin;

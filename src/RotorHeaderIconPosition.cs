@@ -22,9 +22,9 @@ public class RotorHeaderIconPosition : MonoBehaviour
         // Retrieve the anchor
         if (anchor == null) 
         {
-            // Looked up by name once and cached; a missing object makes the position line below
-            // throw every frame.
+            // Looked up by name once and cached; while it is missing, nothing is positioned.
             anchor = GameObject.Find(anchorName);
+            if (anchor == null) return;
         }
 
         // Position our icon in 2d space directly over the anchor

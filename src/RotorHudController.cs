@@ -545,6 +545,8 @@ public class RotorHudController : MonoBehaviour {
 	
 	private void middlewareStatusModel_OnMiddlewareStatus() {
 
+		// Before Start has created the HUD, Start catches up on the count itself.
+		if (rotorHud == null) return;
 		UILabel alertLabel = rotorHud.alertsButton.GetComponentInChildren<UILabel>();
 		int numAlerts = middlewareStatusModel.unacknowledgedAlerts;
 		// A count of zero shows an empty label rather than "0".

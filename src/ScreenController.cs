@@ -68,8 +68,7 @@ public class ScreenController : MonoBehaviour {
         middlewareModel = middlewareGameObject.GetComponent<MiddlewareStatusModel>();
 
         networkStateController = middlewareGameObject.GetComponent<NetworkConnStateController>();
-        // Only the back-button handler is removed in OnDestroy; this subscription stays on the
-        // longer-lived global object.
+        // Removed in OnDestroy with the back-button handler, as the global object outlives this one.
         networkStateController.OnNetworkStateChanged += HandleNetworkStateChanged;
 
         SytarixUtilsAndroidManager.OnBackButtonPressed += HandleAndroidBackPressed;        
@@ -77,6 +76,7 @@ public class ScreenController : MonoBehaviour {
 
     void OnDestroy() {
         SytarixUtilsAndroidManager.OnBackButtonPressed -= HandleAndroidBackPressed;
+        networkStateController.OnNetworkStateChanged -= HandleNetworkStateChanged;
     }
 
     void UnloadLoginAtlas() {

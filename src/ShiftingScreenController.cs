@@ -37,6 +37,9 @@ public class ShiftingScreenController : MonoBehaviour {
 		item.data = data;
 		history.Push(item);
 
+		// A slide still running ends at once, so its old screen is gone before another takes
+		// its place.
+		if(isAnimating) HandleHideComplete();
 		oldScreen = currentScreen;
 		currentScreen = NGUITools.AddChild(gameObject, item.prefab);
 		Vector3 position = item.prefab.transform.localPosition;
@@ -96,6 +99,7 @@ public class ShiftingScreenController : MonoBehaviour {
 
 		HistoryItem item = history.Peek();
 		
+		if(isAnimating) HandleHideComplete();
 		oldScreen = currentScreen;
 		currentScreen = NGUITools.AddChild(gameObject, item.prefab);
 		

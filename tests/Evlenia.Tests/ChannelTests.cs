@@ -10,6 +10,9 @@ namespace Evlenia.Tests
 	{
 		EvleniaServer.Channel Channel(string uri) { return backend.store.channels.FirstOrDefault(c => c.uri == uri); }
 
+		/// <summary>True once the user's channels have arrived, which enables a panel's add-to-channel button.</summary>
+		static bool ListButtonEnabled() { return Harness.Shown("List Button") && Drive.Find("List Button").GetComponent<EvleniaButton>().isButtonEnabled; }
+
 		/// <summary>From "Night Vault" on the "Award Winners" row, the channel that contains it: Bob's own "Heist Night".</summary>
 		void OpenHeistNight()
 		{
@@ -58,7 +61,7 @@ namespace Evlenia.Tests
 
 			// A channel of a similar title's "more like this": its button goes to the channel, the title before keeps its own.
 			Drive.Click("Paper Alibi");
-			Harness.Until(() => Shows("label   Header Title: Paper Alibi") && Shows("button  List Button: Add All To Channel"));
+			Harness.Until(() => Shows("label   Header Title: Paper Alibi") && ListButtonEnabled());
 			Click("List Button");
 			Drive.Type("New Channel Input", "Alibis");
 			Click("Create Channel Button");
@@ -70,8 +73,7 @@ namespace Evlenia.Tests
 
 			// A person's mediagraphy: only the person's screen tells of it.
 			Drive.Click("Alan Pace as Vincent Marsh");
-			Harness.Until(() => Shows("label   Title: Mediagraphy"));
-			Harness.RealTime(0.5);
+			Harness.Until(() => Shows("label   Title: Mediagraphy") && ListButtonEnabled());
 			Click("List Button");
 			Drive.Type("New Channel Input", "Pace");
 			Click("Create Channel Button");
