@@ -10,8 +10,14 @@ namespace Evlenia.Tests
 	{
 		EvleniaServer.Channel Channel(string uri) { return backend.store.channels.FirstOrDefault(c => c.uri == uri); }
 
-		/// <summary>True once the user's channels have arrived, which enables a panel's add-to-channel button.</summary>
-		static bool ListButtonEnabled() { return Harness.Shown("List Button") && Drive.Find("List Button").GetComponent<EvleniaButton>().isButtonEnabled; }
+		/// <summary>Makes a new channel of a details panel's titles with its list button, once the user's channels have arrived and enabled it.</summary>
+		static void NewChannelFromList(string name)
+		{
+			Harness.Until(() => Harness.Shown("List Button") && Drive.Find("List Button").GetComponent<EvleniaButton>().isButtonEnabled);
+			Click("List Button");
+			Drive.Type("New Channel Input", name);
+			Click("Create Channel Button");
+		}
 
 		/// <summary>From "Night Vault" on the "Award Winners" row, the channel that contains it: Bob's own "Heist Night".</summary>
 		void OpenHeistNight()
@@ -61,10 +67,8 @@ namespace Evlenia.Tests
 
 			// A channel of a similar title's "more like this": its button goes to the channel, the title before keeps its own.
 			Drive.Click("Paper Alibi");
-			Harness.Until(() => Shows("label   Header Title: Paper Alibi") && ListButtonEnabled());
-			Click("List Button");
-			Drive.Type("New Channel Input", "Alibis");
-			Click("Create Channel Button");
+			Harness.Until(() => Shows("label   Metadata: Crime, Comedy 2015 | 101 min"));
+			NewChannelFromList("Alibis");
 			Harness.Until(() => Shows("button  List Button: Go To Channel"));
 			Click("Back Button");
 			Harness.Until(() => Shows("label   Header Title: Night Vault"));
@@ -73,10 +77,8 @@ namespace Evlenia.Tests
 
 			// A person's mediagraphy: only the person's screen tells of it.
 			Drive.Click("Alan Pace as Vincent Marsh");
-			Harness.Until(() => Shows("label   Title: Mediagraphy") && ListButtonEnabled());
-			Click("List Button");
-			Drive.Type("New Channel Input", "Pace");
-			Click("Create Channel Button");
+			Harness.Until(() => Shows("label   Title: Mediagraphy"));
+			NewChannelFromList("Pace");
 			Harness.Until(() => EngineHost.deviceLog.Any(l => l.Contains("showToast(Mediagraphy was added to Pace.)")));
 			Assert.DoesNotContain(EngineHost.deviceLog, l => l.Contains("Night Vault was added to Pace"));
 		}
