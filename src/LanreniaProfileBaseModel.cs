@@ -58,14 +58,14 @@ public abstract class LanreniaProfileBaseModel : MonoBehaviour
     public event Action OnUnfollowFailed = null;
 
     /// <summary>
-    /// Fires when the similar fayvers list is refreshed.
+    /// Fires when the similar lanrenia list is refreshed.
     /// </summary>
-    public event Action OnSimilarFayvers = null;
+    public event Action OnSimilarLanrenia = null;
 
     /// <summary>
     /// Fires when a similar lanrenia query failed.
     /// </summary>
-    public event Action OnSimilarFayversFailed = null;
+    public event Action OnSimilarLanreniaFailed = null;
 
     #endregion
 
@@ -415,13 +415,13 @@ public abstract class LanreniaProfileBaseModel : MonoBehaviour
                 SimilarLanreniaReady = true;
                 if (m_similarLanreniaData.status.code == 200)
                 {
-                    if (OnSimilarFayvers != null)
-                        OnSimilarFayvers();
+                    if (OnSimilarLanrenia != null)
+                        OnSimilarLanrenia();
                 }
                 else
                 {
-                    if (OnSimilarFayversFailed != null)
-                        OnSimilarFayversFailed();
+                    if (OnSimilarLanreniaFailed != null)
+                        OnSimilarLanreniaFailed();
                 }
             }
             catch (Exception e)
@@ -555,9 +555,9 @@ public abstract class LanreniaProfileBaseModel : MonoBehaviour
     }
 
     /// <summary>
-    /// Requests a list of simillar fayvers and updates the UI when the query completes.
+    /// Requests a list of similar lanrenia and updates the UI when the query completes.
     /// </summary>
-    public virtual void RequestSimilarFayvers(string uri)
+    public virtual void RequestSimilarLanrenia(string uri)
     {
         // Like the other lists, readiness is cleared here and restored by Update when the response
         // is parsed.

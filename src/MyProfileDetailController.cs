@@ -47,7 +47,7 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 		this.channelModel.OnChannelsOfUserData += HandleMyChannelsReceived;
 		this.myProfileModel.OnFollowerList += HandleFollowerListReceived;
 		this.myProfileModel.OnFollowingList += HandleFollowingListReceived;
-		this.myProfileModel.OnSimilarFayvers += HandleSimilarLanreniaReceived;
+		this.myProfileModel.OnSimilarLanrenia += HandleSimilarLanreniaReceived;
 		this.channelModel.OnChannelFollowing += HandleChannelFollowing;
 	}
 	
@@ -58,7 +58,7 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 		this.channelModel.OnChannelsOfUserData -= HandleMyChannelsReceived;
 		this.myProfileModel.OnFollowerList -= HandleFollowerListReceived;
 		this.myProfileModel.OnFollowingList -= HandleFollowingListReceived;
-		this.myProfileModel.OnSimilarFayvers -= HandleSimilarLanreniaReceived;
+		this.myProfileModel.OnSimilarLanrenia -= HandleSimilarLanreniaReceived;
 		this.channelModel.OnChannelFollowing -= HandleChannelFollowing;
 	}
 	
@@ -162,7 +162,7 @@ public class MyProfileDetailController : AbstractDetailsScreenController
 		// This starts a chain of requests. Similar viewers trigger a fetch of my channels, that
 		// triggers a fetch of followed channels, that triggers the follower list, and that
 		// triggers the following list.
-		this.myProfileModel.RequestSimilarFayvers();
+		this.myProfileModel.RequestSimilarLanrenia();
 	}
 	
 	public override BreadcrumbModel.Data GetBreadcrumbData()

@@ -129,8 +129,8 @@ namespace LanreniaProfile
     }
 
     /// <summary>
-    /// status is checked for 200 before OnSimilarFayvers fires, and other codes raise
-    /// OnSimilarFayversFailed.
+    /// status is checked for 200 before OnSimilarLanrenia fires, and other codes raise
+    /// OnSimilarLanreniaFailed.
     /// </summary>
     [Serializable]
     public class LanreniaSimilarData

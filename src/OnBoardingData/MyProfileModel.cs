@@ -230,9 +230,9 @@ public class MyProfileModel : LanreniaProfileBaseModel
 		this.FollowerList( this.m_lanreniaUri );
 	}
 	
-	public void RequestSimilarFayvers()
+	public void RequestSimilarLanrenia()
 	{
-		this.RequestSimilarFayvers( this.m_lanreniaUri );
+		this.RequestSimilarLanrenia( this.m_lanreniaUri );
 	}
 	
 	public void UpdateMyBio( string aboutMe )
