@@ -42,11 +42,11 @@ public class EvleniaApiAlertAck : EvleniaApiBase
 	{
 		string sUrl = ApiProtocolScheme + ApiHostName + ACKALERT;
 		Debug.Log(sUrl);
-		LanreniaProfile.LanreniaAlertAck faa = new LanreniaProfile.LanreniaAlertAck();
-		faa.alert_uri = alert_uri;
-		faa.alert_type = alert_type;		
+		LanreniaProfile.LanreniaAlertAck alertAck = new LanreniaProfile.LanreniaAlertAck();
+		alertAck.alert_uri = alert_uri;
+		alertAck.alert_type = alert_type;		
 		
-		byte[] rawdata = Encoding.UTF8.GetBytes(JsonFx.Json.JsonWriter.Serialize(faa));
+		byte[] rawdata = Encoding.UTF8.GetBytes(JsonFx.Json.JsonWriter.Serialize(alertAck));
 		EvleniaHTTP.Request request = preparePostRequest(sUrl, rawdata);
 		try
 		{

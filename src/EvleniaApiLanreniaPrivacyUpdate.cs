@@ -44,31 +44,31 @@ public class EvleniaApiLanreniaPrivacyUpdate : EvleniaApiBase
 		request.is_public = isPublic;
 		byte[] messageBody = Encoding.UTF8.GetBytes(JsonWriter.Serialize(request));
 
-		EvleniaHTTP.Request wellevioRequest = preparePostRequest(url, messageBody);
-		wellevioRequest.Send();
-		while (!wellevioRequest.isDone)
+		EvleniaHTTP.Request httpRequest = preparePostRequest(url, messageBody);
+		httpRequest.Send();
+		while (!httpRequest.isDone)
 		{
 			Thread.Sleep(100);	
 		}
 		
-		if (wellevioRequest.response != null)
+		if (httpRequest.response != null)
 		{
 			var list = new List<string>();
-			if (wellevioRequest.response.status == 200)
+			if (httpRequest.response.status == 200)
 			{
-				list.Add(wellevioRequest.response.Text);
+				list.Add(httpRequest.response.Text);
 				// Only the reply text is queued. Any status other than 200 is reported as a
 				// network error.
 				Enqueue(list);
 			}
 			else
 			{
-				ReportNetworkError(wellevioRequest);
+				ReportNetworkError(httpRequest);
 			}
 		}
 		else
 		{
-			ReportNetworkError(wellevioRequest);
+			ReportNetworkError(httpRequest);
 		}
 	}
 }
