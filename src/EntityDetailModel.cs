@@ -99,8 +99,7 @@ public class EntityDetailModel : MonoBehaviour
     //get the response for a particular uri
     public EntityDetailData.EntityDetail GetEntityDetails(String uri)
     {
-        EntityDetailData.EntityDetail result = entityResponses.Where(entity =>entity.data.uri == uri).FirstOrDefault();
-        return result;
+        return entityResponses.Where(entity =>entity.data.uri == uri).FirstOrDefault();
     }
 
     /// <summary>

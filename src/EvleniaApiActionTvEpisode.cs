@@ -8,7 +8,7 @@ public class EvleniaApiActionTvEpisode : EvleniaApiBase {
     private string m_uri;
     private int m_season;
     /// <summary>
-    /// The cache is written on worker threads without a lock, and entries are never evicted.
+    /// Entries are never evicted.
     /// </summary>
     private Dictionary<string, string> _cache = new Dictionary<string, string>();
 

@@ -158,16 +158,16 @@ public class EvleniaApiPresetFilterGroups : EvleniaApiBase {
 						payloadData.service_filters =  new RotorData.ServiceFilter[] {new RotorData.ServiceFilter()};
 					}
 					if (this.allowFiltering) {
-						// Media type 1 maps to category 1 and 2 maps to category 4; any other
-						// value sends no category filter.
+						// Movies and TV send their category; any other value sends no category
+						// filter.
 						switch (this.mediaTypeFilter) {
-                    		case 1:
+                    		case (int)ServiceFilterModel.VisibleMediaType.Movies:
                         		payloadData.category_filters = new int[1];
-                        		payloadData.category_filters[0] = 1;
+                        		payloadData.category_filters[0] = (int)HardCodedEvleniaData.EntityType.Movie;
                         		break;
-                       		case 2:
+                       		case (int)ServiceFilterModel.VisibleMediaType.TV:
                         		payloadData.category_filters = new int[1];
-                        		payloadData.category_filters[0] = 4;
+                        		payloadData.category_filters[0] = (int)HardCodedEvleniaData.EntityType.TV;
                         		break;
                     	}
 					}
@@ -184,13 +184,13 @@ public class EvleniaApiPresetFilterGroups : EvleniaApiBase {
 					payloadData.service_filters =  new RotorData.ServiceFilter[] {new RotorData.ServiceFilter()};
 					if (this.allowFiltering) {
 						switch (this.mediaTypeFilter) {
-                    		case 1:
+                    		case (int)ServiceFilterModel.VisibleMediaType.Movies:
                         		payloadData.category_filters = new int[1];
-                        		payloadData.category_filters[0] = 1;
+                        		payloadData.category_filters[0] = (int)HardCodedEvleniaData.EntityType.Movie;
                         		break;
-                       		case 2:
+                       		case (int)ServiceFilterModel.VisibleMediaType.TV:
                         		payloadData.category_filters = new int[1];
-                        		payloadData.category_filters[0] = 4;
+                        		payloadData.category_filters[0] = (int)HardCodedEvleniaData.EntityType.TV;
                         		break;
                     	}
 					}

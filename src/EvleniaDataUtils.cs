@@ -110,7 +110,7 @@ public class EvleniaDataUtils
     public static string GetEntityUri(RotorData.EntityData entity)
     {
         // FB users have a different uri here
-        if(entity.category.id == 8 && entity.users_uri != null)
+        if(entity.category.id == (int)HardCodedEvleniaData.EntityType.Lanrenia && entity.users_uri != null)
         {
             return entity.users_uri;
         }

@@ -217,9 +217,7 @@ public class MiddlewareStatusModel : MonoBehaviour
 			return string.Empty;
 		}
 			
-		string imageId = string.Format ("{0}/{1}/{2}.png",EvleniaPrefs.instance.serviceImagesPath,  serviceId.Replace(":", "-"), imageType);
-
-		return imageId;
+		return string.Format ("{0}/{1}/{2}.png",EvleniaPrefs.instance.serviceImagesPath,  serviceId.Replace(":", "-"), imageType);
 	}
 
 	public void LinkNetflix ()
