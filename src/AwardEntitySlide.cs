@@ -153,7 +153,7 @@ public class EntitySlideViewData
 	public string flag;
 	public bool isTheEnd;
 	public string[] subEntities;
-	public string[] relatedFayvers;
+	public string[] relatedLanrenia;
 	public string userId;
 	public bool useImageCache;
 	public string href;

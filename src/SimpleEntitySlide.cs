@@ -238,7 +238,7 @@ public class SimpleEntitySlide : RotarySlide {
 	}
 	
 	private void DrawLabel(){
-		// Channels, fayvers, participants, slides with no or a default poster, and the global
+		// Channels, lanrenia, participants, slides with no or a default poster, and the global
 		// title setting always show the title.
 		bool showLabelAlways = entityType == HardCodedEvleniaData.DetailsScreenType.Channel ||
 			entityType == HardCodedEvleniaData.DetailsScreenType.Lanrenia ||
