@@ -31,14 +31,14 @@ public class ChannelDetailsEntity : ResizeEventHandler
         }
         
         // Budget the width / height based on the cell width
-        var cv = 125f;
+        var posterWidth = 125f;
         if (parent != null) {
-            cv = parent.childWidth;
+            posterWidth = parent.childWidth;
         }
         
         var localScale = poster.transform.localScale;
-        localScale.x = cv;
-        localScale.y = cv / posterRatio;
+        localScale.x = posterWidth;
+        localScale.y = posterWidth / posterRatio;
         poster.transform.localScale = localScale;
     }
 }

@@ -70,7 +70,7 @@ public class LayoutChannelEntities : ResizeEventHandler
         var leadingWidth = realWidth - (leftMargin + rightMargin);
 
         // First fit in the max number of objects we fit of min element size.
-        var maxColumns = Mathf.FloorToInt(leadingWidth / (float)(minElementWidth + gapX));
+        var maxColumns = Mathf.FloorToInt(leadingWidth / (minElementWidth + gapX));
 
         // when there's not enough entities for all the columns; a container narrower than one
         // element still has one column
@@ -78,7 +78,7 @@ public class LayoutChannelEntities : ResizeEventHandler
 
         // now divide up the available width evenly into the columns available.
         // each of the columns will be the same width, snapping to max width if needed.
-        cellWidth = Mathf.Min(maxElementWidth + gapX, leadingWidth / (float)numCols);
+        cellWidth = Mathf.Min(maxElementWidth + gapX, leadingWidth / numCols);
     }
 
     protected override bool OnUpdateLayout() {

@@ -192,9 +192,9 @@ public class MovieDetailController : AbstractDetailsScreenController
 	
 		this.detailsScreen.title = d.name;
 		
-		// Category 4 also needs season-level action details, requested on top of the title-level
+		// A TV show also needs season-level action details, requested on top of the title-level
 		// fetch made in Setup.
-		if (d.category.id == 4)
+		if (d.category.id == (int)HardCodedEvleniaData.EntityType.TV)
 		{
 			this.entityActionModel.FetchTvSeasonActionDetail(this.uri);
 		}
@@ -260,18 +260,18 @@ public class MovieDetailController : AbstractDetailsScreenController
 			// favorites there is exactly one section.
 			if (serviceList.Count > 0)
 			{
-				AvailabilityPanel.Section ass = new AvailabilityPanel.Section();
-				ass.name = "My Services";
-				ass.services = serviceList;
-				dat.sections.Add(ass);
+				AvailabilityPanel.Section section = new AvailabilityPanel.Section();
+				section.name = "My Services";
+				section.services = serviceList;
+				dat.sections.Add(section);
 			}
 			
 			if (otherServiceList.Count > 0)
 			{
-				AvailabilityPanel.Section ass = new AvailabilityPanel.Section();
-				ass.name = "Other Services";
-				ass.services = otherServiceList;
-				dat.sections.Add(ass);
+				AvailabilityPanel.Section section = new AvailabilityPanel.Section();
+				section.name = "Other Services";
+				section.services = otherServiceList;
+				dat.sections.Add(section);
 			}
 		}
 
@@ -518,8 +518,8 @@ public class MovieDetailController : AbstractDetailsScreenController
 			// EVLENIA-1525 - panel title varies depending upon content type
 			// EVLENIA-1525 - ADD GUID TO NAME OF OBJECT
 			string similarTitle = Localization.instance.Get("More Like This Movie");
-			// Any category other than 1 gets the "show" title.
-			if (d.category.id != 1) {
+			// Anything but a movie gets the "show" title.
+			if (d.category.id != (int)HardCodedEvleniaData.EntityType.Movie) {
 				similarTitle = Localization.instance.Get("More Like This Show");
 			}
 
@@ -722,9 +722,9 @@ public class MovieDetailController : AbstractDetailsScreenController
 	/// </summary>
 	private void HandleServiceClick( string serviceId, GameObject serviceButton )
 	{
-		// Category 1 opens the movie action screen, and every other category opens the TV series
+		// A movie opens the movie action screen, and every other category opens the TV series
 		// action screen.
-		if( d.category.id == 1) // movie
+		if( d.category.id == (int)HardCodedEvleniaData.EntityType.Movie)
 		{
 			this.HandleMovieServiceClick( serviceId, serviceButton, this.GetConsumableAction(serviceId) );
 		}
@@ -971,8 +971,7 @@ public class MovieDetailController : AbstractDetailsScreenController
 			evleniaPlaylistName = channelModelSummary.name;
 		}
 		
-		// No notification is shown for category 6.
-		if (d.category.id == 6) {
+		if (d.category.id == (int)HardCodedEvleniaData.EntityType.Participant) {
 			// no notification for adding person to channel
 			return;
 		}

@@ -241,11 +241,11 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 
                     for (int j = 0; j < this.d.popularity[i].items.Length; j++)
                     {
-                        PopularityPanel.Genre genie = new PopularityPanel.Genre();
-                        genie.genreName = this.d.popularity[i].items[j].name;
-                        genie.popularity = this.d.popularity[i].items[j].rank;
-                        genie.delta = this.d.popularity[i].items[j].rank_delta;
-                        pFilter.genres.Add(genie);
+                        PopularityPanel.Genre genre = new PopularityPanel.Genre();
+                        genre.genreName = this.d.popularity[i].items[j].name;
+                        genre.popularity = this.d.popularity[i].items[j].rank;
+                        genre.delta = this.d.popularity[i].items[j].rank_delta;
+                        pFilter.genres.Add(genre);
                         popularityDataAvailable = true;
                     }
                 }
@@ -559,7 +559,7 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 
         // Opens the add-to-channel window, then subscribes to its selection event.
         this.BroadcastMessage("IntentWindowNavForward", typeof(AddtoChannelController).Name, SendMessageOptions.DontRequireReceiver);
-        AddtoChannelController addToChannel = GameObject.FindWithTag("Scene Scripts").GetComponentInChildren<AddtoChannelController>()as AddtoChannelController;
+        AddtoChannelController addToChannel = GameObject.FindWithTag("Scene Scripts").GetComponentInChildren<AddtoChannelController>();
         addToChannel.OnChannelSelected += HandleAddToChannelSelected;
     }
 
@@ -615,9 +615,9 @@ public class ParticipantDetailController : AbstractDetailsScreenController
 
     private void HandleEntitiesAddedToChannel(string userId, string channelId)
     {
-        // Notifies only while this screen is shown with its data, and only when this entity's
-        // category id is 6.
-        if (this.enabled && this.d != null && this.d.category.id == 6)
+        // Notifies only while this screen is shown with its data, and only when this entity is a
+        // participant.
+        if (this.enabled && this.d != null && this.d.category.id == (int)HardCodedEvleniaData.EntityType.Participant)
         {
             string channelName = channelId;
             ChannelDataNS.ChannelData channelData = channelModel.GetChannelSummary(userId, channelId);

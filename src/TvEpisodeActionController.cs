@@ -66,10 +66,10 @@ public class TvEpisodeActionController : MonoBehaviour {
 		EntityActionData.ServiceAction[] availableActions = entityActionModel.episodeGroup[entityActionModel.selectedEpisode].action;
 		// Counts only actions of the selected service so the button index maps to the same action
 		// that was listed, e.g. button 1 is the second matching action, not the second overall.
-		int indexCline = 0;
+		int listedIndex = 0;
 		for(int i=0; i<availableActions.Length; i++) {
 			if(availableActions[i].service_filter_id != entityActionModel.selectedService)continue;
-			if(indexCline == buttonIndex) {
+			if(listedIndex == buttonIndex) {
 				bool actionSuccessful = ServiceActionManager.PerformServiceAction(availableActions[i]);
 				if(actionSuccessful) {
 					HandleCloseButtonClick(null);
@@ -78,7 +78,7 @@ public class TvEpisodeActionController : MonoBehaviour {
 				// stays open.
 				break;
 			}
-			indexCline++;
+			listedIndex++;
 		}
 	}
 }

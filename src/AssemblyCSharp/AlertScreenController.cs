@@ -85,13 +85,13 @@ namespace AssemblyCSharp
             sceneScripts = GameObject.FindWithTag("Scene Scripts");
             var screenController = sceneScripts.GetComponentInChildren<ScreenController>();
             ScreenController.ScreenSetupData Data = new ScreenController.ScreenSetupData();
-            int alertType;
+            int published;
             
-            alertType = int.Parse(alertData[3]);
+            published = int.Parse(alertData[3]);
             
             // checking if the alert is not 'seen'
             // then acknowledge so I can set it to seen!
-            if(alertType < 2) {
+            if(published < 2) {
                 EvleniaApiAlertAck apiAlertAck = new EvleniaApiAlertAck();
                 apiAlertAck.init(alertData[1], int.Parse(alertData[0]));
                 apiAlertAck.run();
@@ -100,9 +100,9 @@ namespace AssemblyCSharp
             switch((AlertListScreen.AlertType) int.Parse(alertData[0]))
             {
                 case AlertListScreen.AlertType.WishlistAvailable:
-                    // Category 1 opens a movie details screen; any other category opens a TV details
+                    // A movie opens a movie details screen; any other category opens a TV details
                     // screen.
-                    Data.detailsScreenType = (int.Parse(alertData[2]) == 1) ? HardCodedEvleniaData.DetailsScreenType.Movie : HardCodedEvleniaData.DetailsScreenType.TV;
+                    Data.detailsScreenType = (int.Parse(alertData[2]) == (int)HardCodedEvleniaData.EntityType.Movie) ? HardCodedEvleniaData.DetailsScreenType.Movie : HardCodedEvleniaData.DetailsScreenType.TV;
                     Data.detailControllerData = alertData[1];
                     break;
                 case AlertListScreen.AlertType.FollowedYou:
