@@ -67,7 +67,7 @@ public class DoubleScroll : MonoBehaviour {
 
         // Set up the appropriate clip range so that clipping looks right
         UIPanel panel = childSection.draggablePanel.panel;
-        UIPanel parentPanel = primaryDragPanel.GetComponent<UIPanel>() as UIPanel;
+        UIPanel parentPanel = primaryDragPanel.GetComponent<UIPanel>();
         
         // Same formula as LateUpdate but without the primary panel's own offset, so the first
         // frame starts right. The clip height is copied from the parent so rows clip at the same
@@ -109,8 +109,7 @@ public class DoubleScroll : MonoBehaviour {
         if (pressed)
         {
             // IndexOf returns -1 for a panel that was never added, which leaves no row selected.
-            int currIndex   = childPanels.IndexOf(childPanel);
-            _selectedRow    = currIndex;
+            _selectedRow    = childPanels.IndexOf(childPanel);
         }
 
         OnPress(pressed);

@@ -18,7 +18,7 @@ public class FluidLayoutScalePanelClipping : ResizeEventHandler
 		}
         Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(transform, container);
 
-		UIPanel clippingPanel = (UIPanel)gameObject.GetComponent<UIPanel>();
+		UIPanel clippingPanel = gameObject.GetComponent<UIPanel>();
 		Vector4 clipRange = clippingPanel.clipRange;
 		clipRange.x = bounds.center.x;
 		clipRange.y = bounds.center.y;
@@ -32,6 +32,6 @@ public class FluidLayoutScalePanelClipping : ResizeEventHandler
 	
 	public override void Genericize()
 	{
-		((UIPanel)gameObject.GetComponent<UIPanel>()).clipRange = new Vector4(0,0,2,2);
+		gameObject.GetComponent<UIPanel>().clipRange = new Vector4(0,0,2,2);
 	}
 }

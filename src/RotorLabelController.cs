@@ -93,13 +93,13 @@ public class RotorLabelController : MonoBehaviour
 			return;
 		}
 		
-		RotorLabel rotorLabela = UpsertRotorLabel(rotorIndex);
+		RotorLabel rotorLabel = UpsertRotorLabel(rotorIndex);
 		RotorData.Groups group = groupData.groups[rotorIndex];
 		
-		rotorLabela.gameObject.SetActive(true);
-		rotorLabela.SetText(group.name, group.description);
-		rotorLabela.SetIsChannel(!string.IsNullOrEmpty(group.channel_uri));
-		rotorLabela.SetAnchor(rotor.transform);
+		rotorLabel.gameObject.SetActive(true);
+		rotorLabel.SetText(group.name, group.description);
+		rotorLabel.SetIsChannel(!string.IsNullOrEmpty(group.channel_uri));
+		rotorLabel.SetAnchor(rotor.transform);
 	}
 
 	private void IntentClearRotors()

@@ -651,8 +651,8 @@ public class RotorStackController : MonoBehaviour
 				
 				// Fill the ticket rotor with data.
 				float brightenUpRandomColor = 0.21568626f; // Lightens the color by guaranteeing a certain value along each least-significant channel.
-				float ltenUpRandomColor = 0.78431374f;
-				Color ticketTint = new Color( UnityEngine.Random.value * brightenUpRandomColor + ltenUpRandomColor, UnityEngine.Random.value * brightenUpRandomColor + ltenUpRandomColor, UnityEngine.Random.value * brightenUpRandomColor + ltenUpRandomColor, 1 );
+				float lightenUpRandomColor = 0.78431374f;
+				Color ticketTint = new Color( UnityEngine.Random.value * brightenUpRandomColor + lightenUpRandomColor, UnityEngine.Random.value * brightenUpRandomColor + lightenUpRandomColor, UnityEngine.Random.value * brightenUpRandomColor + lightenUpRandomColor, 1 );
 				List<System.Object> data = new List<System.Object>();
 				for( int i = 0; i < filterData.items.Length; i++ )
 				{
@@ -767,8 +767,7 @@ public class RotorStackController : MonoBehaviour
 		if( filterIndex >= 0 && filterIndex < filterData.items.Length )
 		{
 			RotorData.FilterDataItem filterItem = filterData.items[ filterIndex ];
-			string filterItemID = filterItem.id;
-			browseModel.selectedFilterItem = filterItemID;
+			browseModel.selectedFilterItem = filterItem.id;
 		}
 		else
 		{
