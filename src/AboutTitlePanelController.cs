@@ -13,8 +13,8 @@ public class AboutTitlePanelController : MonoBehaviour {
 		AboutPanel panel = screenController.detailsScreen.CreateContentPanel<AboutPanel>(Prefabtory.instance.contentPanels.aboutPanel, 1);
 		panel.gameObject.name = "1 About This Title Panel";
 
-		// A category id of 1 is labelled as a movie. Every other id is labelled as a show.
-		panel.titleLabel.text = Localization.instance.Get(  (d.category.id==1) ? "About This Movie" : "About This Show");
+		// Every category but a movie is labelled as a show.
+		panel.titleLabel.text = Localization.instance.Get(  (d.category.id==(int)HardCodedEvleniaData.EntityType.Movie) ? "About This Movie" : "About This Show");
 		panel.expandButtonText = "Read Full Synopsis";
 		panel.collapseButtonText = "Hide Full Synopsis";
 

@@ -18,8 +18,7 @@ public class EvraTia
             {
 				// Stores a fixed movie path as the pending deep link, for testing deep link
 				// handling.
-				string url = string.Format("/movie/Captain-Phillips/5468ff68-8a01-11df-8578-c70955ca1238");
-                EvleniaPrefs.instance.deepLinking = url;
+                EvleniaPrefs.instance.deepLinking = "/movie/Captain-Phillips/5468ff68-8a01-11df-8578-c70955ca1238";
             }
         }
 
@@ -27,9 +26,9 @@ public class EvraTia
         {   
             if(GUILayout.Button("\nClear Privacy Transition\n"))
             {
-                MyProfileModel MPM = GameObject.FindWithTag("Scene Scripts").GetComponent<MyProfileModel>();
+                MyProfileModel myProfileModel = GameObject.FindWithTag("Scene Scripts").GetComponent<MyProfileModel>();
                 // Resetting privacyAware to "false" makes the privacy transition appear again.
-                MPM.SetUserPref("privacyAware","false");
+                myProfileModel.SetUserPref("privacyAware","false");
             }
         }
 	}
