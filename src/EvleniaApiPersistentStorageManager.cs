@@ -9,7 +9,7 @@ public class EvleniaApiPersistentStorageManager : EvleniaApiBase
 	/// <summary>
 	/// Files whose last write time is more than 10 days before now are deleted.
 	/// </summary>
-	const int mStatleThresholdInDays = 10;
+	const int mStaleThresholdInDays = 10;
 	
 	private Dictionary<string, DateTime> mPersistentFiles;
 	private string mPersistentPath;
@@ -85,10 +85,10 @@ public class EvleniaApiPersistentStorageManager : EvleniaApiBase
 		int deleteCount = 0;
 		foreach( KeyValuePair<string, DateTime> kvp in mPersistentFiles)
 		{
-			DateTime fileAge = kvp.Value.AddDays(mStatleThresholdInDays);
+			DateTime expiryTime = kvp.Value.AddDays(mStaleThresholdInDays);
 			// For example, a file last written 11 days ago gives last write plus 10 days earlier
 			// than now, so it is deleted.
-			if (fileAge < currentTime) {
+			if (expiryTime < currentTime) {
 				FileInfo fileInfo = new FileInfo(kvp.Key);
 				fileInfo.Delete();
 				deleteCount++;

@@ -12,14 +12,14 @@ public class EvleniaApiTimer : EvleniaApiBase
 	/// Held in milliseconds: the default is 45 seconds, and init converts seconds by multiplying by
 	/// 1000, so 30 becomes 30000.
 	/// </summary>
-	int mTimerSecs = 45 * 1000;
+	int mTimerMillis = 45 * 1000;
 	string mName = "0";
 
     protected override void RunOnMainThread()
     {
         Thread t = new Thread(() =>
         {
-			worker(mTimerSecs, mName);
+			worker(mTimerMillis, mName);
         });
         t.Start();
     }
@@ -29,14 +29,14 @@ public class EvleniaApiTimer : EvleniaApiBase
 	/// </summary>
 	public void init(int timerSecs, string name)
 	{
-		mTimerSecs = timerSecs * 1000;
+		mTimerMillis = timerSecs * 1000;
 		mName = name;
 	}
 
-	private void worker(int timerSecs, string name)
+	private void worker(int timerMillis, string name)
 	{
-		EvleniaLogger.instance.Log((timerSecs/1000) +" sec timer started for " + name);
-		Thread.Sleep(timerSecs);
+		EvleniaLogger.instance.Log((timerMillis/1000) +" sec timer started for " + name);
+		Thread.Sleep(timerMillis);
 		List<string> parameters = new List<string>();
 		parameters.Add(name);
 		Enqueue(parameters);			
