@@ -47,14 +47,13 @@ public class LoginModel : MonoBehaviour {
 			if (isValidateCredentials) {
 				LoginRequired ();
     			isValidateCredentials = false;
-				m_evleniaAuth.errorCode = EvleniaErrorCodes.NoError;
 			} else {
 				if (NotifyEvleniaLoginFailedEvent != null) {
 			    	NotifyEvleniaLoginFailedEvent(m_evleniaAuth.errorCode);
 				}
-				
-				m_evleniaAuth.errorCode = EvleniaErrorCodes.NoError;
 			}
+			
+			m_evleniaAuth.errorCode = EvleniaErrorCodes.NoError;
 		}
     }
 
